@@ -1,0 +1,90 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class EnemyDetailPanel : BasePanel {
+	
+	public GameObject preview;
+	public exSpriteFont tName;
+	public exSpriteFont tDescription;
+	
+	public GameObject previewPrefab;
+	public EnemyType enemyType;
+		
+	// 因为menu会下滑过去, 所以只能设置关于menu的transform来摆放
+	public Transform anchor;
+	
+	private int status = 0;
+	
+	public virtual void  SetEnemy(Enemy _enemy, int _status)
+	{
+		this.previewPrefab = _enemy.preview;
+		this.enemyType = _enemy.type;
+		// The passed enemy is destroyed; only its preview prefab and type are kept.
+		Destroy(_enemy.gameObject);
+	}
+	
+	public override void  HideMenu()
+	{
+		EnemyManager em = EnemyManager.Instance();
+		
+		base.HideMenu();	
+		
+		// Restores the game speed that ShowDetail set to 0.
+		Time.timeScale = EnemyManager.Instance().GetTimeScale();
+		
+		// Marks this enemy type as seen and saves it. The dictionary lookup throws if enemyType
+		// has no entry.
+		EnemyStatus statu = em.enemyStatusDict[enemyType];
+		
+		statu.status = 1;
+		
+		ProfileManager.Instance().SaveEnemyStatus();
+		
+		em.HideNewEnemy();
+		
+	}
+	
+	public virtual void  ShowDetail()
+	{
+		// status is never set by the shown code, so this guard never stops the call.
+		if (this.status != 0) return;
+		
+		// The game is paused before the prefab check, so with no prefab the pause stays set while
+		// the panel does not open.
+		Time.timeScale = 0;
+
+		if (previewPrefab == null) return;
+		
+		if (preview != null) Destroy (preview);
+		
+		if (previewPrefab != null)
+		{
+			this.preview = (GameObject)Instantiate(previewPrefab, transform.position, Quaternion.identity);
+			// Placed relative to anchor at (0, 0, -1) so it moves with the sliding menu and sits
+			// in front of it.
+			preview.transform.parent = anchor;
+
+			int x = 0;
+			Vector3 posX = preview.transform.localPosition;
+			posX.x = x;
+			preview.transform.localPosition = posX;
+			
+			int y = 0;
+			Vector3 posY = preview.transform.localPosition;
+			posY.y = y;
+			preview.transform.localPosition = posY;
+
+			int z = -1;
+			Vector3 posZ = preview.transform.localPosition;
+			posZ.z = z;
+			preview.transform.localPosition = posZ;
+		}
+		
+		base.ShowMenu();
+		
+		tName.text = Language.Get(enemyType.ToString(),"Enemy");
+		tDescription.text = Language.Get(enemyType+"_Description","Enemy");
+		(tDescription.GetComponent(typeof(WrapText)) as WrapText).Wrap();
+	}
+}
