@@ -83,6 +83,7 @@ namespace PELTARO{
 		void Awake()
 		{
 			DontDestroyOnLoad(this.gameObject);
+			InitGAManager();
 			Init();
 		}
 		

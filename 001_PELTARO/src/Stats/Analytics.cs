@@ -357,12 +357,11 @@ namespace Stats
 
 		/// <summary>
 		/// Puts a value into a bucket of width _range. For value 37 and range 10, 37/10 = 3.7
-		/// rounds to 4, giving "40~50" rather than "30~40". Convert.ToInt32 rounds halves to even,
-		/// so 2.5 becomes 2. A _range of 0 makes the division infinite or NaN and the conversion
-		/// throws.
+		/// is floored to 3, giving "30~40". A _range of 0 makes the division infinite or NaN and
+		/// the conversion throws.
 		/// </summary>
 		public static string GetDataRange(double _value, int _range){
-			int start = Convert.ToInt32(_value / _range);
+			int start = Convert.ToInt32(Math.Floor(_value / _range));
 			start *= _range;
 			int end = start + _range;
 			return string.Format("{0}~{1}", start, end);
@@ -428,7 +427,7 @@ namespace Stats
 				for(int i = 0; i < args.Length; i += 2){
 					dic.Add(args[i].ToString(), args[i + 1]);
 				}
-				LogEvent(name, dic, value);
+				LogEvent(name, dic, (int)value);
 			}
 		}
 

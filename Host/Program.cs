@@ -1,0 +1,96 @@
+using System;
+using System.Globalization;
+using System.Linq;
+using UnityEngine;
+
+namespace Host
+{
+	/// <summary>
+	/// The start: plays the game as Unity's player would. It loads the first scene (Loading, or the
+	/// one named on the command line) and reads commands from standard input.
+	/// </summary>
+	public static class Program
+	{
+		const string Usage = "commands: tap PATH | send PATH METHOD [ARG] | back | wait SECONDS | look [PATH] | pause | resume | quit";
+
+		public static int Main(string[] args)
+		{
+			Scenes.RegisterAll();
+			// The PELTARO package's folder, where AnalyticsManager saves its default config.
+			System.IO.Directory.CreateDirectory(System.IO.Path.Combine(Engine.DataPath, "PELTARO_Support", "Resources"));
+			Engine.LoadScene(args.Length > 0 ? args[0] : "Loading");
+			Engine.Step();
+			string line;
+			while((line = Console.ReadLine()) != null)
+			{
+				var words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+				if(words.Length == 0) continue;
+				if(!Run(words)) return 0;
+			}
+			Engine.Quit();
+			return 0;
+		}
+
+		static bool Run(string[] w)
+		{
+			switch(w[0])
+			{
+				case "tap" when w.Length == 2:
+					if(!Engine.Tap(w[1])) Console.WriteLine("cannot tap " + w[1]);
+					Engine.Step();
+					break;
+				case "send" when w.Length >= 3:
+					Engine.Send(w[1], w[2], w.Length > 3 ? string.Join(" ", w.Skip(3)) : null);
+					Engine.Step();
+					break;
+				case "back":
+					Engine.Back();
+					Engine.Step();
+					break;
+				case "wait" when w.Length == 2:
+					Engine.Wait(float.Parse(w[1], CultureInfo.InvariantCulture));
+					break;
+				case "look":
+					Look(w.Length > 1 ? w[1] : null);
+					break;
+				case "pause":
+					Engine.ApplicationPause(true);
+					Engine.Step();
+					break;
+				case "resume":
+					Engine.ApplicationPause(false);
+					Engine.Step();
+					break;
+				case "quit":
+					Engine.Quit();
+					return false;
+				default:
+					Console.WriteLine(Usage);
+					break;
+			}
+			return true;
+		}
+
+		/// <summary>The screen: every active object under the path, with its texts.</summary>
+		static void Look(string path)
+		{
+			var roots = path == null ? Engine.Roots() : new[] { Engine.Find(path) }.Where(g => g != null);
+			foreach(var go in roots) Look(go, 0);
+		}
+
+		static void Look(GameObject go, int depth)
+		{
+			if(!go.activeInHierarchy) return;
+			var texts = Texts(go);
+			Console.WriteLine(new string(' ', depth * 2) + go.name + (texts.Length > 0 ? ": " + string.Join(" | ", texts) : ""));
+			for(int i = 0; i < go.transform.childCount; i++) Look(go.transform.GetChild(i).gameObject, depth + 1);
+		}
+
+		/// <summary>The text shown by the object's components, such as a sprite font's.</summary>
+		public static string[] Texts(GameObject go)
+		{
+			return go.GetComponents<Component>().Select(c => c.GetType().GetProperty("text")?.GetValue(c) as string)
+				.Where(t => !string.IsNullOrEmpty(t)).ToArray();
+		}
+	}
+}

@@ -1,0 +1,104 @@
+// Stand-in for the game's Parse server and its REST client (UniParse's ParseClass and
+// ParseInstance). Objects are kept in the stand-in server's collections, in memory and in
+// ParseServer.json under persistentDataPath, so uploads can be read after a run. A request
+// finishes on a later engine frame.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using Newtonsoft.Json;
+using UnityEngine;
+
+public static class ParseServer
+{
+	static Dictionary<string, List<Dictionary<string, object>>> collections;
+	static string loadedFrom;
+	static readonly System.Random ids = new System.Random();
+
+	static string FilePath { get { return Path.Combine(Application.persistentDataPath, "ParseServer.json"); } }
+
+	/// <summary>The stored objects of a class, by class name.</summary>
+	public static List<Dictionary<string, object>> Collection(string className)
+	{
+		if(collections == null || loadedFrom != FilePath)
+		{
+			loadedFrom = FilePath;
+			collections = File.Exists(FilePath)
+				? JsonConvert.DeserializeObject<Dictionary<string, List<Dictionary<string, object>>>>(File.ReadAllText(FilePath))
+				: new Dictionary<string, List<Dictionary<string, object>>>();
+		}
+		if(!collections.TryGetValue(className, out var list))
+		{
+			list = new List<Dictionary<string, object>>();
+			collections[className] = list;
+		}
+		return list;
+	}
+
+	/// <summary>Stores the object with a new objectId and its creation time; returns the id.</summary>
+	public static string Store(string className, Dictionary<string, object> fields)
+	{
+		var obj = new Dictionary<string, object>(fields);
+		var chars = new char[10];
+		for(int i = 0; i < chars.Length; i++) chars[i] = "abcdefghijklmnopqrstuvwxyzABCDEFGHIJKLMNOPQRSTUVWXYZ0123456789"[ids.Next(62)];
+		var id = new string(chars);
+		obj["objectId"] = id;
+		obj["createdAt"] = DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ss.fffZ");
+		Collection(className).Add(obj);
+		Directory.CreateDirectory(Application.persistentDataPath);
+		File.WriteAllText(FilePath, JsonConvert.SerializeObject(collections, Formatting.Indented));
+		return id;
+	}
+}
+
+public class ParseClass
+{
+	readonly string root;
+
+	public ParseClass(string root)
+	{
+		this.root = root;
+	}
+
+	public ParseInstance New()
+	{
+		return new ParseInstance(root);
+	}
+}
+
+public class ParseInstance
+{
+	readonly string root;
+	readonly Dictionary<string, object> fields = new Dictionary<string, object>();
+	int doneFrame = int.MaxValue;
+
+	public string objectId;
+	public string error;
+	public Hashtable json;
+
+	internal ParseInstance(string root)
+	{
+		this.root = root;
+	}
+
+	/// <summary>False until the request has been answered, on a later frame.</summary>
+	public bool isDone { get { return Engine.frameCount > doneFrame; } }
+
+	public void Set(string key, object value)
+	{
+		fields[key] = value;
+	}
+
+	/// <summary>Posts the object to its class; onDone runs when it is stored.</summary>
+	public void Create(Action<ParseInstance> onDone)
+	{
+		objectId = ParseServer.Store(root.Substring(root.LastIndexOf('/') + 1), fields);
+		json = new Hashtable { { "objectId", objectId } };
+		doneFrame = Engine.frameCount;
+		if(onDone != null) onDone(this);
+	}
+}
+
+public class ParseInstanceCollection
+{
+}
