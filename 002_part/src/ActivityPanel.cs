@@ -379,7 +379,7 @@ public class ActivityPanel : BasePanel
                         PlayerPrefs.SetInt(tempString, tempInt);
                     }
                     else
-                        itemMgr.AddItemToBag((string)(data.GetItemData(tempString).item), actAddUpPaymentinfoList[_index].item1Num);
+                        itemMgr.AddItemToBag((data.GetItemData(tempString).item), actAddUpPaymentinfoList[_index].item1Num);
                     tempString  = actAddUpPaymentinfoList[_index].item2;
                     if (tempString == "ITEM_ADVANCESLOT" || tempString == "ITEM_CRAZYSLOT")
                     {
@@ -388,7 +388,7 @@ public class ActivityPanel : BasePanel
                         PlayerPrefs.SetInt(tempString, tempInt);
                     }
                     else
-                        itemMgr.AddItemToBag((string)(data.GetItemData(tempString).item), actAddUpPaymentinfoList[_index].item2Num);
+                        itemMgr.AddItemToBag((data.GetItemData(tempString).item), actAddUpPaymentinfoList[_index].item2Num);
                         
                     tempString      = "pay" + (_index+1);
                     // The tier is marked as claimed only after both items have been granted.
@@ -624,6 +624,7 @@ public class ActivityPanel : BasePanel
                     // panel opens for that amount.
                     if (data.player.GetFish() < 200)
                     {
+                        AudioManager am = AudioManager.Instance();
                         am.PlaySound(am.errorClip);
                         MenuSystem.Instance().notEnoughFishPanel.ShowNotEnoughFishPanel(200);
                     }

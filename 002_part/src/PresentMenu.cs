@@ -70,7 +70,7 @@ public class PresentMenu : BasePanel
 	/// Builds one callback per button. btnIndex is a parameter, so each button keeps its own pack
 	/// index rather than sharing a loop variable.
 	/// </summary>
-	ICallable PresentFunction(int btnIndex)
+	System.Action PresentFunction(int btnIndex)
 	{
 		var presentManager = PresentManager.Instance();
 		

@@ -243,6 +243,7 @@ public class ShipUpgradeMenu : BasePanel
 	{
 		var menuSystem = MenuSystem.Instance();
 		var database = Database.Instance();
+		var audioManager = AudioManager.Instance();
 		// Once the ship pack is owned, the full upgrade costs fish. Otherwise it goes through a
 		// shop purchase, with a confirm prompt unless NotShowPurchaseMessage is set.
 		if (PresentManager.Instance().GetShipPresentGot())
@@ -287,6 +288,7 @@ public class ShipUpgradeMenu : BasePanel
 		
 		shipData1.LevelupMax();
 		
+		var audioManager = AudioManager.Instance();
 		audioManager.PlaySound(audioManager.upgradeMaxClip);
 		if (TutorialManager.Instance().InTutorial(TutorialStage.UpgradeShip)) 
 			TutorialManager.Instance().curTutorial.NextStage();

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Security.Cryptography;
 using Boo.Lang.Runtime;
 using UnityEngine;
-using UnityScript.Lang;
 using Hash = Boo.Lang.Hash;
 
 [Serializable]
@@ -120,6 +119,7 @@ public class ShopManager : MonoBehaviour
 
 	public virtual void Start()
 	{
+		InitPrice();
 		UpdateAdsOn();
 		MenuSystem.Instance().fishPanel.RefreshMenu();
 		ProfileManager.Instance().setDiscountCheckDoneCalback(RefreshDiscountUI);

@@ -1,11 +1,13 @@
 // Stand-in for the game's Parse server and its REST client (UniParse's ParseClass and
 // ParseInstance). Objects are kept in the stand-in server's collections, in memory and in
 // ParseServer.json under persistentDataPath, so uploads can be read after a run. A request
-// finishes on a later engine frame.
+// finishes on a later engine frame. RunCloudCode runs the game's cloud functions (GetDateTime,
+// RequestAvailableActivities) on the stand-in server.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Newtonsoft.Json;
 using UnityEngine;
 
@@ -64,6 +66,44 @@ public class ParseClass
 	{
 		return new ParseInstance(root);
 	}
+
+	/// <summary>Runs the cloud function named by the root "/functions/name"; it finishes on a later
+	/// frame with json["result"], or with error when offline or for an unknown function.</summary>
+	public ParseInstance RunCloudCode(Hashtable parameters, Action<ParseInstance> onDone)
+	{
+		var pi = new ParseInstance(root);
+		string name = root.Substring(root.LastIndexOf('/') + 1);
+		if(Application.internetReachability == NetworkReachability.NotReachable)
+		{
+			pi.error = "The Internet connection appears to be offline.";
+		}
+		else if(name == "GetDateTime")
+		{
+			pi.json = new Hashtable { { "result", DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ss.fffZ") } };
+		}
+		else if(name == "RequestAvailableActivities")
+		{
+			pi.json = new Hashtable { { "result", JsonConvert.SerializeObject(ParseServer.Collection("Activity").Select(Activity)) } };
+		}
+		else
+		{
+			pi.error = "invalid function: " + name;
+		}
+		pi.Finish(onDone);
+		return pi;
+	}
+
+	/// <summary>A stored activity as the game reads it: Id, Type, Title, Description, StartTime and
+	/// EndTime ({"iso": ...}) and Content, a JSON text (stored as text or as an object).</summary>
+	static Dictionary<string, object> Activity(Dictionary<string, object> stored)
+	{
+		var activity = new Dictionary<string, object>(stored);
+		if(activity.TryGetValue("Content", out var content) && !(content is string))
+		{
+			activity["Content"] = JsonConvert.SerializeObject(content);
+		}
+		return activity;
+	}
 }
 
 public class ParseInstance
@@ -94,6 +134,11 @@ public class ParseInstance
 	{
 		objectId = ParseServer.Store(root.Substring(root.LastIndexOf('/') + 1), fields);
 		json = new Hashtable { { "objectId", objectId } };
+		Finish(onDone);
+	}
+
+	internal void Finish(Action<ParseInstance> onDone)
+	{
 		doneFrame = Engine.frameCount;
 		if(onDone != null) onDone(this);
 	}
