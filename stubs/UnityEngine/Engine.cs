@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine: the small driver that is not Unity API. The host and the tests
-// use it to register scene builders, load a scene, step frames, tap an object by path, press the
-// back key and send application events. It also holds the settings the engine reads (paths,
-// reachability, device) and keeps what the game logs.
+// use it to register scene builders, load a scene, step frames, tap or drag an object by path,
+// press the back key and send application events. It also holds the settings the engine reads
+// (paths, reachability, device) and keeps what the game logs.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -60,7 +60,8 @@ namespace UnityEngine
 			Time.realtimeSinceStartup = 0;
 			Time.deltaTime = 0;
 			Time.timeScale = 1;
-			Input.mouseDown = false;
+			Input.mouseDown = Input.mouseHeld = Input.mouseUp = false;
+			Input.mousePosition = Vector3.zero;
 			Input.keysDown.Clear();
 			frameCount = 0;
 		}
@@ -146,7 +147,7 @@ namespace UnityEngine
 				}
 			}
 			FlushDestroy();
-			Input.mouseDown = false;
+			Input.mouseDown = Input.mouseUp = false;
 			Input.keysDown.Clear();
 		}
 
@@ -178,21 +179,49 @@ namespace UnityEngine
 		/// its collider is off.</summary>
 		public static bool Tap(string path)
 		{
-			var go = Find(path);
-			if(go == null || !go.activeInHierarchy)
-			{
-				Debug.LogWarning("Nothing to tap at " + path);
-				return false;
-			}
-			var col = go.GetComponent<Collider>();
-			if(col != null && !col.enabled) return false;
-			Input.mouseDown = true;
+			var go = Touchable(path);
+			if(go == null) return false;
+			Input.mouseDown = Input.mouseUp = true;
 			foreach(var mb in go.components.OfType<MonoBehaviour>().Where(m => m.enabled).ToList())
 			{
 				Call(mb, "OnMouseDown");
 				Call(mb, "OnMouseUpAsButton");
 			}
 			return true;
+		}
+
+		/// <summary>A touch pressed on the object, moved by (dx, dy) pixels over a few frames and
+		/// released (no tap); false when it is not on screen or its collider is off.</summary>
+		public static bool Drag(string path, float dx, float dy)
+		{
+			const int steps = 5;
+			var go = Touchable(path);
+			if(go == null) return false;
+			Input.mouseDown = Input.mouseHeld = true;
+			foreach(var mb in go.components.OfType<MonoBehaviour>().Where(m => m.enabled).ToList()) Call(mb, "OnMouseDown");
+			for(int i = 0; i < steps; i++)
+			{
+				Frame();
+				Input.mousePosition += new Vector3(dx / steps, dy / steps, 0);
+			}
+			Frame();
+			Input.mouseHeld = false;
+			Input.mouseUp = true;
+			foreach(var mb in go.components.OfType<MonoBehaviour>().Where(m => m.enabled).ToList()) Call(mb, "OnMouseUp");
+			Frame();
+			return true;
+		}
+
+		static GameObject Touchable(string path)
+		{
+			var go = Find(path);
+			if(go == null || !go.activeInHierarchy)
+			{
+				Debug.LogWarning("Nothing to touch at " + path);
+				return null;
+			}
+			var col = go.GetComponent<Collider>();
+			return col != null && !col.enabled ? null : go;
 		}
 
 		/// <summary>The device back key, pressed for the next frame.</summary>

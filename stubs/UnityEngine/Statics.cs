@@ -218,15 +218,31 @@ namespace UnityEngine
 		}
 	}
 
-	/// <summary>A tap presses the mouse button on its frame; the back key is Escape.</summary>
+	/// <summary>A tap presses and releases the mouse button on its frame; a drag holds it while the
+	/// pointer moves; the back key is Escape.</summary>
 	public static class Input
 	{
 		internal static bool mouseDown;
+		internal static bool mouseHeld;
+		internal static bool mouseUp;
 		internal static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
+
+		/// <summary>The pointer, in screen pixels.</summary>
+		public static Vector3 mousePosition { get; internal set; }
 
 		public static bool GetMouseButtonDown(int button)
 		{
 			return button == 0 && mouseDown;
+		}
+
+		public static bool GetMouseButton(int button)
+		{
+			return button == 0 && mouseHeld;
+		}
+
+		public static bool GetMouseButtonUp(int button)
+		{
+			return button == 0 && mouseUp;
 		}
 
 		public static bool GetKeyDown(KeyCode key)
