@@ -122,7 +122,7 @@ public class CatSlotMenu : GameMenu
 		}
 	}
 
-	public override void RefreshMenu()
+	public virtual void RefreshMenu()
 	{
 		// Prices are reset from the constants on every refresh. The tutorial then forces the
 		// advance price to 0, which also switches the label to free.
@@ -189,7 +189,7 @@ public class CatSlotMenu : GameMenu
 	/// The crazy tier is eleven draws in one go. This only queues a confirmation, and the actual
 	/// spend happens in RequestCrazySlot when the player accepts.
 	/// </summary>
-	public override void CrazySlot()
+	public virtual void CrazySlot()
 	{
 		string tip1 = Language.Get( "CrazySlotTip1", "Tip" );
 		MessageManager.Instance().AddMessage( Language.Get( "Message", "Menu" ), tip1, RequestCrazySlot );
@@ -200,7 +200,7 @@ public class CatSlotMenu : GameMenu
 	/// CRAZY_SLOT_FISH fish. Any other device goes to the shop purchase flow, which is expected to
 	/// grant the draw itself.
 	/// </summary>
-	public override void RequestCrazySlot()
+	public virtual void RequestCrazySlot()
 	{
 		int crazyAmount = 0;
 		crazyAmount = PlayerPrefs.GetInt("ITEM_CRAZYSLOT", 0);
@@ -244,7 +244,7 @@ public class CatSlotMenu : GameMenu
 		}
 	}
 	
-	public override void BuyCrazySlotCat()
+	public virtual void BuyCrazySlotCat()
 	{
 		catLevel = 0;//brand new cat
 		ShopManager.Instance().CrazySlotCat();
@@ -254,7 +254,7 @@ public class CatSlotMenu : GameMenu
 	/// Without the free flag, a confirmation is shown first, and coins are checked and spent only
 	/// when it is accepted.
 	/// </summary>
-	public override void NormalSlot()
+	public virtual void NormalSlot()
 	{
 		if(canFreeNormalSlot == false)
 		{
@@ -271,7 +271,7 @@ public class CatSlotMenu : GameMenu
 	/// <summary>
 	/// The tutorial skips the confirmation dialog.
 	/// </summary>
-	public override void AdvanceSlot()
+	public virtual void AdvanceSlot()
 	{
 		if(TutorialManager.Instance().InTutorial(TutorialStage.SlotCat))
 			ConfirmAdcanceSlot();
@@ -288,7 +288,7 @@ public class CatSlotMenu : GameMenu
 	/// as "year,month,day,hour,minute" (unpadded, comma separated), and the free flag is cleared so
 	/// it can be used only once.
 	/// </summary>
-	public override void UseCoinsToNormalSlot()
+	public virtual void UseCoinsToNormalSlot()
 	{
 		if(canFreeNormalSlot == false)
 		{
@@ -319,7 +319,7 @@ public class CatSlotMenu : GameMenu
 		ConfirmNormalSlot();
 	}
 	
-	public override void ConfirmNormalSlot()
+	public virtual void ConfirmNormalSlot()
 	{
 		Stats.Analytics.LogEventCount("SpendFish", normalCoins, "Item", "SlotNormal");
 		
@@ -344,7 +344,7 @@ public class CatSlotMenu : GameMenu
 	/// Refreshing first makes advanceFish and the labels reflect the tutorial state before the
 	/// draw.
 	/// </summary>
-	public override void PerformAdvanceSlot()
+	public virtual void PerformAdvanceSlot()
 	{
 		RefreshMenu();
 		WeaponManager weaponManager = WeaponManager.Instance();
@@ -388,7 +388,7 @@ public class CatSlotMenu : GameMenu
 	/// Outside the tutorial, an advance token is used before fish. Inside the tutorial the draw is
 	/// free and never touches PlayerPrefs or the fish balance.
 	/// </summary>
-	public override void ConfirmAdcanceSlot()
+	public virtual void ConfirmAdcanceSlot()
 	{
 		if( !TutorialManager.Instance().InTutorial( TutorialStage.SlotCat ) )
 		{
@@ -415,7 +415,7 @@ public class CatSlotMenu : GameMenu
 		PerformAdvanceSlot();
 	}
 
-	public override void PerformCrazySlot()
+	public virtual void PerformCrazySlot()
 	{
 		slotPanel.times = 11;
 		if( Language.CurrentLanguage() == LanguageCode.ChineseSimplified )
@@ -434,7 +434,7 @@ public class CatSlotMenu : GameMenu
 	/// Range(int,int) excludes the upper bound, so _randomRight may equal _itemPool.Length. The
 	/// item is added _times times, but only one reveal entry is queued, with num = _times.
 	/// </summary>
-	public override void GetSpecialGift(int _randomLeft, int _randomRight, string[] _itemPool, int _times)
+	public virtual void GetSpecialGift(int _randomLeft, int _randomRight, string[] _itemPool, int _times)
 	{
 		int randnum = UnityEngine.Random.Range(_randomLeft,_randomRight);
 		ItemData item = Database.Instance().GetItemData(_itemPool[randnum]);
@@ -449,7 +449,7 @@ public class CatSlotMenu : GameMenu
 	/// each grant. Reveal entries are queued in slotInfos for ShowGetCat to play one at a time.
 	/// stage is set back to 0 first.
 	/// </summary>
-	public override void GetCat()
+	public virtual void GetCat()
 	{
 		stage = 0;
 		
@@ -920,7 +920,7 @@ public class CatSlotMenu : GameMenu
 	/// Called by slotPanel through showNewItemFunc. Each call shows the head of the queue and
 	/// removes it, and an empty queue does nothing.
 	/// </summary>
-	public override void ShowGetCat()
+	public virtual void ShowGetCat()
 	{
 		if( slotInfos.Count == 0 )
 		{
@@ -971,7 +971,7 @@ public class CatSlotMenu : GameMenu
 	/// Back is honoured only when stage is 0. Otherwise the handler is registered again so the next
 	/// back press is caught.
 	/// </summary>
-	public override void SlideToCatsMenu()
+	public virtual void SlideToCatsMenu()
 	{
 		if( stage == 0 )
 		{

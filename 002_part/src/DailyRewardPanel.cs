@@ -32,12 +32,12 @@ public class DailyRewardPanel : BasePanel
         base.ShowMenu();
     }
 
-    public override void GetQuestion()
+    public virtual void GetQuestion()
     {
         HideMenu();
     }
 
-    public override void GetReward()
+    public virtual void GetReward()
     {
         Database database = Database.Instance();
         DailyRewardManager drMgr = DailyRewardManager.Instance();

@@ -21,12 +21,12 @@ public class LevelDetailPanel : BasePanel {
     /// The play button's state is set before ShowMenu, so locked and playable levels share the same
     /// popup.
     /// </summary>
-    public override void ShowPlayMenu() { // 开始关卡
+    public virtual void ShowPlayMenu() { // 开始关卡
         playBtn.gameObject.SetActive(true);
         ShowMenu();
     }
 
-    public override void ShowLockMenu() {
+    public virtual void ShowLockMenu() {
         playBtn.gameObject.SetActive(false);
         ShowMenu();
     }

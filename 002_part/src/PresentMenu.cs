@@ -113,7 +113,7 @@ public class PresentMenu : BasePanel
 		}
 	}
 	
-	public override void ShowMenuWithIndex(int _index)
+	public virtual void ShowMenuWithIndex(int _index)
 	{
 		base.ShowMenu();
 		
@@ -126,7 +126,7 @@ public class PresentMenu : BasePanel
 		if (TutorialManager.Instance().InTutorial(TutorialStage.GetGift)) TutorialManager.Instance().curTutorial.ShowMenu();
 	}
 	
-	public override void ShowMenuWithRandom()
+	public virtual void ShowMenuWithRandom()
 	{
 		base.ShowMenu();
 		Init();
@@ -183,7 +183,7 @@ public class PresentMenu : BasePanel
 		}
 	}
 	
-	public override void SetIndex(int _index)
+	public virtual void SetIndex(int _index)
 	{
 		var presentManager = PresentManager.Instance();
 		
@@ -193,7 +193,7 @@ public class PresentMenu : BasePanel
 		scrollingList.SetIndex(index);
 	}
 	
-	public override int GetPresentNotGotNum()
+	public virtual int GetPresentNotGotNum()
 	{
 		var presentManager = PresentManager.Instance();
 		// Starts from the shown count and subtracts owned packs, so packs beyond PRESENT_SHOW_NUM
@@ -208,7 +208,7 @@ public class PresentMenu : BasePanel
 		return notGotNum;
 	}
 	
-	public override void InitPresentNum()
+	public virtual void InitPresentNum()
 	{
 		// This carrier check has to yield the same count as the one in Init, or the page indicator
 		// would disagree with the bound buttons.

@@ -106,13 +106,13 @@ public class ReadyMenu : GameMenu {
     /// The mission panel is shown before the server date request finishes, so it must cope with
     /// stale date data until the coroutine returns.
     /// </summary>
-    public override void ActiveDailyMissionPanel() {
+    public virtual void ActiveDailyMissionPanel() {
         dailyMissionPanel.gameObject.SetActive(true);
         StartCoroutine(ConfigHelper.Instance().DoRequestDateTime());
         Stats.Analytics.LogEvent("ClickDailyMissionPanelBtn");
     }
 
-    public override void ShowActivityPanel() {
+    public virtual void ShowActivityPanel() {
         MenuSystem ui = MenuSystem.Instance();
         ActivityManager actMgr = ActivityManager.Instance();
 
@@ -159,7 +159,7 @@ public class ReadyMenu : GameMenu {
         // Runs on every path so the activity badge reflects what the request just returned.
         UpdateAllButtons();
     }
-    public override void ShowCatsUnlock() {
+    public virtual void ShowCatsUnlock() {
         MissionManager missionMgr = MissionManager.Instance();
         int curMissionIndex = missionMgr.curMissionIndex;
         // The hint shows unlockIndex - curMissionIndex. For example, at mission 0 with unlock
@@ -171,7 +171,7 @@ public class ReadyMenu : GameMenu {
         MessageManager.Instance().AddMessage(Language.Get("Message", "Menu"), string.Format(str, unlockIndex - curMissionIndex));
     }
 
-    public override void ShowCatSlotUnlock() {
+    public virtual void ShowCatSlotUnlock() {
         MissionManager missionMgr = MissionManager.Instance();
         int curMissionIndex = missionMgr.curMissionIndex;
         int unlockIndex = 3;
@@ -180,7 +180,7 @@ public class ReadyMenu : GameMenu {
         MessageManager.Instance().AddMessage(Language.Get("Message", "Menu"), string.Format(str, unlockIndex - curMissionIndex));
     }
 
-    public override void ShowShipsUnlock() {
+    public virtual void ShowShipsUnlock() {
         MissionManager missionMgr = MissionManager.Instance();
         int curMissionIndex = missionMgr.curMissionIndex;
         int unlockIndex = 4;
@@ -189,7 +189,7 @@ public class ReadyMenu : GameMenu {
         MessageManager.Instance().AddMessage(Language.Get("Message", "Menu"), string.Format(str, unlockIndex - curMissionIndex));
     }
 
-    public override void ShowItemUnlock() {
+    public virtual void ShowItemUnlock() {
         MissionManager missionMgr = MissionManager.Instance();
         int curMissionIndex = missionMgr.curMissionIndex;
         int unlockIndex = 4;
@@ -198,10 +198,10 @@ public class ReadyMenu : GameMenu {
         MessageManager.Instance().AddMessage(Language.Get("Message", "Menu"), string.Format(str, unlockIndex - curMissionIndex));
     }
 
-    public override void ShowLeaderboard() {
+    public virtual void ShowLeaderboard() {
     }
 
-    public override void SlideToCatMenu() {
+    public virtual void SlideToCatMenu() {
         MenuSystem ui = MenuSystem.Instance();
 
         // The gate matches ShowMenu: entry is allowed when tutorials[1] is 0 or while the
@@ -221,7 +221,7 @@ public class ReadyMenu : GameMenu {
         }
     }
 
-    public override void SlideToCatSlotMenu() {
+    public virtual void SlideToCatSlotMenu() {
         if (Database.Instance().tutorials[2] == 0 || TutorialManager.Instance().InTutorial(TutorialStage.SlotCat)) {
             MenuSystem ui = MenuSystem.Instance();
             // The cat slot menu's back button is pointed back here on every entry, so it returns
@@ -237,7 +237,7 @@ public class ReadyMenu : GameMenu {
         }
     }
 
-    public override void SlideToStoryModeMenu() {
+    public virtual void SlideToStoryModeMenu() {
         MenuSystem ui = MenuSystem.Instance();
 
         //出发教程点击关卡选择
@@ -394,7 +394,7 @@ public class ReadyMenu : GameMenu {
     /// Stacks the side buttons on local y. With the present button shown, activity sits at 90 and
     /// missions at -90. Without it, both move up one slot, to 270 and 90.
     /// </summary>
-    public override void UpdateAllButtons() {
+    public virtual void UpdateAllButtons() {
         UpdatePresentBtn();
 
         dailyMissionBtn.gameObject.SetActive(true);
@@ -432,12 +432,12 @@ public class ReadyMenu : GameMenu {
         UpdateBagBtn();
     }
 
-    public override void FadeToTitleMenu() {
+    public virtual void FadeToTitleMenu() {
         MenuSystem ui = MenuSystem.Instance();
         FadeTo(ui.titleMenu);
     }
 
-    public override void ScrollingChanged(int _index) {
+    public virtual void ScrollingChanged(int _index) {
         if (shipSelectBoard.GetCurShip().itemState == ItemState.Bought)
             storyModeBtn.gameObject.SetActive(true);
         else
@@ -450,7 +450,7 @@ public class ReadyMenu : GameMenu {
         }
     }
 
-    public override void UpdatePresentBtn() {
+    public virtual void UpdatePresentBtn() {
         MenuSystem ui = MenuSystem.Instance();
 
         // Zero unclaimed presents hides the button. That visibility then decides the layout in
@@ -462,7 +462,7 @@ public class ReadyMenu : GameMenu {
         presentBtn.releaseFunc = ui.presentMenu.ShowMenu;
     }
 
-    public override void UpdateBagBtn() {
+    public virtual void UpdateBagBtn() {
         bool flag = false;
         bool aFlag = false;
 
@@ -487,7 +487,7 @@ public class ReadyMenu : GameMenu {
             bagBtnFlag.SetActive(false);
     }
 
-    public override void UpdateDailyMissionBtn() {
+    public virtual void UpdateDailyMissionBtn() {
         bool receivableAward = false;
         int actionPoint = DailyMissionManager.Instance().GetActionPoint();
         // Any reward tier whose ap threshold is met and which is not cleared shows the collect

@@ -19,7 +19,7 @@ public class ScrollingBlockList : ScrollingList
 	private float blockListStart;
 	private float blockListEnd;
 
-	public override void Awake()
+	public virtual void Awake()
 	{
 		// The range must be computed before UpdateIndex, which reads blockListStart and
 		// blockListEnd.
@@ -34,12 +34,12 @@ public class ScrollingBlockList : ScrollingList
 	    base.Start();
 	}
 	
-	public override int GetIndex()
+	public virtual int GetIndex()
 	{
 		return index;
 	}
 	
-	public override void SetIndex(int _index)
+	public virtual void SetIndex(int _index)
 	{
 		index = Mathf.Clamp(_index, 0, blockNum - 1);
 		
@@ -61,7 +61,7 @@ public class ScrollingBlockList : ScrollingList
 		}
 	}
 	
-	public override void MoveToIndex(int _index)
+	public virtual void MoveToIndex(int _index)
 	{
 		index = Mathf.Clamp(_index, 0, blockNum - 1);
 		
@@ -75,7 +75,7 @@ public class ScrollingBlockList : ScrollingList
 	/// Shortens the list by one block. The index is only range-checked; start (horizontal) or end
 	/// (vertical) shrinks by blockSize.
 	/// </summary>
-	public override void RemoveBlock(int _blockIndex)
+	public virtual void RemoveBlock(int _blockIndex)
 	{
 		if ((_blockIndex < 0) || (_blockIndex >= blockNum))
 			return;
@@ -89,7 +89,7 @@ public class ScrollingBlockList : ScrollingList
 		UpdateBlockRange();
 	}
 
-	public override void EndScrolling()
+	public virtual void EndScrolling()
 	{
 		var oldIndex = index;
 		UpdateIndex();

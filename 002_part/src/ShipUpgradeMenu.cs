@@ -72,7 +72,7 @@ public class ShipUpgradeMenu : BasePanel
 		ShowMenuWithShipID(Database.Instance().player.curShip);
 	}
 	
-	override public void ShowMenuWithItemID(string _itemID)
+	virtual public void ShowMenuWithItemID(string _itemID)
 	{
 		var tempDatabase = Database.Instance();
 		var tempData = tempDatabase.GetItemData(_itemID);
@@ -89,7 +89,7 @@ public class ShipUpgradeMenu : BasePanel
 			
 	}
 
-	override public void ShowMenuWithShipID(int _shipID)
+	virtual public void ShowMenuWithShipID(int _shipID)
 	{
 		base.ShowMenu();
 		
@@ -115,7 +115,7 @@ public class ShipUpgradeMenu : BasePanel
 		    menuSystem.resultMenu.UpdateLevelUpTimes();
 	}
 	
-	override public void Upgrade()
+	virtual public void Upgrade()
 	{
 		var database = Database.Instance();
 		var itemManager = ItemManager.Instance();
@@ -206,17 +206,17 @@ public class ShipUpgradeMenu : BasePanel
 			TutorialManager.Instance().curTutorial.NextStage();
 	}
 	
-	override public void GoBack()
+	virtual public void GoBack()
 	{
 		
 	}
 	
-	override public void GoToSlotCat()
+	virtual public void GoToSlotCat()
 	{
 		SlideToCatsSlotMenu();
 	}
 	
-	override public void SlideToCatsSlotMenu()
+	virtual public void SlideToCatsSlotMenu()
 	{
 		var menuSystem = MenuSystem.Instance();
 		
@@ -239,7 +239,7 @@ public class ShipUpgradeMenu : BasePanel
 		}
 	}
 	
-	override public void RequestUpgradeMax()
+	virtual public void RequestUpgradeMax()
 	{
 		var menuSystem = MenuSystem.Instance();
 		var database = Database.Instance();
@@ -273,7 +273,7 @@ public class ShipUpgradeMenu : BasePanel
 		
 	}
 
-	override public void BuyUpgradeMax()
+	virtual public void BuyUpgradeMax()
 	{
 		var shipId = Database.Instance().GetCurShip().id;
 		ShopManager.Instance().UpgradeShipToMax(shipId);
@@ -282,7 +282,7 @@ public class ShipUpgradeMenu : BasePanel
 	/// <summary>
 	/// Acts on the ship with the given ID, which need not be the one currently selected.
 	/// </summary>
-	override public void UpgradeToFull(int _shipID)
+	virtual public void UpgradeToFull(int _shipID)
 	{
 		var shipData1 = Database.Instance().GetShipByID(_shipID);
 		

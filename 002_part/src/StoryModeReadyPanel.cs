@@ -65,7 +65,7 @@ public class StoryModeReadyPanel : BasePanel
     /*
      * SetLevel
      */
-    public override void SetLevel(Level _level)
+    public virtual void SetLevel(Level _level)
     {
         curLevel = _level;
     }
@@ -126,7 +126,7 @@ public class StoryModeReadyPanel : BasePanel
     /*
      * Hide
      */
-    public override void Hide()
+    public virtual void Hide()
     {
         gameObject.SetActive(false);
     }
@@ -134,7 +134,7 @@ public class StoryModeReadyPanel : BasePanel
     /*
      * HideImmediately
      */
-    public override void HideImmediately()
+    public virtual void HideImmediately()
     {
         transform.localPosition = new Vector3(transform.localPosition.x, PANEL_ORIG_POSITION, transform.localPosition.z);
         if (bgFade != null)
