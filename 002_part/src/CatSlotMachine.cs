@@ -1,0 +1,29 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// The cat slot menu's machine. A draw spins for a moment; then the slot panel reveals the first
+/// prize through its showNewItemFunc.
+/// </summary>
+[Serializable]
+public class CatSlotMachine : MonoBehaviour
+{
+	public bool spinning;
+
+	private float SPIN_TIME = 1f;
+
+	/// <summary>
+	/// _slotType: 0 normal, 1 advance, 2 crazy.
+	/// </summary>
+	public virtual void SlotCat(int _slotType)
+	{
+		spinning = true;
+		Invoke("StopSpin", SPIN_TIME);
+	}
+
+	private void StopSpin()
+	{
+		spinning = false;
+		MenuSystem.Instance().slotPanel.showNewItemFunc();
+	}
+}
