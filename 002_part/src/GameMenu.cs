@@ -31,12 +31,18 @@ public class GameMenu : MonoBehaviour
 	{
 	}
 
+	/// <summary>
+	/// The back functions of the screen left behind are dropped; the device back key leads to the
+	/// ready menu.
+	/// </summary>
 	public virtual void ShowMenu()
 	{
 		MenuSystem ui = MenuSystem.Instance();
 		ui.lastMenu = ui.curMenu;
 		ui.curMenu = this;
 		gameObject.SetActive(true);
+		InputManager.Instance().ClearBackFunction();
+		InputManager.Instance().AddBackFunction(SlideToReadyMenu);
 	}
 
 	public virtual void HideMenu()
