@@ -4,6 +4,7 @@
 using System;
 using System.Collections;
 using UnityEngine;
+using Object = UnityEngine.Object;
 
 public static class PaySDKManager
 {
@@ -20,10 +21,28 @@ public static class PaySDKManager
 		Debug.Log("PaySDKManager pay " + _product["productname"] + " " + _product["price"] + (Pays ? ": paid" : ": closed unpaid"));
 		if (Pays)
 		{
-			validateCurrTransactionEvent?.Invoke();
+			Raise(validateCurrTransactionEvent);
 			return;
 		}
-		userCloseViewEvent?.Invoke();
-		cancelCurrTransactionEvent?.Invoke();
+		Raise(userCloseViewEvent);
+		Raise(cancelCurrTransactionEvent);
+	}
+
+	/// <summary>Calls the handlers, but not those of objects destroyed since they subscribed (the
+	/// shop of a scene that is gone).</summary>
+	static void Raise(Action e)
+	{
+		if (e == null)
+		{
+			return;
+		}
+		foreach (Action handler in e.GetInvocationList())
+		{
+			Object owner = handler.Target as Object;
+			if (ReferenceEquals(owner, null) || owner != null)
+			{
+				handler();
+			}
+		}
 	}
 }
