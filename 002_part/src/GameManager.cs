@@ -329,6 +329,15 @@ public class GameManager : MonoBehaviour {
 		MoveToCatSlotMenu();
 	}
 	
+	/// <summary>
+	/// Invoked by name through CameraFade.SlideTo. Ends the run as GotoBase does, then departs
+	/// for the same level again with the same team (stamina and team checks included).
+	/// </summary>
+	public virtual void Restart(){
+		GameFinished();
+		SlideToPlay();
+	}
+	
 	public virtual void GotoBase(){
 		GameFinished();
 		if(em.GetCurLevel().mode == GameMode.Story){
