@@ -23,6 +23,11 @@ public class ShipData
 	/// <summary>0-based, shown plus one.</summary>
 	public int level;
 	public int useTimes;
+	/// <summary>Max HP and armor at level 0, and what each level adds.</summary>
+	public float hp;
+	public float hpPerLevel;
+	public float armor;
+	public float armorPerLevel;
 	/// <summary>costs[i] takes the ship from level i to i + 1, so its length is the max level.</summary>
 	public LevelupCost[] costs;
 
@@ -49,6 +54,16 @@ public class ShipData
 	public virtual void LevelupMax()
 	{
 		level = GetMaxLevel();
+	}
+
+	public virtual float GetHP(int _level)
+	{
+		return hp + hpPerLevel * _level;
+	}
+
+	public virtual float GetArmor(int _level)
+	{
+		return armor + armorPerLevel * _level;
 	}
 
 	public virtual void AddUseTimes()
