@@ -2,7 +2,8 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// The cats menu: the shown cat, whose mood feeding raises, and the food picked for it.
+/// The cats menu: the shown cat, which upgradeBtn levels up and feeding cheers up, and the food
+/// picked for it.
 /// </summary>
 [Serializable]
 public class CatsMenu : GameMenu
@@ -10,12 +11,30 @@ public class CatsMenu : GameMenu
 	public bool hasFood;
 	public SelectFoodPanel selectFoodPanel;
 	public exSpriteFont catName;
+	public CustomButton upgradeBtn;
 
 	private WeaponType curCat;
 	/// <summary>
 	/// The bag items of the foods, in FoodSlotMenu's food order.
 	/// </summary>
 	private string[] FOOD_ITEM_IDS = { "ITEM_100", "ITEM_101", "ITEM_102" };
+
+	public override void Start()
+	{
+		base.Start();
+		upgradeBtn.releaseFunc = UpgradeCat;
+	}
+
+	/// <summary>
+	/// Opens on a cat the player has.
+	/// </summary>
+	public override void ShowMenu()
+	{
+		base.ShowMenu();
+		Weapon[] weapons = WeaponManager.Instance().weapons;
+		if(weapons[(int)curCat].itemState != ItemState.Bought)
+			SetCat(Array.Find(weapons, w => w.itemState == ItemState.Bought).type);
+	}
 
 	public virtual void SetCat(WeaponType _type)
 	{
@@ -31,9 +50,24 @@ public class CatsMenu : GameMenu
 		hasFood = ItemManager.Instance().GetItemNumInBag(FOOD_ITEM_IDS[selectFoodPanel.selectIndex]) > 0;
 	}
 
+	/// <summary>
+	/// The shown cat goes up a level, up to its max; this is the UpgradeCat tutorial's step.
+	/// </summary>
+	public virtual void UpgradeCat()
+	{
+		Weapon weapon = WeaponManager.Instance().weapons[(int)curCat];
+		if(weapon.GetLevel() >= weapon.maxLevel)
+			return;
+		weapon.SetLevel(weapon.GetLevel() + 1);
+		Database.Instance().Save();
+		if(TutorialManager.Instance().InTutorial(TutorialStage.UpgradeCat))
+			TutorialManager.Instance().curTutorial.NextStage();
+	}
+
 	public virtual void AddMoodPoint(float _point)
 	{
-		WeaponManager.Instance().weapons[(int)curCat].mood += _point;
+		Weapon weapon = WeaponManager.Instance().weapons[(int)curCat];
+		weapon.mood = Mathf.Clamp01(weapon.mood + _point);
 		Database.Instance().Save();
 	}
 

@@ -56,9 +56,15 @@ public class GameMenu : MonoBehaviour
 		navigate.SetActive(true);
 	}
 
+	/// <summary>
+	/// While the first game's tutorial is pending, that game starts instead.
+	/// </summary>
 	public virtual void SlideToReadyMenu()
 	{
-		SlideTo(MenuSystem.Instance().readyMenu);
+		if(Database.Instance().tutorials[(int)TutorialStage.Game] == 1)
+			GameManager.Instance().TutorialStart();
+		else
+			SlideTo(MenuSystem.Instance().readyMenu);
 	}
 
 	/// <summary>
