@@ -32,7 +32,10 @@ public class ShopIAPItem
 		record.dealID = ShopManager.Instance().GetRandomID();
 		record.detail = this;
 		record.sdkPrice = product["price"] as string;
-		record.fish = RuntimeServices.UnboxInt32(product["fish"]);
+		if (product.Contains("fish"))
+		{
+			record.fish = RuntimeServices.UnboxInt32(product["fish"]);
+		}
 		ShopManager.Instance().AddTransaction(record);
 		PaySDKManager.Pay(product);
 		return record;

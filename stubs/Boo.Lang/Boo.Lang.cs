@@ -44,16 +44,16 @@ namespace Boo.Lang.Runtime
 			return Convert.ChangeType(value, toType, CultureInfo.InvariantCulture);
 		}
 
-		/// <summary>Any boxed number or bool as an int.</summary>
+		/// <summary>Any boxed number or bool as an int; null throws, as in Boo.</summary>
 		public static int UnboxInt32(object value)
 		{
-			return Convert.ToInt32(value, CultureInfo.InvariantCulture);
+			return ((IConvertible)value).ToInt32(CultureInfo.InvariantCulture);
 		}
 
-		/// <summary>Any boxed bool or number as a bool.</summary>
+		/// <summary>Any boxed bool or number as a bool; null throws, as in Boo.</summary>
 		public static bool UnboxBoolean(object value)
 		{
-			return Convert.ToBoolean(value, CultureInfo.InvariantCulture);
+			return ((IConvertible)value).ToBoolean(CultureInfo.InvariantCulture);
 		}
 
 		/// <summary>String concatenation.</summary>
