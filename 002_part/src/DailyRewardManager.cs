@@ -45,7 +45,7 @@ public class DailyRewardManager : MonoBehaviour
 	public int currentRewardLevel;
 	/// <summary>Server date of the last reward.</summary>
 	public DateTime lastRewardDate;
-	public CReward[] rewards;
+	private CReward[] rewards;
 
 	public static DailyRewardManager Instance()
 	{

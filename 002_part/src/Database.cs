@@ -44,11 +44,11 @@ public class Database : MonoBehaviour
 	private static Database instance;
 
 	public PlayerData player = new PlayerData();
-	public List<ItemData> items;
+	private List<ItemData> items;
 	/// <summary>The bag: the record of every item, num being how many the player holds.</summary>
 	public List<ItemInfo> itemsDataList;
-	public List<ShipData> ships;
-	public CatTeam team;
+	private List<ShipData> ships;
+	private CatTeam team;
 	/// <summary>Indexed by (int)TutorialStage: 1 while the stage is pending, 0 once it is done.</summary>
 	public int[] tutorials;
 	public BorderGraphics grayBorder = new BorderGraphics();
