@@ -11,7 +11,7 @@ namespace Host
 	/// </summary>
 	public static class Program
 	{
-		const string Usage = "commands: tap PATH | send PATH METHOD [ARG] | back | wait SECONDS | look [PATH] | pause | resume | quit";
+		const string Usage = "commands: tap PATH | drag PATH DX DY | send PATH METHOD [ARG] | back | wait SECONDS | look [PATH] | pause | resume | quit";
 
 		public static int Main(string[] args)
 		{
@@ -43,6 +43,9 @@ namespace Host
 					Engine.Send(w[1], w[2], w.Length > 3 ? string.Join(" ", w.Skip(3)) : null);
 					Engine.Step();
 					break;
+				case "drag" when w.Length == 4:
+					Engine.Drag(w[1], float.Parse(w[2], CultureInfo.InvariantCulture), float.Parse(w[3], CultureInfo.InvariantCulture));
+					break;
 				case "back":
 					Engine.Back();
 					Engine.Step();
@@ -71,19 +74,22 @@ namespace Host
 			return true;
 		}
 
-		/// <summary>The screen: every active object under the path, with its texts.</summary>
+		/// <summary>The screen: the active objects under the path that show a text or can be tapped,
+		/// each with its path and texts.</summary>
 		static void Look(string path)
 		{
 			var roots = path == null ? Engine.Roots() : new[] { Engine.Find(path) }.Where(g => g != null);
-			foreach(var go in roots) Look(go, 0);
+			foreach(var go in roots) Look(go);
 		}
 
-		static void Look(GameObject go, int depth)
+		static void Look(GameObject go)
 		{
 			if(!go.activeInHierarchy) return;
 			var texts = Texts(go);
-			Console.WriteLine(new string(' ', depth * 2) + go.name + (texts.Length > 0 ? ": " + string.Join(" | ", texts) : ""));
-			for(int i = 0; i < go.transform.childCount; i++) Look(go.transform.GetChild(i).gameObject, depth + 1);
+			bool button = go.GetComponents<Component>().Any(c => c.GetType().GetField("releaseFunc") != null);
+			if(texts.Length > 0 || button)
+				Console.WriteLine(Engine.PathOf(go) + (button ? " [button]" : "") + (texts.Length > 0 ? ": " + string.Join(" | ", texts) : ""));
+			for(int i = 0; i < go.transform.childCount; i++) Look(go.transform.GetChild(i).gameObject);
 		}
 
 		/// <summary>The text shown by the object's components, such as a sprite font's.</summary>

@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 namespace Host
@@ -12,6 +14,106 @@ namespace Host
 		public static void RegisterAll()
 		{
 			Engine.RegisterScene("GATest", BuildGATest);
+			Engine.RegisterScene("Loading", BuildLoading);
+			Engine.RegisterScene("Game", BuildGame);
+		}
+
+		/// <summary>The loading screen: the loader with its widgets and the main camera. It loads the
+		/// game scene additively.</summary>
+		static void BuildLoading()
+		{
+			var loader = new Wiring().Root<LevelLoadManager>();
+			loader.addLoad = true;
+			loader.cam.gameObject.tag = "MainCamera";
+		}
+
+		/// <summary>Array sizes, by Class.field, as the callers index them.</summary>
+		static readonly Dictionary<string, int> GameArrays = new Dictionary<string, int>
+		{
+			{ "InGameUI.buffIndicators", 2 }, { "InGameUI.buffTimers", 2 }, { "InGameUI.buffButtons", 2 },
+			{ "StoryModeReadyPanel.stars", 3 }, { "StoryModeReadyPanel.rewardItemSlots", 2 },
+			{ "StoryModeReadyPanel.buySkillBtns", 2 }, { "StoryModeReadyPanel.skillNums", 2 },
+			{ "PresentMenu.presentBlocks", 6 }, { "PresentMenu.presentButtons", 6 }, { "PresentMenu.presentBtnText", 6 },
+			{ "PresentMenu.presentGotButtons", 6 }, { "PresentMenu.presentText", 6 }, { "PresentMenu.pricesText", 6 },
+			{ "ShopManager.shopPacks", 4 }, { "FishPanel.shopItemBtns", 4 },
+			{ "DailyMissionPanel.chests", 3 }, { "DailyMissionPanel.RewardBtns", 3 },
+			{ "MissionBoard.missionTexts", 3 }, { "CatTeamBar.catTexts", 3 }, { "RewardList.todayMarks", 7 },
+			{ "Database.shipPreviews", 6 }, { "Database.levelPreviews", 4 },
+		};
+
+		/// <summary>Menus, panels and the message box wait hidden until they are shown.</summary>
+		static bool StartsInactive(Type type)
+		{
+			for(var t = type; t != null; t = t.BaseType)
+			{
+				if(t.Name == "BasePanel" || t.Name == "GameMenu" || t.Name == "MessageBox") return true;
+			}
+			return false;
+		}
+
+		/// <summary>The game: every manager, MenuSystem with all its menus and panels, the shop,
+		/// presents, activities, messages and analytics, with their inspector values.</summary>
+		static void BuildGame()
+		{
+			var wiring = new Wiring(GameArrays, StartsInactive);
+			var singles = typeof(GameManager).Assembly.GetTypes()
+				.Where(t => typeof(MonoBehaviour).IsAssignableFrom(t) && !t.IsAbstract && !t.ContainsGenericParameters && Wiring.IsSingle(t))
+				.OrderBy(t => t == typeof(Database) ? 0 : 1).ThenBy(t => t.Name);
+			foreach(var type in singles) wiring.Root(type, type.Name);
+			SetUpAnalytics(wiring.Root<Stats.Analytics>());
+
+			wiring.Root<MessageManager>().msgs = new List<MessageData>();
+			var game = wiring.Root<GameManager>();
+			game.countDownMenu = wiring.Root<CountDownMenu>().gameObject;
+			game.puaseBtn.gameObject.SetActive(false);
+			wiring.Root<EnemyDetailPanel>().tDescription.gameObject.AddComponent<WrapText>();
+			wiring.Root<PresentManager>().presentText = new[]
+			{
+				"5 cannons, 5 shields", "50 fish, 50000 coins, items", "3 cats", "3 cats, 200 fish, 10000 coins, 15 cannons",
+				"a ship, 300 fish, 30 cannons, 10 shields", "500 fish, 10 cannons, 10 shields", "12 fish"
+			};
+			var shop = wiring.Root<ShopManager>();
+			shop.staminaFreeBtn.gameObject.SetActive(false);
+			shop.fishFreeBtn.gameObject.SetActive(false);
+			shop.coinsFreeBtn.gameObject.SetActive(false);
+			SetPack(shop.shopPacks[0], 12, "0.1");
+			SetPack(shop.shopPacks[1], 50, "5");
+			SetPack(shop.shopPacks[2], 123, "10");
+			SetPack(shop.shopPacks[3], 360, "25");
+			SetPack(shop.specialPack, 40, "40");
+			shop.specialPack.coins = 1000;
+			shop.specialPack.stamina = 1;
+			shop.specialPack.discountPrice = "18";
+			var list = wiring.Root<PresentMenu>().scrollingList;
+			list.direction = ScrollingDirection.Horizontal;
+			list.blockNum = 6;
+			list.blockSize = 400;
+			list.scrollingMargin = 60;
+			list.end = -200;
+			list.start = list.end - 5 * list.blockSize;
+
+			// Buttons are touched through their collider and framed by a border sprite.
+			foreach(var root in Engine.Roots())
+			{
+				foreach(var button in Buttons(root))
+				{
+					button.gameObject.AddComponent<BoxCollider>();
+					button.gameObject.AddComponent<exSpriteBorder>();
+				}
+			}
+		}
+
+		static IEnumerable<CustomButton> Buttons(GameObject go)
+		{
+			var own = go.GetComponents<CustomButton>();
+			return own.Concat(Enumerable.Range(0, go.transform.childCount).SelectMany(i => Buttons(go.transform.GetChild(i).gameObject)));
+		}
+
+		static void SetPack(ShopPack pack, int fish, string price)
+		{
+			pack.fish = fish;
+			pack.price = price;
+			pack.productName = fish + " fish";
 		}
 
 		/// <summary>The PELTARO test scene: the test component, the manager and Stats.Analytics.</summary>

@@ -51,6 +51,31 @@ namespace Game.Tests
 			Engine.Step();
 		}
 
+		/// <summary>The game as the host starts it: the loading screen, then the title menu.</summary>
+		public static void StartGame()
+		{
+			New();
+			Load("Loading");
+			Engine.Wait(4);
+		}
+
+		public static void Tap(string path)
+		{
+			Assert.True(Engine.Tap(path), "cannot tap " + path);
+			Engine.Step();
+		}
+
+		public static bool Shown(string path)
+		{
+			var go = Engine.Find(path);
+			return go != null && go.activeInHierarchy;
+		}
+
+		public static string Text(string path)
+		{
+			return Get<exSpriteFont>(path).text;
+		}
+
 		public static T Get<T>(string path) where T : Component
 		{
 			return Engine.Find(path).GetComponent<T>();
