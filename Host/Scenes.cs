@@ -34,7 +34,7 @@ namespace Host
 			{ "StoryModeReadyPanel.stars", 3 }, { "StoryModeReadyPanel.rewardItemSlots", 2 },
 			{ "StoryModeReadyPanel.buySkillBtns", 2 }, { "StoryModeReadyPanel.skillNums", 2 },
 			{ "PresentMenu.presentBlocks", 6 }, { "PresentMenu.presentButtons", 6 }, { "PresentMenu.presentBtnText", 6 },
-			{ "PresentMenu.presentGotButtons", 6 }, { "PresentMenu.presentText", 6 }, { "PresentMenu.pricesText", 6 },
+			{ "PresentMenu.presentGotButtons", 6 }, { "PresentMenu.presentText", 6 }, { "PresentMenu.pricesText", 5 },
 			{ "ShopManager.shopPacks", 4 }, { "FishPanel.shopItemBtns", 4 },
 			{ "DailyMissionPanel.chests", 3 }, { "DailyMissionPanel.RewardBtns", 3 },
 			{ "MissionBoard.missionTexts", 3 }, { "CatTeamBar.catTexts", 3 }, { "RewardList.todayMarks", 7 },
@@ -67,7 +67,8 @@ namespace Host
 			game.countDownMenu = wiring.Root<CountDownMenu>().gameObject;
 			game.puaseBtn.gameObject.SetActive(false);
 			wiring.Root<EnemyDetailPanel>().tDescription.gameObject.AddComponent<WrapText>();
-			wiring.Root<PresentManager>().presentText = new[]
+			var presents = wiring.Root<PresentManager>();
+			presents.presentText = new[]
 			{
 				"5 cannons, 5 shields", "50 fish, 50000 coins, items", "3 cats", "3 cats, 200 fish, 10000 coins, 15 cannons",
 				"a ship, 300 fish, 30 cannons, 10 shields", "500 fish, 10 cannons, 10 shields", "12 fish"
@@ -84,13 +85,28 @@ namespace Host
 			shop.specialPack.coins = 1000;
 			shop.specialPack.stamina = 1;
 			shop.specialPack.discountPrice = "18";
-			var list = wiring.Root<PresentMenu>().scrollingList;
+			// The carousel: block i (present i) moves with the list's target and holds its own
+			// widgets; pricesText[i] is the price of present i + 1.
+			var presentMenu = wiring.Root<PresentMenu>();
+			var list = presentMenu.scrollingList;
 			list.direction = ScrollingDirection.Horizontal;
 			list.blockNum = 6;
 			list.blockSize = 400;
 			list.scrollingMargin = 60;
 			list.end = -200;
-			list.start = list.end - 5 * list.blockSize;
+			list.start = list.end + list.blockNum * list.blockSize;
+			for(int i = 0; i < list.blockNum; i++)
+			{
+				var block = presentMenu.presentBlocks[i].transform;
+				block.parent = list.target.transform;
+				block.localPosition = new Vector3(i * list.blockSize, 0, 0);
+				presentMenu.presentButtons[i].transform.parent = block;
+				presentMenu.presentGotButtons[i].transform.parent = block;
+				presentMenu.presentBtnText[i].transform.parent = block;
+				presentMenu.presentText[i].transform.parent = block;
+				presentMenu.presentText[i].text = presents.presentText[i];
+				if(i > 0) presentMenu.pricesText[i - 1].transform.parent = block;
+			}
 
 			// Buttons are touched through their collider and framed by a border sprite.
 			foreach(var root in Engine.Roots())

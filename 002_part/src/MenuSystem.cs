@@ -4,7 +4,7 @@ using UnityEngine;
 /// <summary>
 /// Holds the game's menus and panels, follows the current and the previous menu, and switches
 /// between the menus and the in-game UI when a game starts and ends. The game opens on the title
-/// menu.
+/// menu; the present menu counts its packs from the start, for the ready menu's present button.
 /// </summary>
 [Serializable]
 public class MenuSystem : MonoBehaviour
@@ -71,6 +71,7 @@ public class MenuSystem : MonoBehaviour
 
 	public virtual void Start()
 	{
+		presentMenu.InitPresentNum();
 		titleMenu.ShowMenu();
 	}
 
