@@ -38,7 +38,7 @@ namespace Host
 			{ "ShopManager.shopPacks", 4 }, { "FishPanel.shopItemBtns", 4 },
 			{ "DailyMissionPanel.chests", 3 }, { "DailyMissionPanel.RewardBtns", 3 },
 			{ "MissionBoard.missionTexts", 3 }, { "CatTeamBar.catTexts", 3 }, { "RewardList.todayMarks", 7 },
-			{ "Database.shipPreviews", 6 }, { "Database.levelPreviews", 4 },
+			{ "Database.shipPreviews", 6 }, { "Database.levelPreviews", 4 }, { "SelectFoodPanel.foodBtns", 3 },
 		};
 
 		/// <summary>Menus, panels and the message box wait hidden until they are shown.</summary>
@@ -73,6 +73,10 @@ namespace Host
 				"5 cannons, 5 shields", "50 fish, 50000 coins, items", "3 cats", "3 cats, 200 fish, 10000 coins, 15 cannons",
 				"a ship, 300 fish, 30 cannons, 10 shields", "500 fish, 10 cannons, 10 shields", "12 fish"
 			};
+			// Feeding: three foods (the bag's ITEM_100 to ITEM_102), shown while a cat eats.
+			var feeding = wiring.Root<CatsMenu>().foodSlotMenu;
+			feeding.food = new[] { Food(feeding, 500, "Mag"), Food(feeding, 1000, "CPU"), Food(feeding, 2000, "Cub") };
+			feeding.gameObject.SetActive(false);
 			var shop = wiring.Root<ShopManager>();
 			shop.staminaFreeBtn.gameObject.SetActive(false);
 			shop.fishFreeBtn.gameObject.SetActive(false);
@@ -123,6 +127,14 @@ namespace Host
 		{
 			var own = go.GetComponents<CustomButton>();
 			return own.Concat(Enumerable.Range(0, go.transform.childCount).SelectMany(i => Buttons(go.transform.GetChild(i).gameObject)));
+		}
+
+		static FoodSlot Food(FoodSlotMenu _menu, int _exp, string _name)
+		{
+			var food = new GameObject(_name);
+			food.transform.parent = _menu.transform;
+			food.SetActive(false);
+			return new FoodSlot { exp = _exp, food = food, foodName = _name };
 		}
 
 		static void SetPack(ShopPack pack, int fish, string price)

@@ -2,8 +2,8 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// The cats menu: the shown cat, which upgradeBtn levels up and feeding cheers up, and the food
-/// picked for it.
+/// The cats menu: the shown cat, which upgradeBtn levels up and feedBtn feeds (foodSlotMenu) to
+/// cheer it up, and the food picked for it.
 /// </summary>
 [Serializable]
 public class CatsMenu : GameMenu
@@ -12,6 +12,8 @@ public class CatsMenu : GameMenu
 	public SelectFoodPanel selectFoodPanel;
 	public exSpriteFont catName;
 	public CustomButton upgradeBtn;
+	public CustomButton feedBtn;
+	public FoodSlotMenu foodSlotMenu;
 
 	private WeaponType curCat;
 	/// <summary>
@@ -23,6 +25,7 @@ public class CatsMenu : GameMenu
 	{
 		base.Start();
 		upgradeBtn.releaseFunc = UpgradeCat;
+		feedBtn.releaseFunc = Feed;
 	}
 
 	/// <summary>
@@ -48,6 +51,15 @@ public class CatsMenu : GameMenu
 	public virtual void CheckHasFood()
 	{
 		hasFood = ItemManager.Instance().GetItemNumInBag(FOOD_ITEM_IDS[selectFoodPanel.selectIndex]) > 0;
+	}
+
+	/// <summary>
+	/// Feeds the shown cat the picked food while the bag holds it, else a food of chance.
+	/// </summary>
+	public virtual void Feed()
+	{
+		CheckHasFood();
+		foodSlotMenu.SlotFood();
 	}
 
 	/// <summary>

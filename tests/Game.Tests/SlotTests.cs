@@ -1,0 +1,255 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>
+	/// What the slot, feeding, present, shop and upgrade tests share: a player past every tutorial
+	/// at the ready menu, the message box, and the carrier, billing and HTTP settings put back after
+	/// each test.
+	/// </summary>
+	public abstract class PlayerTest : IDisposable
+	{
+		public void Dispose()
+		{
+			SmsBillingAndroid.MobileType = 3;
+			PaySDKManager.Pays = false;
+			HTTP.Request.LocalHost = null;
+		}
+
+		/// <summary>The game started on that carrier, every tutorial and today's login reward done
+		/// (plus the setup), then the title menu's start button.</summary>
+		protected static Database AtReadyMenu(int carrier = 3, Action<Database> setup = null)
+		{
+			SmsBillingAndroid.MobileType = carrier;
+			World.StartGame();
+			var db = Database.Instance();
+			Array.Clear(db.tutorials);
+			DailyRewardManager.Instance().lastRewardDate = DateTime.Now.Date;
+			setup?.Invoke(db);
+			db.Save();
+			World.Tap("titleMenu/readyMenuBtn");
+			return db;
+		}
+
+		protected static string Message => World.Shown("MessageManager/box") ? World.Text("MessageManager/box/message") : null;
+
+		protected static void Answer(string button)
+		{
+			World.Tap("MessageManager/box/" + button);
+		}
+
+		protected static int Bag(string itemID)
+		{
+			return Database.Instance().GetItemData(itemID).item.num;
+		}
+	}
+
+	/// <summary>Job G16: the cat slot machine.</summary>
+	public class SlotTests : PlayerTest
+	{
+		static readonly string[] NormalTable = { "ITEM_100", "ITEM_101", "ITEM_102", "ITEM_300", "ITEM_301", "ITEM_302",
+			"ITEM_303", "ITEM_304", "ITEM_305", "ITEM_306", "ITEM_307", "ITEM_308", "ITEM_309", "ITEM_310", "ITEM_311",
+			"ITEM_312", "ITEM_313", "ITEM_314", "ITEM_200", "ITEM_201", "ITEM_202", "ITEM_203", "ITEM_COIN", "ITEM_2", "ITEM_3" };
+		static readonly string[] AdvanceTable = NormalTable.Skip(3).Take(15).Concat(new[] { "ITEM_204", "ITEM_205",
+			"ITEM_FISH", "ITEM_0", "ITEM_1", "ITEM_NEWCAT", "ITEM_BLACKSHIP" }).ToArray();
+
+		/// <summary>The entry a roll picks: the first whose running weight reaches it.</summary>
+		static string Pick(string[] table, Func<int, float> weight, float roll)
+		{
+			float sum = 0;
+			for(int i = 0; i < table.Length; i++)
+			{
+				sum += weight(i);
+				if(sum >= roll) return table[i];
+			}
+			return null;
+		}
+
+		static string NormalPick(float roll) => Pick(NormalTable, i => i >= 3 && i <= 17 ? 3.6f : 4.5f, roll);
+		static string AdvancePick(float roll) => Pick(AdvanceTable, i => (i <= 14 ? 4.24f : 0) + (i >= 20 ? 5f : 5.3f), roll);
+
+		/// <summary>A draw from the cat slot menu, confirmed when asked; the roll it logged.</summary>
+		static float Draw(string button)
+		{
+			int logged = Engine.Log.Count;
+			World.Tap("CatSlotMenu/" + button);
+			if(Message != null) Answer("yesBtn");
+			return float.Parse(Engine.Log.Skip(logged).First(l => float.TryParse(l, out _)));
+		}
+
+		[Fact]
+		public void NormalDrawSpendsCoinsAndRevealsThePrizeItSavedAfterTheSpin()
+		{
+			UnityEngine.Random.seed = 3;
+			var db = AtReadyMenu(setup: d => d.player.coins = 4500);
+			World.Tap("ReadyMenu/catSlotBtn");
+			World.Tap("CatSlotMenu/normalSlotBtn");
+			Assert.Equal("Spend 4000 coins on a normal draw?", Message);
+			Answer("yesBtn");
+			Assert.Equal(500, db.player.coins);
+			var prize = db.itemsDataList.Single(i => i.num > 0);
+			Engine.Back();
+			Engine.Wait(0.9f);
+			Assert.True(World.Shown("CatSlotMenu"));
+			Assert.False(World.Shown("SlotPanel"));
+			Engine.Wait(0.2f);
+			Assert.Equal(db.GetItemData(prize.itemID).name + " x1", World.Text("SlotPanel/prizeText"));
+			World.Tap("SlotPanel/closeBtn");
+			Assert.False(World.Shown("SlotPanel"));
+			Reopen();
+			Assert.Equal(1, Bag(prize.itemID));
+			Assert.Equal(500, Database.Instance().player.coins);
+			World.NoErrors();
+		}
+
+		static void Reopen()
+		{
+			World.Restart();
+			World.Load("Loading");
+			Engine.Wait(4);
+		}
+
+		[Fact]
+		public void DrawTablesPickTheFirstEntryWhoseRunningWeightReachesTheRoll()
+		{
+			UnityEngine.Random.seed = 11;
+			var db = AtReadyMenu(setup: d => { d.player.coins = 1000000; d.player.fish = 1000; });
+			World.Tap("ReadyMenu/catSlotBtn");
+			for(int n = 0; n < 60; n++)
+			{
+				bool normal = n % 2 == 0;
+				var before = db.itemsDataList.ToDictionary(i => i.itemID, i => i.num);
+				int coins = db.player.coins, fish = db.player.fish, cats = WeaponManager.Instance().GetCatCount();
+				bool blackShip = db.GetShipByID(100004).itemState == ItemState.Bought;
+				float roll = Draw(normal ? "normalSlotBtn" : "advanceSlotBtn");
+				string pick = normal ? NormalPick(roll) : AdvancePick(roll);
+				int coinsWon = db.player.coins - coins + (normal ? 4000 : 0), fishWon = db.player.fish - fish + (normal ? 0 : 6);
+				var added = db.itemsDataList.Where(i => i.num != before[i.itemID]).ToDictionary(i => i.itemID, i => i.num - before[i.itemID]);
+				if(pick == "ITEM_COIN") Assert.Equal(5000, coinsWon);
+				else if(pick == "ITEM_FISH") Assert.Equal(25, fishWon);
+				else if(pick == "ITEM_BLACKSHIP") Assert.True(blackShip ? fishWon == 50 : db.GetShipByID(100004).itemState == ItemState.Bought);
+				else if(pick == "ITEM_NEWCAT") Assert.True(WeaponManager.Instance().GetCatCount() == cats + 1 || added.Values.SequenceEqual(new[] { 7 }), "new cat");
+				else Assert.Equal(new[] { pick }, added.Keys.ToArray());
+				Engine.Wait(1.1f);
+				World.Tap("SlotPanel/closeBtn");
+			}
+			World.NoErrors();
+		}
+
+		[Fact]
+		public void CrazyDrawRevealsElevenPrizesOnePerTapWithTheShipLastAndHoldsTheBackKey()
+		{
+			UnityEngine.Random.seed = 7;
+			var db = AtReadyMenu(setup: d => PlayerPrefs.SetInt("ITEM_CRAZYSLOT", 1));
+			World.Tap("ReadyMenu/catSlotBtn");
+			int logged = Engine.Log.Count;
+			World.Tap("CatSlotMenu/crazySlotBtn");
+			Assert.Equal("Draw eleven times at once?", Message);
+			Answer("yesBtn");
+			Assert.Equal(0, PlayerPrefs.GetInt("ITEM_CRAZYSLOT", 0));
+			var log = Engine.Log.Skip(logged).ToList();
+			for(int i = 0; i + 1 < log.Count; i++)
+			{
+				if(float.TryParse(log[i], out float roll)) Assert.Equal(AdvancePick(roll), log[i + 1]);
+			}
+			Assert.Equal(10, log.Count(l => float.TryParse(l, out _)));
+			Assert.Equal(ItemState.Bought, db.GetShipByID(100004).itemState);
+			Engine.Wait(1.1f);
+			var reveals = new System.Collections.Generic.List<string>();
+			for(int i = 0; i < 11; i++)
+			{
+				Assert.True(World.Shown("SlotPanel"));
+				reveals.Add(World.Text("SlotPanel/prizeText"));
+				Engine.Back();
+				Engine.Step();
+			}
+			Assert.Equal("Black Ship", reveals.Last());
+			Assert.False(World.Shown("SlotPanel"));
+			Assert.True(World.Shown("CatSlotMenu"));
+			World.NoErrors();
+		}
+
+		[Fact]
+		public void TokensArePaidBeforeFishAndTheCrazyDrawCostsFishOnlyOnCarrierTwo()
+		{
+			UnityEngine.Random.seed = 1;
+			var db = AtReadyMenu(setup: d => { d.player.fish = 250; PlayerPrefs.SetInt("ITEM_ADVANCESLOT", 1); });
+			World.Tap("ReadyMenu/catSlotBtn");
+			Assert.True(World.Shown("CatSlotMenu/textFree"));
+			Draw("advanceSlotBtn");
+			Assert.Equal(250, db.player.fish);
+			Assert.Equal(0, PlayerPrefs.GetInt("ITEM_ADVANCESLOT", 0));
+			Assert.Equal("x6", World.Text("CatSlotMenu/tAdvanceFish"));
+			Draw("advanceSlotBtn");
+			Assert.Equal(244, db.player.fish);
+
+			// Carrier 3: no token, so the crazy draw is sold (billing answers unpaid).
+			World.Tap("CatSlotMenu/crazySlotBtn");
+			Answer("yesBtn");
+			Assert.Contains("20元", Message);
+			Answer("yesBtn");
+			Assert.Equal(TransactionState.NotDeal, ShopManager.Instance().transactions.Single().state);
+			Assert.Equal(244, db.player.fish);
+
+			AtReadyMenu(2, d => d.player.fish = 250);
+			World.Tap("ReadyMenu/catSlotBtn");
+			Assert.Equal("x240", World.Text("CatSlotMenu/tCrazyFish"));
+			World.Tap("CatSlotMenu/crazySlotBtn");
+			Answer("yesBtn");
+			Assert.Contains(Umeng.Analytics.Calls, c => c.Contains("SlotCrazy"));
+			Engine.Wait(1.1f);
+			World.Tap("SlotPanel/closeBtn");
+			World.Tap("CatSlotMenu/crazySlotBtn");
+			Answer("yesBtn");
+			Assert.True(World.Shown("NotEnoughFishPanel"));
+			Assert.Single(Umeng.Analytics.Calls, c => c.Contains("SlotCrazy"));
+			Assert.Empty(ShopManager.Instance().transactions);
+			World.NoErrors();
+		}
+
+		[Fact]
+		public void FreeNormalDrawSavesItsUtcTimeAtOnceAndIsFreeOnlyOnce()
+		{
+			var db = AtReadyMenu();
+			World.Tap("ReadyMenu/catSlotBtn");
+			// Nothing in the game turns the free draw on; the flag is set as its saved state would.
+			typeof(CatSlotMenu).GetField("canFreeNormalSlot", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+				.SetValue(MenuSystem.Instance().catSlotMenu, true);
+			var now = DateTime.UtcNow;
+			World.Tap("CatSlotMenu/normalSlotBtn");
+			Assert.Null(Message);
+			Assert.Equal(5000, db.player.coins);
+			string saved = System.IO.File.ReadAllText(System.IO.Path.Combine(Engine.PersistentDataPath, "PlayerPrefs.json"));
+			Assert.Contains(string.Join(",", now.Year, now.Month, now.Day, now.Hour, now.Minute), saved);
+			Assert.True(World.Shown("CatSlotMenu/normalBtnInfo"));
+			Assert.False(World.Shown("CatSlotMenu/normalFreeText"));
+			Draw("normalSlotBtn");
+			Assert.Equal(1000, db.player.coins);
+		}
+
+		[Fact]
+		public void SlotTutorialDrawIsFreeUnconfirmedAndGivesTheCrownCat()
+		{
+			var db = AtReadyMenu(setup: d =>
+			{
+				d.tutorials[(int)TutorialStage.SlotCat] = 1;
+				foreach(var level in EnemyManager.Instance().levels.Where(l => l.mode == GameMode.Story).Take(3)) level.missionList[0].SetClear(true);
+			});
+			Assert.Equal("SlotCat", World.Text("TutorialManager/tipText"));
+			World.Tap("ReadyMenu/catSlotBtn");
+			Assert.True(World.Shown("CatSlotMenu/textFree"));
+			World.Tap("CatSlotMenu/advanceSlotBtn");
+			Assert.Null(Message);
+			Assert.Equal(20, db.player.fish);
+			Assert.Equal(ItemState.Bought, WeaponManager.Instance().GetState(WeaponType.Crown));
+			Assert.Equal(0, db.tutorials[(int)TutorialStage.SlotCat]);
+			Assert.Equal("SelectNewCat", World.Text("TutorialManager/tipText"));
+			Engine.Wait(1.1f);
+			Assert.Equal("Crown", World.Text("SlotPanel/prizeText"));
+			World.NoErrors();
+		}
+	}
+}
