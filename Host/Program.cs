@@ -11,7 +11,7 @@ namespace Host
 	/// </summary>
 	public static class Program
 	{
-		const string Usage = "commands: tap PATH | drag PATH DX DY | send PATH METHOD [ARG] | back | wait SECONDS | look [PATH] | pause | resume | quit";
+		const string Usage = "commands: tap PATH | drag PATH DX DY | send PATH METHOD [ARG] | back | wait SECONDS | look [PATH] | get PATH COMPONENT.MEMBER[.MEMBER] | pause | resume | quit";
 
 		public static int Main(string[] args)
 		{
@@ -53,6 +53,9 @@ namespace Host
 				case "wait" when w.Length == 2:
 					Engine.Wait(float.Parse(w[1], CultureInfo.InvariantCulture));
 					break;
+				case "get" when w.Length == 3:
+					Console.WriteLine(w[2] + " = " + Get(w[1], w[2]));
+					break;
 				case "look":
 					Look(w.Length > 1 ? w[1] : null);
 					break;
@@ -92,10 +95,24 @@ namespace Host
 			for(int i = 0; i < go.transform.childCount; i++) Look(go.transform.GetChild(i).gameObject);
 		}
 
+		/// <summary>A value on the screen that no text shows (a colour, a scale, the ship's HP): a
+		/// component of the object by its class name, then its fields or properties by name.</summary>
+		static object Get(string path, string members)
+		{
+			var names = members.Split('.');
+			object o = Engine.Find(path)?.GetComponents<Component>().FirstOrDefault(c => c.GetType().Name == names[0]);
+			foreach(var n in names.Skip(1))
+			{
+				var t = o?.GetType();
+				o = t?.GetField(n)?.GetValue(o) ?? t?.GetProperty(n)?.GetValue(o);
+			}
+			return o ?? "none";
+		}
+
 		/// <summary>The text shown by the object's components, such as a sprite font's.</summary>
 		public static string[] Texts(GameObject go)
 		{
-			return go.GetComponents<Component>().Select(c => c.GetType().GetProperty("text")?.GetValue(c) as string)
+			return go.GetComponents<Component>().Select(c => (c.GetType().GetProperty("text")?.GetValue(c) ?? c.GetType().GetField("text")?.GetValue(c)) as string)
 				.Where(t => !string.IsNullOrEmpty(t)).ToArray();
 		}
 	}

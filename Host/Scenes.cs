@@ -32,13 +32,14 @@ namespace Host
 		{
 			{ "InGameUI.buffIndicators", 2 }, { "InGameUI.buffTimers", 2 }, { "InGameUI.buffButtons", 2 },
 			{ "StoryModeReadyPanel.stars", 3 }, { "StoryModeReadyPanel.rewardItemSlots", 2 },
-			{ "StoryModeReadyPanel.buySkillBtns", 2 }, { "StoryModeReadyPanel.skillNums", 2 },
+			{ "StoryModeReadyPanel.buySkillBtn", 2 }, { "StoryModeReadyPanel.skillNum", 2 },
 			{ "PresentMenu.presentBlocks", 6 }, { "PresentMenu.presentButtons", 6 }, { "PresentMenu.presentBtnText", 6 },
 			{ "PresentMenu.presentGotButtons", 6 }, { "PresentMenu.presentText", 6 }, { "PresentMenu.pricesText", 6 },
 			{ "ShopManager.shopPacks", 4 }, { "FishPanel.shopItemBtns", 4 },
 			{ "DailyMissionPanel.chests", 3 }, { "DailyMissionPanel.RewardBtns", 3 },
 			{ "MissionBoard.missionTexts", 3 }, { "CatTeamBar.catTexts", 3 }, { "RewardList.todayMarks", 7 },
 			{ "Database.shipPreviews", 6 }, { "Database.levelPreviews", 4 },
+			{ "StoryModeMenu.levelBtns", 12 },
 		};
 
 		/// <summary>Menus, panels and the message box wait hidden until they are shown.</summary>
@@ -92,6 +93,8 @@ namespace Host
 			list.end = -200;
 			list.start = list.end - 5 * list.blockSize;
 
+			SetUpPlay(wiring);
+
 			// Buttons are touched through their collider and framed by a border sprite.
 			foreach(var root in Engine.Roots())
 			{
@@ -101,6 +104,53 @@ namespace Host
 					button.gameObject.AddComponent<exSpriteBorder>();
 				}
 			}
+		}
+
+		/// <summary>A level's play: the level buttons' labels; the in-game UI's widgets inside the
+		/// objects that show and hide them (the pause button shows only in play); the player's ship,
+		/// which the repair bullet hits; the pieces of the play field no class holds: the pooled
+		/// repair bullet, the door lights and the flash bar.</summary>
+		static void SetUpPlay(Wiring wiring)
+		{
+			var levels = Database.LoadTable<Level[]>("Levels").Where(l => l.mode == GameMode.Story || l.mode == GameMode.Endless).ToArray();
+			var levelBtns = wiring.Root<StoryModeMenu>().levelBtns;
+			for(int i = 0; i < levelBtns.Length; i++) levelBtns[i].gameObject.AddComponent<exSpriteFont>().text = levels[i].name;
+			wiring.Root<PresentManager>().PopUpInLevel = true;
+
+			var ui = wiring.Root<MenuSystem>().inGameUI;
+			Under(wiring.Root<GameManager>().puaseBtn.gameObject, ui.gameObject);
+			for(int i = 0; i < ui.buffIndicators.Length; i++)
+			{
+				Under(ui.buffButtons[i].gameObject, ui.buffIndicators[i]);
+				Under(ui.buffTimers[i].gameObject, ui.buffIndicators[i]);
+			}
+			Under(ui.buffInfoText.gameObject, ui.buffInfo);
+			foreach(var icon in new[] { ui.speedNormalIcon, ui.speedUpIcon, ui.speedMaxIcon, ui.speedText.gameObject }) Under(icon, ui.speedBtn.gameObject);
+			ui.speedBtn.gameObject.SetActive(false);
+			ui.speedLockedBtn.gameObject.SetActive(false);
+			Under(ui.armorBar.gameObject, ui.armorBarGameObject);
+			ui.chestPrefab.AddComponent<DropChestAnimHandler>();
+
+			var player = wiring.Root<PlayerController>().gameObject;
+			player.tag = "Player";
+			player.AddComponent<BoxCollider>();
+			wiring.Root(typeof(RepairBullet), "RepairBullet").gameObject.AddComponent<Entity>();
+			var door = (DoorLight)wiring.Root(typeof(DoorLight), "doorLight");
+			Under(door.gameObject, ui.gameObject);
+			door.lights = Enumerable.Range(0, 4).Select(i => new LightState { exborder = new GameObject("lights[" + i + "]").AddComponent<exSpriteBorder>() }).ToArray();
+			foreach(var light in door.lights)
+			{
+				Under(light.exborder.gameObject, door.gameObject);
+				light.exborder.color = new Color(1, 0, 0, 1);
+			}
+			var flash = wiring.Root(typeof(FlashBar), "flashBar").gameObject;
+			Under(flash, ui.gameObject);
+			flash.AddComponent<exSprite>().color = new Color(1, 1, 1, 0);
+		}
+
+		static void Under(GameObject child, GameObject parent)
+		{
+			child.transform.parent = parent.transform;
 		}
 
 		static IEnumerable<CustomButton> Buttons(GameObject go)

@@ -14,7 +14,7 @@ public class MenuSystem : MonoBehaviour
 
 	public GameMenu titleMenu;
 	public ReadyMenu readyMenu;
-	public GameMenu storyModeMenu;
+	public StoryModeMenu storyModeMenu;
 	public CatsMenu catsMenu;
 	public CatSlotMenu catSlotMenu;
 	public StoryModeReadyPanel readyPanel;

@@ -135,6 +135,15 @@ public class PlayerController : MonoBehaviour
 		healBuff.Off();
 	}
 	
+	/// <summary>
+	/// A power-up picked up in play (sent by the gameplay, which is not rebuilt) starts the buff
+	/// with that instruction key.
+	/// </summary>
+	public virtual void PowerUp(string _instruction)
+	{
+		(_instruction == healBuff.instruction ? healBuff : attackUpBuff).On();
+	}
+	
 	public virtual void Heal(int _amount)
 	{
 		ship.HP = Mathf.Clamp(ship.HP + _amount, 0f, ship.maxHP);

@@ -241,7 +241,7 @@ namespace UnityEngine
 		}
 
 		/// <summary>SendMessage from outside, the text argument converted to the receiver's
-		/// parameter type.</summary>
+		/// parameter type (for an object or component type, the object at that path).</summary>
 		public static bool Send(string path, string method, string arg)
 		{
 			var go = Find(path);
@@ -257,7 +257,9 @@ namespace UnityEngine
 			}
 			var m = go.components.Select(c => FindMethod(c.GetType(), method, 1)).FirstOrDefault(x => x != null);
 			var type = m == null ? typeof(string) : m.GetParameters()[0].ParameterType;
-			object value = type.IsEnum ? Enum.Parse(type, arg) : Convert.ChangeType(arg, type, CultureInfo.InvariantCulture);
+			object value = type.IsEnum ? Enum.Parse(type, arg)
+				: typeof(Object).IsAssignableFrom(type) ? (type == typeof(GameObject) ? Find(arg) : (object)Find(arg)?.GetComponent(type))
+				: Convert.ChangeType(arg, type, CultureInfo.InvariantCulture);
 			go.SendMessage(method, value);
 			return true;
 		}
