@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 
 namespace Host
@@ -97,6 +98,8 @@ namespace Host
 
 		/// <summary>A value on the screen that no text shows (a colour, a scale, the ship's HP): a
 		/// component of the object by its class name, then its fields or properties by name.</summary>
+		const BindingFlags Any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+
 		static object Get(string path, string members)
 		{
 			var names = members.Split('.');
@@ -104,7 +107,7 @@ namespace Host
 			foreach(var n in names.Skip(1))
 			{
 				var t = o?.GetType();
-				o = t?.GetField(n)?.GetValue(o) ?? t?.GetProperty(n)?.GetValue(o);
+				o = t?.GetField(n, Any)?.GetValue(o) ?? t?.GetProperty(n, Any)?.GetValue(o);
 			}
 			return o ?? "none";
 		}

@@ -106,7 +106,7 @@ namespace Host
 			}
 		}
 
-		/// <summary>A level's play: the level buttons' labels; the in-game UI's widgets inside the
+		/// <summary>A level's play: the level buttons' labels; the timers' clock; the in-game UI's widgets inside the
 		/// objects that show and hide them (the pause button shows only in play); the player's ship,
 		/// which the repair bullet hits; the pieces of the play field no class holds: the pooled
 		/// repair bullet, the door lights and the flash bar.</summary>
@@ -131,6 +131,7 @@ namespace Host
 			Under(ui.armorBar.gameObject, ui.armorBarGameObject);
 			ui.chestPrefab.AddComponent<DropChestAnimHandler>();
 
+			wiring.Root(typeof(TimerController), "TimerController");
 			var player = wiring.Root<PlayerController>().gameObject;
 			player.tag = "Player";
 			player.AddComponent<BoxCollider>();

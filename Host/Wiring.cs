@@ -86,6 +86,7 @@ namespace Host
 			var go = new GameObject(name);
 			go.transform.parent = owner.transform;
 			if(type == typeof(GameObject)) return go;
+			if(type == typeof(Transform)) return go.transform;
 			var c = go.AddComponent(type);
 			if(startsInactive(type)) go.SetActive(false);
 			Fill(c, depth + 1);
