@@ -95,7 +95,7 @@ namespace Host
 		/// <summary>The text shown by the object's components, such as a sprite font's.</summary>
 		public static string[] Texts(GameObject go)
 		{
-			return go.GetComponents<Component>().Select(c => (c.GetType().GetProperty("text")?.GetValue(c) ?? c.GetType().GetField("text")?.GetValue(c)) as string)
+			return go.GetComponents<Component>().Select(c => c.GetType().GetProperty("text")?.GetValue(c) as string)
 				.Where(t => !string.IsNullOrEmpty(t)).ToArray();
 		}
 	}
