@@ -69,6 +69,7 @@ namespace Host
 			game.puaseBtn.gameObject.SetActive(false);
 			wiring.Root<EnemyDetailPanel>().tDescription.gameObject.AddComponent<WrapText>();
 			var presents = wiring.Root<PresentManager>();
+			presents.PopUpAtStart = true;
 			presents.presentText = new[]
 			{
 				"5 cannons, 5 shields", "50 fish, 50000 coins, items", "3 cats", "3 cats, 200 fish, 10000 coins, 15 cannons",
