@@ -1,0 +1,175 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>Job G3: the ready menu, its buttons, unlock hints, badges and back key.</summary>
+	public class ReadyMenuTests
+	{
+		/// <summary>The game started for a player whose tutorials are done and who has cleared the
+		/// first story levels; the login reward of today is already got unless loginDue.</summary>
+		internal static void ReturningPlayer(int cleared, bool loginDue = false)
+		{
+			World.StartGame();
+			var db = Database.Instance();
+			for(int i = 0; i < db.tutorials.Length; i++) db.tutorials[i] = 0;
+			foreach(var level in EnemyManager.Instance().levels.Where(l => l.mode == GameMode.Story).Take(cleared))
+				level.missionList[0].SetClear(true);
+			DailyRewardManager.Instance().lastRewardDate = loginDue ? DateTime.Now.Date.AddDays(-1) : DateTime.Now.Date;
+			db.Save();
+		}
+
+		static void OpenReadyMenu()
+		{
+			World.Tap("titleMenu/readyMenuBtn");
+			Engine.Wait(0.5f);
+		}
+
+		static bool Mark(string name)
+		{
+			return World.Shown("ReadyMenu/" + name);
+		}
+
+		[Fact]
+		public void ReadyMenuButtonsLeadToTheirMenusAndBackToTheTitle()
+		{
+			ReturningPlayer(5);
+			OpenReadyMenu();
+			Assert.True(World.Shown("ReadyMenu"));
+			Assert.True(World.Shown("SinglePresentMenu"));
+			World.Tap("SinglePresentMenu/closeBtn");
+			var opens = new[]
+			{
+				("catsBtn", "CatsMenu"), ("storyModeBtn", "StoryModeMenu"), ("itemBtn", "itemPanel"), ("bagBtn", "BagPanel"),
+				("optionBtn", "OptionPanel"), ("subshipBtn", "subshipMenu"), ("discountBtn2", "FishPanel"),
+				("dailyMissionBtn", "DailyMissionPanel"), ("presentBtn", "PresentMenu"),
+			};
+			foreach(var (button, target) in opens)
+			{
+				World.Tap("ReadyMenu/" + button);
+				Engine.Wait(0.5f);
+				Assert.True(World.Shown(target), button + " opens " + target);
+				Engine.Back();
+				Engine.Wait(0.5f);
+				Assert.False(World.Shown(target), "back closes " + target);
+				Assert.True(World.Shown("ReadyMenu"));
+			}
+			World.Tap("ReadyMenu/catSlotBtn");
+			Assert.True(World.Shown("CatSlotMenu"));
+			World.Tap("CatSlotMenu/backBtn");
+			Assert.True(World.Shown("ReadyMenu"));
+
+			// The daily level opens on the ready panel, which the ready button opens again.
+			World.Tap("ReadyMenu/bLevel");
+			Assert.Equal("STAGE Daily", World.Text("StoryModeReadyPanel/titleText"));
+			World.Tap("StoryModeReadyPanel/closeBtn");
+			Engine.Wait(0.5f);
+			Assert.False(World.Shown("StoryModeReadyPanel"));
+			World.Tap("ReadyMenu/readyBtn");
+			Assert.True(World.Shown("StoryModeReadyPanel"));
+
+			World.Tap("ReadyMenu/backBtn");
+			Assert.True(World.Shown("titleMenu"));
+			Assert.False(World.Shown("ReadyMenu"));
+			World.NoErrors();
+		}
+			[Fact]
+		public void LockedFeaturesTellHowManyMissionsAreLeft()
+		{
+			ReturningPlayer(2);
+			var db = Database.Instance();
+			db.tutorials[(int)TutorialStage.SlotCat] = db.tutorials[(int)TutorialStage.UpgradeShip] = db.tutorials[(int)TutorialStage.Item] = 1;
+			OpenReadyMenu();
+			Assert.True(Mark("catsBtn"));
+			Assert.False(Mark("catSlotBtn") || Mark("shipsBtn") || Mark("itemBtn"));
+			World.Tap("ReadyMenu/catSlotEmptyBtn");
+			World.Tap("ReadyMenu/shipsEmptyBtn");
+			World.Tap("ReadyMenu/itemEmptyBtn");
+			foreach(var left in new[] { 1, 2, 2 })
+			{
+				Assert.Equal("Clear " + left + " more missions to unlock this.", World.Text("MessageManager/box/message"));
+				World.Tap("MessageManager/box/okBtn");
+			}
+			Assert.False(World.Shown("MessageManager/box"));
+		}
+
+		[Fact]
+		public void BadgesShowWhatIsWaiting()
+		{
+			ReturningPlayer(2);
+			var db = Database.Instance();
+			var dm = DailyMissionManager.Instance();
+			WeaponManager.Instance().weapons[(int)WeaponType.Tabby].newGet = 1;
+			db.itemsDataList.First(i => i.itemID == "ITEM_0").isNew = true;
+			db.itemsDataList.First(i => i.itemID == "ITEM_300").num = 10;
+			db.player.presentInfo = 1;
+			dm.missionList[1].SetClear(true);
+			dm.dailyMissionRewardConfig.configData[0].SetClear(true);
+			OpenReadyMenu();
+			Assert.True(Mark("sNewCat") && Mark("sNewLevel") && Mark("bagBtnNew") && Mark("bagBtnFlag"));
+			Assert.Equal("4", World.Text("ReadyMenu/presentBtnNum/numText"));
+			Assert.Equal("2", World.Text("ReadyMenu/dailyMissionBtnNum/numText"));
+
+			// Everything seen, got and cleared; a reward tier reached.
+			WeaponManager.Instance().weapons[(int)WeaponType.Tabby].newGet = 0;
+			db.itemsDataList.First(i => i.itemID == "ITEM_0").isNew = false;
+			db.itemsDataList.First(i => i.itemID == "ITEM_300").num = 9;
+			db.player.presentInfo = 127;
+			foreach(var level in EnemyManager.Instance().levels) level.missionList[0].SetClear(true);
+			dm.missionList[2].SetClear(true);
+			World.Tap("ReadyMenu/backBtn");
+			OpenReadyMenu();
+			Assert.False(Mark("sNewCat") || Mark("sNewLevel") || Mark("bagBtnNew") || Mark("bagBtnFlag") || Mark("presentBtn"));
+			Assert.Equal("领", World.Text("ReadyMenu/dailyMissionBtnNum/numText"));
+		}
+
+		[Fact]
+		public void OpeningStartsADueTutorialAndLeavesThePopupsForLater()
+		{
+			ReturningPlayer(1, loginDue: true);
+			Database.Instance().tutorials[(int)TutorialStage.UpgradeCat] = 1;
+			OpenReadyMenu();
+			Assert.True(TutorialManager.Instance().InTutorial(TutorialStage.UpgradeCat));
+			Assert.True(World.Shown("TutorialManager/tipBtn"));
+			Assert.False(World.Shown("SinglePresentMenu") || World.Shown("DailyRewardPanel"));
+			World.Tap("ReadyMenu/catsBtn");
+			Assert.True(World.Shown("CatsMenu"));
+			Assert.Contains("Event(TapCatMenuInTutorial)", Umeng.Analytics.Calls);
+		}
+
+		[Fact]
+		public void BackKeyClosesTheTopPanelFirstThenLeavesForTheTitle()
+		{
+			ReturningPlayer(0, loginDue: true);
+			OpenReadyMenu();
+			Assert.True(World.Shown("SinglePresentMenu"));
+			Assert.Equal("Day 2", World.Text("DailyRewardPanel/tLogonDay"));
+			Engine.Back();
+			Engine.Step();
+			Assert.False(World.Shown("DailyRewardPanel"));
+			Assert.True(World.Shown("SinglePresentMenu"));
+			Engine.Back();
+			Engine.Step();
+			Assert.False(World.Shown("SinglePresentMenu"));
+			World.Tap("ReadyMenu/bagBtn");
+			World.Tap("ReadyMenu/optionBtn");
+			foreach(var panel in new[] { "OptionPanel", "BagPanel" })
+			{
+				Engine.Back();
+				Engine.Step();
+				Assert.False(World.Shown(panel));
+				Assert.True(World.Shown("ReadyMenu"));
+			}
+			Engine.Back();
+			Engine.Step();
+			Assert.True(World.Shown("titleMenu"));
+			Assert.False(World.Shown("ReadyMenu"));
+
+			// Once a session: the popup and the login reward do not come again.
+			OpenReadyMenu();
+			Assert.False(World.Shown("SinglePresentMenu") || World.Shown("DailyRewardPanel"));
+		}
+	}
+}
