@@ -16,6 +16,7 @@ namespace Host
 		public static int Main(string[] args)
 		{
 			Scenes.RegisterAll();
+			Server.SeedActivities();
 			// The PELTARO package's folder, where AnalyticsManager saves its default config.
 			System.IO.Directory.CreateDirectory(System.IO.Path.Combine(Engine.DataPath, "PELTARO_Support", "Resources"));
 			Engine.LoadScene(args.Length > 0 ? args[0] : "Loading");

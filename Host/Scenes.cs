@@ -39,6 +39,9 @@ namespace Host
 			{ "DailyMissionPanel.chests", 3 }, { "DailyMissionPanel.RewardBtns", 3 },
 			{ "MissionBoard.missionTexts", 3 }, { "CatTeamBar.catTexts", 3 }, { "RewardList.todayMarks", 7 },
 			{ "Database.shipPreviews", 6 }, { "Database.levelPreviews", 4 },
+			{ "DailyMissionPanel.missionItems", 3 }, { "ActivityPanel.activityBtns", 5 }, { "ActivityPanel.activityDetails", 5 },
+			{ "ActivityPanel.activityTitleTexts", 5 }, { "ActivityPanel.activityReadButtonNums", 5 }, { "ActivityPanel.activity_01_btns", 4 },
+			{ "ActivityPanel.activity_01_btnTexts", 4 }, { "ActivityPanel.activity_01_descriptionText", 4 },
 		};
 
 		/// <summary>Menus, panels and the message box wait hidden until they are shown.</summary>

@@ -86,6 +86,7 @@ public class Database : MonoBehaviour
 		team.weapons = new WeaponType[] { WeaponType.Calico, WeaponType.Persian };
 		tutorials = Enumerable.Repeat(1, Enum.GetValues(typeof(TutorialStage)).Length).ToArray();
 		ShopManager.Instance().transactions = new List<TransactionRecord>();
+		ActivityManager.Instance().LoadActivityData(null);
 		if(PlayerPrefs.HasKey("Save"))
 		{
 			JsonSerializerSettings settings = new JsonSerializerSettings();
