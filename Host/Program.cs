@@ -17,6 +17,7 @@ namespace Host
 		public static int Main(string[] args)
 		{
 			Scenes.RegisterAll();
+			Server.SeedActivities();
 			// The PELTARO package's folder, where AnalyticsManager saves its default config.
 			System.IO.Directory.CreateDirectory(System.IO.Path.Combine(Engine.DataPath, "PELTARO_Support", "Resources"));
 			Engine.LoadScene(args.Length > 0 ? args[0] : "Loading");
@@ -115,7 +116,7 @@ namespace Host
 		/// <summary>The text shown by the object's components, such as a sprite font's.</summary>
 		public static string[] Texts(GameObject go)
 		{
-			return go.GetComponents<Component>().Select(c => (c.GetType().GetProperty("text")?.GetValue(c) ?? c.GetType().GetField("text")?.GetValue(c)) as string)
+			return go.GetComponents<Component>().Select(c => (c.GetType().GetField("text")?.GetValue(c) ?? c.GetType().GetProperty("text")?.GetValue(c)) as string)
 				.Where(t => !string.IsNullOrEmpty(t)).ToArray();
 		}
 	}
