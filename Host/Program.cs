@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 
 namespace Host
@@ -11,11 +12,12 @@ namespace Host
 	/// </summary>
 	public static class Program
 	{
-		const string Usage = "commands: tap PATH | drag PATH DX DY | send PATH METHOD [ARG] | back | wait SECONDS | look [PATH] | pause | resume | quit";
+		const string Usage = "commands: tap PATH | drag PATH DX DY | send PATH METHOD [ARG] | back | wait SECONDS | look [PATH] | get PATH COMPONENT.MEMBER[.MEMBER] | pause | resume | quit";
 
 		public static int Main(string[] args)
 		{
 			Scenes.RegisterAll();
+			Server.SeedActivities();
 			// The PELTARO package's folder, where AnalyticsManager saves its default config.
 			System.IO.Directory.CreateDirectory(System.IO.Path.Combine(Engine.DataPath, "PELTARO_Support", "Resources"));
 			Engine.LoadScene(args.Length > 0 ? args[0] : "Loading");
@@ -52,6 +54,9 @@ namespace Host
 					break;
 				case "wait" when w.Length == 2:
 					Engine.Wait(float.Parse(w[1], CultureInfo.InvariantCulture));
+					break;
+				case "get" when w.Length == 3:
+					Console.WriteLine(w[2] + " = " + Get(w[1], w[2]));
 					break;
 				case "look":
 					Look(w.Length > 1 ? w[1] : null);
@@ -90,6 +95,22 @@ namespace Host
 			if(texts.Length > 0 || button)
 				Console.WriteLine(Engine.PathOf(go) + (button ? " [button]" : "") + (texts.Length > 0 ? ": " + string.Join(" | ", texts) : ""));
 			for(int i = 0; i < go.transform.childCount; i++) Look(go.transform.GetChild(i).gameObject);
+		}
+
+		/// <summary>A value on the screen that no text shows (a colour, a scale, the ship's HP): a
+		/// component of the object by its class name, then its fields or properties by name.</summary>
+		const BindingFlags Any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+
+		static object Get(string path, string members)
+		{
+			var names = members.Split('.');
+			object o = Engine.Find(path)?.GetComponents<Component>().FirstOrDefault(c => c.GetType().Name == names[0]);
+			foreach(var n in names.Skip(1))
+			{
+				var t = o?.GetType();
+				o = t?.GetField(n, Any)?.GetValue(o) ?? t?.GetProperty(n, Any)?.GetValue(o);
+			}
+			return o ?? "none";
 		}
 
 		/// <summary>The text shown by the object's components, such as a sprite font's.</summary>
