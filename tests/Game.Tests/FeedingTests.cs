@@ -9,7 +9,7 @@ namespace Game.Tests
 		[Fact]
 		public void FeedingUsesThePickedFoodShowsItsPointsAndCheersTheCatUpAfterTwoSecondsOrATap()
 		{
-			UnityEngine.Random.seed = 2;
+			UnityEngine.Random.seed = 1;
 			var db = AtReadyMenu(setup: d =>
 			{
 				d.GetItemData("ITEM_101").item.num = 1;
@@ -34,6 +34,7 @@ namespace Game.Tests
 			// The bag holds no CPU now: a food of chance, its screen closed by a tap.
 			World.Tap("CatsMenu/feedBtn");
 			Engine.Wait(0.4f);
+			Assert.Equal("Mag", World.Text("CatsMenu/foodSlotMenu/textName/exfont"));
 			World.Tap("CatsMenu/foodSlotMenu");
 			Engine.Step();
 			Assert.False(World.Shown("CatsMenu/foodSlotMenu"));
