@@ -1,8 +1,8 @@
 using System;
 
 /// <summary>
-/// The 15 cats (0-14), then the tutorial's MachineGun and RepairRobot; each value is its index in
-/// WeaponManager.weapons. None marks an empty team slot and is never an index.
+/// The 15 cats (0-14), each value its index in WeaponManager.weapons, then the tutorial's
+/// MachineGun and RepairRobot, which are no player's cats. None marks an empty team slot.
 /// </summary>
 public enum WeaponType
 {
