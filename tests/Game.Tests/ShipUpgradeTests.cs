@@ -1,0 +1,96 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>Job G22: the ship upgrade panel.</summary>
+	public class ShipUpgradeTests : PlayerTest
+	{
+		static void Open(string method, string arg)
+		{
+			Engine.Send("ShipUpgradeMenu", method, arg);
+			Engine.Step();
+		}
+
+		[Fact]
+		public void StepUpgradeSpendsCoinsIsLoggedCountsForTheDailyMissionAndEndsTheTutorialStep()
+		{
+			var db = AtReadyMenu(setup: d =>
+			{
+				d.tutorials[(int)TutorialStage.UpgradeShip] = 1;
+				foreach(var level in EnemyManager.Instance().levels.Where(l => l.mode == GameMode.Story).Take(4)) level.missionList[0].SetClear(true);
+			});
+			Assert.Equal("UpgradeShip", World.Text("TutorialManager/tipText"));
+			Open("ShowMenuWithItemID", "ITEM_200");
+			Assert.Equal("1000", World.Text("ShipUpgradeMenu/upgradeText"));
+			Assert.True(World.Shown("ShipUpgradeMenu/upgradeCoin"));
+			World.Tap("ShipUpgradeMenu/upgradeBtn");
+			var truck = db.GetShipByID(100000);
+			Assert.Equal(1, truck.level);
+			Assert.Equal(4000, db.player.coins);
+			Assert.Equal("3000", World.Text("ShipUpgradeMenu/upgradeText"));
+			Assert.Contains(Umeng.Analytics.Calls, c => c.Contains("UpgradeShip") && c.Contains("Truck"));
+			Assert.True(DailyMissionManager.Instance().missionList.Single(m => m.type == "UpgradeShip").IsClear());
+			Assert.Equal(0, db.tutorials[(int)TutorialStage.UpgradeShip]);
+			Assert.False(TutorialManager.Instance().InTutorial());
+			World.NoErrors();
+		}
+
+		[Fact]
+		public void CostsAreCheckedAndSpentCoinsFishThenBlueprintsAndOnlyTheFirstIsShown()
+		{
+			var db = AtReadyMenu(setup: d => { d.GetShipByID(100000).level = 2; d.player.fish = 5; });
+			var truck = db.GetShipByID(100000);
+			Open("ShowMenuWithShipID", "100000");
+			Assert.Equal("2000", World.Text("ShipUpgradeMenu/upgradeText"));
+			World.Tap("ShipUpgradeMenu/upgradeBtn");
+			Assert.Equal(3000, db.player.coins);
+			Assert.True(World.Shown("NotEnoughFishPanel"));
+			Assert.Equal(2, truck.level);
+
+			db.player.fish = 20;
+			World.Tap("ShipUpgradeMenu/upgradeBtn");
+			Assert.Equal(1000, db.player.coins);
+			Assert.Equal(10, db.player.fish);
+			Assert.Equal("5", World.Text("ShipUpgradeMenu/upgradeText"));
+			Assert.True(World.Shown("ShipUpgradeMenu/upgradeFish"));
+			World.Tap("ShipUpgradeMenu/upgradeBtn");
+			Assert.Equal(5, db.player.fish);
+			Assert.Equal("Insufficient blueprints.ITEM_200_Draw", Message);
+			Assert.Equal(3, truck.level);
+
+			db.player.coins = 0;
+			truck.level = 0;
+			Open("ShowMenuWithShipID", "100000");
+			World.Tap("ShipUpgradeMenu/upgradeBtn");
+			Answer("noBtn");
+			Assert.Equal(5, db.player.fish);
+			Assert.Equal("Insufficient coins.", Message);
+			Assert.Equal(0, truck.level);
+		}
+
+		[Fact]
+		public void UpgradeToMaxCostsFishOnceTheShipPackIsGotElseItIsSold()
+		{
+			var db = AtReadyMenu();
+			Open("ShowMenuWithShipID", "100000");
+			Assert.True(World.Shown("ShipUpgradeMenu/payUpgradePay"));
+			World.Tap("ShipUpgradeMenu/payUpgradeBtn");
+			Assert.Equal("您即将跳转到支付界面，购买价值为20元的商品:“一键升满”，是否确认？", Message);
+			Answer("yesBtn");
+			Assert.Equal(TransactionState.NotDeal, ShopManager.Instance().transactions.Single().state);
+			Assert.Equal(0, db.GetShipByID(100000).level);
+
+			db = AtReadyMenu(setup: d => { d.player.presentInfo = 16; d.player.fish = 160; });
+			Open("ShowMenuWithShipID", "100000");
+			Assert.True(World.Shown("ShipUpgradeMenu/payUpgradeFish"));
+			World.Tap("ShipUpgradeMenu/payUpgradeBtn");
+			Assert.Equal(5, db.GetShipByID(100000).level);
+			Assert.Equal(10, db.player.fish);
+			Assert.False(World.Shown("ShipUpgradeMenu/upgradeBtn"));
+			Assert.False(World.Shown("ShipUpgradeMenu/payUpgradeBtn"));
+			Assert.Empty(ShopManager.Instance().transactions);
+		}
+	}
+}
