@@ -64,7 +64,7 @@ namespace Game.Tests
 			truck.level = 0;
 			Open("ShowMenuWithShipID", "100000");
 			World.Tap("ShipUpgradeMenu/upgradeBtn");
-			Answer("noBtn");
+			Answer("okBtn");
 			Assert.Equal(5, db.player.fish);
 			Assert.Equal("Insufficient coins.", Message);
 			Assert.Equal(0, truck.level);
