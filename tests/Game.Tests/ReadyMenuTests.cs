@@ -75,7 +75,8 @@ namespace Game.Tests
 			Assert.False(World.Shown("ReadyMenu"));
 			World.NoErrors();
 		}
-			[Fact]
+
+		[Fact]
 		public void LockedFeaturesTellHowManyMissionsAreLeft()
 		{
 			ReturningPlayer(2);
