@@ -10,9 +10,12 @@ namespace Game.Tests
 	{
 		/// <summary>The game started for a player whose tutorials are done and who has cleared the
 		/// first story levels; the login reward of today is already got unless loginDue.</summary>
-		internal static void ReturningPlayer(int cleared, bool loginDue = false)
+		internal static void ReturningPlayer(int cleared, bool loginDue = false, bool activities = false)
 		{
-			World.StartGame();
+			World.New();
+			if(activities) Host.Server.SeedActivities();
+			World.Load("Loading");
+			Engine.Wait(4);
 			var db = Database.Instance();
 			for(int i = 0; i < db.tutorials.Length; i++) db.tutorials[i] = 0;
 			foreach(var level in EnemyManager.Instance().levels.Where(l => l.mode == GameMode.Story).Take(cleared))
@@ -99,7 +102,7 @@ namespace Game.Tests
 		[Fact]
 		public void BadgesShowWhatIsWaiting()
 		{
-			ReturningPlayer(2);
+			ReturningPlayer(2, activities: true);
 			var db = Database.Instance();
 			var dm = DailyMissionManager.Instance();
 			WeaponManager.Instance().weapons[(int)WeaponType.Tabby].newGet = 1;
@@ -109,7 +112,7 @@ namespace Game.Tests
 			dm.missionList[1].SetClear(true);
 			dm.dailyMissionRewardConfig.configData[0].SetClear(true);
 			OpenReadyMenu();
-			Assert.True(Mark("sNewCat") && Mark("sNewLevel") && Mark("bagBtnNew") && Mark("bagBtnFlag"));
+			Assert.True(Mark("sNewCat") && Mark("sNewLevel") && Mark("bagBtnNew") && Mark("bagBtnFlag") && Mark("activityBtnNum/point"));
 			Assert.Equal("4", World.Text("ReadyMenu/presentBtnNum/numText"));
 			Assert.Equal("2", World.Text("ReadyMenu/dailyMissionBtnNum/numText"));
 
@@ -120,9 +123,10 @@ namespace Game.Tests
 			db.player.presentInfo = 127;
 			foreach(var level in EnemyManager.Instance().levels) level.missionList[0].SetClear(true);
 			dm.missionList[2].SetClear(true);
+			foreach(var info in ActivityManager.Instance().GetInfos()) PlayerPrefs.SetInt(info.id, 1);
 			World.Tap("ReadyMenu/backBtn");
 			OpenReadyMenu();
-			Assert.False(Mark("sNewCat") || Mark("sNewLevel") || Mark("bagBtnNew") || Mark("bagBtnFlag") || Mark("presentBtn"));
+			Assert.False(Mark("sNewCat") || Mark("sNewLevel") || Mark("bagBtnNew") || Mark("bagBtnFlag") || Mark("presentBtn") || Mark("activityBtnNum/point"));
 			Assert.Equal("领", World.Text("ReadyMenu/dailyMissionBtnNum/numText"));
 		}
 
