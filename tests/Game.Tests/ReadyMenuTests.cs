@@ -73,6 +73,18 @@ namespace Game.Tests
 			World.Tap("ReadyMenu/readyBtn");
 			Assert.True(World.Shown("StoryModeReadyPanel"));
 
+			// No activities on the server.
+			World.Tap("ReadyMenu/activityBtn");
+			Engine.Wait(0.5f);
+			Assert.Equal("There are no activities now.", World.Text("MessageManager/box/message"));
+			World.Tap("MessageManager/box/okBtn");
+
+			// A ship not bought cannot depart.
+			World.Tap("ReadyMenu/shipSelectBoard/rightBtn");
+			Assert.False(Mark("storyModeBtn") || Mark("subshipBtn"));
+			World.Tap("ReadyMenu/shipSelectBoard/leftBtn");
+			Assert.True(Mark("storyModeBtn") && Mark("subshipBtn"));
+
 			World.Tap("ReadyMenu/backBtn");
 			Assert.True(World.Shown("titleMenu"));
 			Assert.False(World.Shown("ReadyMenu"));
