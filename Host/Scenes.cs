@@ -16,6 +16,8 @@ namespace Host
 			Engine.RegisterScene("GATest", BuildGATest);
 			Engine.RegisterScene("Loading", BuildLoading);
 			Engine.RegisterScene("Game", BuildGame);
+			// Not a scene: the sample content tool, run by name like one.
+			Engine.RegisterScene("GenerateActivityInfo", () => new GenerateActivityInfo());
 		}
 
 		/// <summary>The loading screen: the loader with its widgets and the main camera. It loads the

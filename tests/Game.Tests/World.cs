@@ -85,5 +85,16 @@ namespace Game.Tests
 		{
 			Assert.Empty(Engine.Errors);
 		}
+
+		/// <summary>From the title menu to the ready menu, the player having done every tutorial (set
+		/// through Database and its Save).</summary>
+		public static void ToReadyMenuTutorialsDone()
+		{
+			var db = Database.Instance();
+			for(int i = 0; i < db.tutorials.Length; i++) db.tutorials[i] = 0;
+			db.Save();
+			Tap("titleMenu/readyMenuBtn");
+			Engine.Wait(1);
+		}
 	}
 }
