@@ -64,6 +64,11 @@ public class TutorialManager : MonoBehaviour
 	/// </summary>
 	public virtual void Update()
 	{
+		EndGameTutorial();
+	}
+	
+	private void EndGameTutorial()
+	{
 		if(InTutorial(TutorialStage.Game) && !GameManager.Instance().isInGamePlay)
 		{
 			curTutorial.SaveFinish();
@@ -133,8 +138,12 @@ public class TutorialManager : MonoBehaviour
 		return Database.Instance().tutorials[(int)_stage] == 0;
 	}
 	
+	/// <summary>
+	/// Comes first on the ready menu, so a first game just over ends its tutorial here.
+	/// </summary>
 	public virtual bool CheckTutorialGift()
 	{
+		EndGameTutorial();
 		return Check(TutorialStage.GetGift, Done(TutorialStage.Game));
 	}
 	

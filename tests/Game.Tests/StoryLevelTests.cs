@@ -417,6 +417,8 @@ namespace Game.Tests
 			Engine.Wait(2.2f);
 			Assert.True(World.Shown("ReadyMenu"));
 			Assert.Equal(0, Db.tutorials[(int)TutorialStage.Game]);
+			Assert.True(World.Shown("TutorialManager/tipText"));
+			Assert.Equal("GetGift", World.Text("TutorialManager/tipText"));
 			World.NoErrors();
 		}
 
