@@ -267,40 +267,24 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void PresentPopsUpOnFirstClearsOfTheEvenLevelsOfTheFirstStageWhenEnabled()
+		public void PresentPopsUpOnFirstClearsOfItsLevelsJudgedBeforeTheMissionCheck()
 		{
 			Veteran();
-			foreach(var (button, popup) in new[] { (1, true), (2, false), (3, true), (9, true), (10, false) })
+			foreach(var (button, popup) in new[] { (1, true), (2, false), (3, true), (9, true), (10, false), (1, false) })
 			{
 				Play(button);
 				Send("LevelFinish");
+				Assert.True(EnemyManager.Instance().GetCurLevel().missionList[0].IsClear());
 				Assert.Equal(popup, World.Shown("SinglePresentMenu"));
 				Assert.Equal(!popup, World.Shown("StoryModeResultMenu"));
 				if(popup) World.Tap("SinglePresentMenu/closeBtn");
+				Assert.True(World.Shown("StoryModeResultMenu"));
 				Quit();
 			}
 			PresentManager.Instance().PopUpInLevel = false;
 			Play(5);
 			Send("LevelFinish");
 			Assert.False(World.Shown("SinglePresentMenu"));
-			World.NoErrors();
-		}
-
-		[Fact]
-		public void FirstMissionIsReadBeforeTheCheckSoOnlyTheFirstClearCountsAsFirst()
-		{
-			Veteran();
-			Play(1);
-			Send("LevelFinish");
-			Assert.True(Lv("1-2").missionList[0].IsClear());
-			Assert.True(World.Shown("SinglePresentMenu"));
-			World.Tap("SinglePresentMenu/closeBtn");
-			Assert.True(World.Shown("StoryModeResultMenu"));
-			Quit();
-			Play(1);
-			Send("LevelFinish");
-			Assert.False(World.Shown("SinglePresentMenu"));
-			Assert.True(World.Shown("StoryModeResultMenu"));
 			World.NoErrors();
 		}
 
