@@ -183,12 +183,16 @@ namespace Game.Tests
 			Start();
 			OpenPanel();
 			int left = TimeLeftSeconds();
+			// Whole seconds of game time: 10.5 s plus the fraction carried from before.
 			Engine.Wait(10.5f);
-			Assert.Equal(left - 10, TimeLeftSeconds());
+			int after = TimeLeftSeconds();
+			Assert.InRange(left - after, 10, 11);
 			Time.timeScale = 0;
+			Engine.Step(2);
+			after = TimeLeftSeconds();
 			Engine.Wait(3);
+			Assert.Equal(after, TimeLeftSeconds());
 			Time.timeScale = 1;
-			Assert.Equal(left - 10, TimeLeftSeconds());
 		}
 
 		[Fact]
