@@ -62,6 +62,8 @@ namespace Host
 		static void BuildGame()
 		{
 			var wiring = new Wiring(GameArrays, StartsInactive);
+			// The timers' clock comes first, so every Update reads this frame's steps.
+			wiring.Root(typeof(TimerController), "TimerController");
 			var singles = typeof(GameManager).Assembly.GetTypes()
 				.Where(t => typeof(MonoBehaviour).IsAssignableFrom(t) && !t.IsAbstract && !t.ContainsGenericParameters && Wiring.IsSingle(t))
 				.OrderBy(t => t == typeof(Database) ? 0 : 1).ThenBy(t => t.Name);
@@ -132,7 +134,7 @@ namespace Host
 			}
 		}
 
-		/// <summary>A level's play: the level buttons' labels; the timers' clock; the in-game UI's widgets inside the
+		/// <summary>A level's play: the level buttons' labels; the in-game UI's widgets inside the
 		/// objects that show and hide them (the pause button shows only in play); the player's ship,
 		/// which the repair bullet hits; the pieces of the play field no class holds: the pooled
 		/// repair bullet, the door lights and the flash bar.</summary>
@@ -157,7 +159,6 @@ namespace Host
 			Under(ui.armorBar.gameObject, ui.armorBarGameObject);
 			ui.chestPrefab.AddComponent<DropChestAnimHandler>();
 
-			wiring.Root(typeof(TimerController), "TimerController");
 			var player = wiring.Root<PlayerController>().gameObject;
 			player.tag = "Player";
 			player.AddComponent<BoxCollider>();
