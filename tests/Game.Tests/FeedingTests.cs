@@ -39,9 +39,7 @@ namespace Game.Tests
 			Engine.Step();
 			Assert.False(World.Shown("CatsMenu/foodSlotMenu"));
 			Assert.Equal(0.65f, calico.mood, 4);
-			World.Restart();
-			World.Load("Loading");
-			Engine.Wait(4);
+			Reopen();
 			Assert.Equal(0.65f, WeaponManager.Instance().weapons[(int)WeaponType.Calico].mood, 4);
 			World.NoErrors();
 		}

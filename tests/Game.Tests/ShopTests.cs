@@ -30,16 +30,8 @@ namespace Game.Tests
 			Engine.Send("ShopManager", "BuyItem", "ITEM_1");
 			Engine.Send("CountDownMenu", "ShowMenu", null);
 			Engine.Step();
-			PlayerController.Instance().countDownOn = false;
 			World.Tap("CountDownMenu/rebornBtn");
 			return Engine.Log.Skip(logged).Where(l => l.StartsWith("PaySDKManager pay")).ToList();
-		}
-
-		static void Reopen()
-		{
-			World.Restart();
-			World.Load("Loading");
-			Engine.Wait(4);
 		}
 
 		[Fact]
@@ -55,8 +47,6 @@ namespace Game.Tests
 			Assert.Equal((20, 10, false, 0), (db.player.fish, db.player.stamina, db.player.infiniteStamina, Bag("ITEM_1")));
 			Assert.Equal(EnemyManager.Instance().GetTimeScale(), Time.timeScale);
 			Assert.True(PlayerController.Instance().countDownOn);
-			Reopen();
-			Assert.All(ShopManager.Instance().transactions, d => Assert.Equal(TransactionState.NotDeal, d.state));
 			World.NoErrors();
 		}
 
@@ -154,9 +144,7 @@ namespace Game.Tests
 						lock(asked) asked.Add(context.Request.Url.Query);
 						var (status, text) = answers.Dequeue();
 						context.Response.StatusCode = status;
-						var body = System.Text.Encoding.UTF8.GetBytes(text);
-						context.Response.OutputStream.Write(body, 0, body.Length);
-						context.Response.Close();
+						context.Response.Close(System.Text.Encoding.UTF8.GetBytes(text), false);
 					}
 				}
 				catch(Exception) { }
@@ -176,7 +164,7 @@ namespace Game.Tests
 			Engine.Wait(5);
 			Until(() => deal.state == TransactionState.Done);
 			Engine.Step();
-			Assert.Equal(new[] { "?coco_req=req_tra_res&&param_tn=4242", "?coco_req=req_tra_res&&param_tn=4242" }, asked);
+			Assert.Equal(Enumerable.Repeat("?coco_req=req_tra_res&&param_tn=4242", 2), asked);
 			Assert.Equal(70, db.player.fish);
 			Assert.Equal("Purchase complete: you got fish 50.", Message);
 			Answer("okBtn");

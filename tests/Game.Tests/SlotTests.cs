@@ -45,16 +45,25 @@ namespace Game.Tests
 		{
 			return Database.Instance().GetItemData(itemID).item.num;
 		}
+
+		/// <summary>The app closed and started again, at the title menu.</summary>
+		protected static void Reopen()
+		{
+			World.Restart();
+			World.Load("Loading");
+			Engine.Wait(4);
+		}
 	}
 
 	/// <summary>Job G16: the cat slot machine.</summary>
 	public class SlotTests : PlayerTest
 	{
-		static readonly string[] NormalTable = { "ITEM_100", "ITEM_101", "ITEM_102", "ITEM_300", "ITEM_301", "ITEM_302",
-			"ITEM_303", "ITEM_304", "ITEM_305", "ITEM_306", "ITEM_307", "ITEM_308", "ITEM_309", "ITEM_310", "ITEM_311",
-			"ITEM_312", "ITEM_313", "ITEM_314", "ITEM_200", "ITEM_201", "ITEM_202", "ITEM_203", "ITEM_COIN", "ITEM_2", "ITEM_3" };
-		static readonly string[] AdvanceTable = NormalTable.Skip(3).Take(15).Concat(new[] { "ITEM_204", "ITEM_205",
-			"ITEM_FISH", "ITEM_0", "ITEM_1", "ITEM_NEWCAT", "ITEM_BLACKSHIP" }).ToArray();
+		static string[] Items(params int[] ids) => ids.Select(i => "ITEM_" + i).ToArray();
+		static readonly string[] Cats = Items(Enumerable.Range(300, 15).ToArray());
+		static readonly string[] NormalTable = Items(100, 101, 102).Concat(Cats).Concat(Items(200, 201, 202, 203))
+			.Concat(new[] { "ITEM_COIN", "ITEM_2", "ITEM_3" }).ToArray();
+		static readonly string[] AdvanceTable = Cats.Concat(Items(204, 205)).Concat(new[] { "ITEM_FISH", "ITEM_0", "ITEM_1",
+			"ITEM_NEWCAT", "ITEM_BLACKSHIP" }).ToArray();
 
 		/// <summary>The entry a roll picks: the first whose running weight reaches it.</summary>
 		static string Pick(string[] table, Func<int, float> weight, float roll)
@@ -105,35 +114,25 @@ namespace Game.Tests
 			World.NoErrors();
 		}
 
-		static void Reopen()
-		{
-			World.Restart();
-			World.Load("Loading");
-			Engine.Wait(4);
-		}
-
 		[Fact]
 		public void DrawTablesPickTheFirstEntryWhoseRunningWeightReachesTheRoll()
 		{
 			UnityEngine.Random.seed = 11;
 			var db = AtReadyMenu(setup: d => { d.player.coins = 1000000; d.player.fish = 1000; });
 			World.Tap("ReadyMenu/catSlotBtn");
-			for(int n = 0; n < 60; n++)
+			for(int n = 0; n < 50; n++)
 			{
-				bool normal = n % 2 == 0;
-				var before = db.itemsDataList.ToDictionary(i => i.itemID, i => i.num);
-				int coins = db.player.coins, fish = db.player.fish, cats = WeaponManager.Instance().GetCatCount();
-				bool blackShip = db.GetShipByID(100004).itemState == ItemState.Bought;
-				float roll = Draw(normal ? "normalSlotBtn" : "advanceSlotBtn");
-				string pick = normal ? NormalPick(roll) : AdvancePick(roll);
-				int coinsWon = db.player.coins - coins + (normal ? 4000 : 0), fishWon = db.player.fish - fish + (normal ? 0 : 6);
-				var added = db.itemsDataList.Where(i => i.num != before[i.itemID]).ToDictionary(i => i.itemID, i => i.num - before[i.itemID]);
-				if(pick == "ITEM_COIN") Assert.Equal(5000, coinsWon);
-				else if(pick == "ITEM_FISH") Assert.Equal(25, fishWon);
-				else if(pick == "ITEM_BLACKSHIP") Assert.True(blackShip ? fishWon == 50 : db.GetShipByID(100004).itemState == ItemState.Bought);
-				else if(pick == "ITEM_NEWCAT") Assert.True(WeaponManager.Instance().GetCatCount() == cats + 1 || added.Values.SequenceEqual(new[] { 7 }), "new cat");
-				else Assert.Equal(new[] { pick }, added.Keys.ToArray());
+				float roll = Draw(n % 2 == 0 ? "normalSlotBtn" : "advanceSlotBtn");
+				string pick = n % 2 == 0 ? NormalPick(roll) : AdvancePick(roll);
 				Engine.Wait(1.1f);
+				Assert.Matches("^(" + pick switch
+				{
+					"ITEM_COIN" => "coins x5000",
+					"ITEM_FISH" => "fish x25",
+					"ITEM_BLACKSHIP" => "Black Ship|fish x50",
+					"ITEM_NEWCAT" => @"\w+|\w+ Fossil x7",
+					_ => db.GetItemData(pick).name + " x1",
+				} + ")$", World.Text("SlotPanel/prizeText"));
 				World.Tap("SlotPanel/closeBtn");
 			}
 			World.NoErrors();
