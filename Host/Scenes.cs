@@ -115,7 +115,8 @@ namespace Host
 				block.localPosition = new Vector3(i * list.blockSize, 0, 0);
 				presentMenu.presentButtons[i].transform.parent = block;
 				presentMenu.presentGotButtons[i].transform.parent = block;
-				presentMenu.presentBtnText[i].transform.parent = block;
+				presentMenu.presentGotButtons[i].AddComponent<exSpriteFont>().text = "GOT";
+				presentMenu.presentBtnText[i].transform.parent = presentMenu.presentButtons[i].transform;
 				presentMenu.presentText[i].transform.parent = block;
 				presentMenu.presentText[i].text = presents.presentText[i];
 				if(i > 0) presentMenu.pricesText[i - 1].transform.parent = block;
