@@ -110,7 +110,7 @@ namespace Host
 				var t = o?.GetType();
 				o = t?.GetField(n, Any)?.GetValue(o) ?? t?.GetProperty(n, Any)?.GetValue(o);
 			}
-			return o ?? "none";
+			return o is System.Collections.IEnumerable list && !(o is string) ? string.Join(", ", list.Cast<object>()) : o ?? "none";
 		}
 
 		/// <summary>The text shown by the object's components, such as a sprite font's.</summary>
