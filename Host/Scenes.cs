@@ -136,8 +136,8 @@ namespace Host
 
 		/// <summary>A level's play: the level buttons' labels; the in-game UI's widgets inside the
 		/// objects that show and hide them (the pause button shows only in play); the player's ship,
-		/// which the repair bullet hits; the pieces of the play field no class holds: the pooled
-		/// repair bullet, the door lights and the flash bar.</summary>
+		/// which the repair bullet hits, and its skills' ready sound; the pieces of the play field no
+		/// class holds: the pooled repair bullet, the door lights and the flash bar.</summary>
 		static void SetUpPlay(Wiring wiring)
 		{
 			var levels = Database.LoadTable<Level[]>("Levels").Where(l => l.mode == GameMode.Story || l.mode == GameMode.Endless).ToArray();
@@ -159,9 +159,10 @@ namespace Host
 			Under(ui.armorBar.gameObject, ui.armorBarGameObject);
 			ui.chestPrefab.AddComponent<DropChestAnimHandler>();
 
-			var player = wiring.Root<PlayerController>().gameObject;
-			player.tag = "Player";
-			player.AddComponent<BoxCollider>();
+			var player = wiring.Root<PlayerController>();
+			player.readySound = new AudioClip { name = "ready" };
+			player.gameObject.tag = "Player";
+			player.gameObject.AddComponent<BoxCollider>();
 			wiring.Root(typeof(RepairBullet), "RepairBullet").gameObject.AddComponent<Entity>();
 			var door = (DoorLight)wiring.Root(typeof(DoorLight), "doorLight");
 			Under(door.gameObject, ui.gameObject);

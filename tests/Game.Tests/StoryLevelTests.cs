@@ -431,8 +431,11 @@ namespace Game.Tests
 			Assert.Equal(1, Item("ITEM_1").num);
 			Assert.False(World.Get<SkillButton>(UI + "fireBtn").alive);
 			Assert.True(World.Shown(UI + "fireBtn/coolDownMask"));
+			var audio = AudioManager.Instance().audioSource;
+			audio.clip = null;
 			Engine.Wait(10.1f);
 			Assert.True(World.Get<SkillButton>(UI + "fireBtn").alive);
+			Assert.Same(Player.readySound, audio.clip);
 			Assert.Equal("1", World.Text(UI + "fireBtn/countText"));
 			Assert.False(World.Get<SkillButton>(UI + "skillBtn").alive);
 
