@@ -12,7 +12,7 @@ namespace Host
 	/// </summary>
 	public static class Program
 	{
-		const string Usage = "commands: tap PATH | drag PATH DX DY | send PATH METHOD [ARG] | back | wait SECONDS | look [PATH] | get PATH COMPONENT.MEMBER[.MEMBER] | pause | resume | quit";
+		const string Usage = "commands: tap PATH | drag PATH DX DY | send PATH METHOD [ARG] | back | wait SECONDS | look [PATH] | get PATH COMPONENT.MEMBER[.MEMBER] | pause | resume | network on|off | quit";
 
 		public static int Main(string[] args)
 		{
@@ -60,6 +60,9 @@ namespace Host
 					break;
 				case "look":
 					Look(w.Length > 1 ? w[1] : null);
+					break;
+				case "network" when w.Length == 2:
+					Engine.Reachability = w[1] == "off" ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork;
 					break;
 				case "pause":
 					Engine.ApplicationPause(true);

@@ -121,6 +121,17 @@ namespace Host
 
 			SetUpPlay(wiring);
 
+			// The activity panel's detail pages (by ActivityType) hold their own widgets.
+			var act = wiring.Root<ActivityPanel>();
+			var pages = new Component[][]
+			{
+				act.activity_01_btns.Concat<Component>(act.activity_01_btnTexts).Concat(act.activity_01_descriptionText).ToArray(),
+				new Component[] { act.activity_02_btn, act.activity_02_btnText, act.activity_02_StatusText, act.activity_02_TipText, act.activity_02_Mask.transform },
+				new Component[0], new Component[0], new Component[] { act.activity_05_btn },
+			};
+			for(int i = 0; i < pages.Length; i++)
+				foreach(var c in pages[i]) c.transform.parent = act.activityDetails[i].transform;
+
 			// Buttons are touched through their collider and framed by a border sprite.
 			foreach(var root in Engine.Roots())
 			{

@@ -12,6 +12,7 @@ namespace Game.Tests
 	public class ActivityTests
 	{
 		const string AddUp = "act-addup-payment", Plan = "act-financial-plan", Double = "act-double-experience";
+		const string Tiers = "ActivityPanel/activityDetails[0]/activity_01_", PlanPage = "ActivityPanel/activityDetails[1]/activity_02_";
 
 		static List<Dictionary<string, object>> Server { get { return ParseServer.Collection("Activity"); } }
 
@@ -90,8 +91,8 @@ namespace Game.Tests
 			Assert.Equal(new[] { "累计充值", "萌猫理财计划", "双倍经验", "每日登陆" }, Enumerable.Range(0, 4).Select(i => World.Text("ActivityPanel/activityTitleTexts[" + i + "]")));
 			Assert.False(World.Shown("ActivityPanel/activityBtns[4]"));
 			Assert.True(World.Shown("ActivityPanel/activityDetails[0]"));
-			Assert.Equal("充值5元即送免费使劲抽x1、Cannonx5", World.Text("ActivityPanel/activity_01_descriptionText[0]"));
-			Assert.Equal("未达成", World.Text("ActivityPanel/activity_01_btnTexts[0]"));
+			Assert.Equal("充值5元即送免费使劲抽x1、Cannonx5", World.Text(Tiers + "descriptionText[0]"));
+			Assert.Equal("未达成", World.Text(Tiers + "btnTexts[0]"));
 			Assert.StartsWith("距离结束: 0天23小时59分钟", World.Text("ActivityPanel/activityTimeLeftText"));
 			Assert.Equal("活动时间: " + DateTime.Now.AddDays(-1).ToString("yyyy-MM-dd") + " ~ " + DateTime.Now.AddDays(1).ToString("yyyy-MM-dd"), World.Text("ActivityPanel/activityTimeText"));
 
@@ -103,7 +104,7 @@ namespace Game.Tests
 
 			World.Tap("ActivityPanel/activityBtns[3]");
 			Assert.True(World.Shown("ActivityPanel/activityDetails[4]"));
-			World.Tap("ActivityPanel/activity_05_btn");
+			World.Tap("ActivityPanel/activityDetails[4]/activity_05_btn");
 			Assert.True(World.Shown("DailyRewardPanel"));
 			Assert.Equal("Day 1", World.Text("DailyRewardPanel/tLogonDay"));
 			World.NoErrors();
@@ -115,14 +116,14 @@ namespace Game.Tests
 			Start();
 			Pay(2);
 			OpenPanel();
-			Assert.Equal(new[] { "领取", "未达成", "未达成", "未达成" }, Enumerable.Range(0, 4).Select(i => World.Text("ActivityPanel/activity_01_btnTexts[" + i + "]")));
-			World.Tap("ActivityPanel/activity_01_btns[0]");
+			Assert.Equal(new[] { "领取", "未达成", "未达成", "未达成" }, Enumerable.Range(0, 4).Select(i => World.Text(Tiers + "btnTexts[" + i + "]")));
+			World.Tap(Tiers + "btns[0]");
 			Engine.Wait(0.5f);
 			Assert.Equal("领取成功", Message());
 			Assert.Equal(1, PlayerPrefs.GetInt("ITEM_ADVANCESLOT", 0));
 			Assert.Equal(5, ItemManager.Instance().GetItemNumInBag("ITEM_1"));
-			Assert.Equal("已领取", World.Text("ActivityPanel/activity_01_btnTexts[0]"));
-			World.Tap("ActivityPanel/activity_01_btns[0]");
+			Assert.Equal("已领取", World.Text(Tiers + "btnTexts[0]"));
+			World.Tap(Tiers + "btns[0]");
 			Assert.Equal(5, ItemManager.Instance().GetItemNumInBag("ITEM_1"));
 			World.NoErrors();
 		}
@@ -134,18 +135,18 @@ namespace Game.Tests
 			Database.Instance().player.fish = 230;
 			OpenPanel();
 			World.Tap("ActivityPanel/activityBtns[1]");
-			Assert.Equal("您尚未加入萌猫理财计划。", World.Text("ActivityPanel/activity_02_StatusText"));
-			World.Tap("ActivityPanel/activity_02_btn");
+			Assert.Equal("您尚未加入萌猫理财计划。", World.Text(PlanPage + "StatusText"));
+			World.Tap(PlanPage + "btn");
 			Engine.Wait(0.5f);
 			Assert.Equal("购买成功！", Message());
 			Assert.Equal(30, Database.Instance().player.fish);
-			Assert.Equal("您已加入萌猫理财计划，今日可领取：", World.Text("ActivityPanel/activity_02_StatusText"));
-			World.Tap("ActivityPanel/activity_02_btn");
+			Assert.Equal("您已加入萌猫理财计划，今日可领取：", World.Text(PlanPage + "StatusText"));
+			World.Tap(PlanPage + "btn");
 			Engine.Wait(0.5f);
 			Assert.Equal("已成功领取50鱼", Message());
 			Assert.Equal(80, Database.Instance().player.fish);
-			Assert.Equal("您已加入萌猫理财计划，剩余6天", World.Text("ActivityPanel/activity_02_StatusText"));
-			Assert.Equal("已领取", World.Text("ActivityPanel/activity_02_btnText"));
+			Assert.Equal("您已加入萌猫理财计划，剩余6天", World.Text(PlanPage + "StatusText"));
+			Assert.Equal("已领取", World.Text(PlanPage + "btnText"));
 			World.Restart();
 			World.Load("Loading");
 			Engine.Wait(4);
@@ -202,13 +203,13 @@ namespace Game.Tests
 			Pay(2);
 			Database.Instance().player.fish = 200;
 			OpenPanel();
-			World.Tap("ActivityPanel/activity_01_btns[0]");
+			World.Tap(Tiers + "btns[0]");
 			World.Tap("ActivityPanel/activityBtns[1]");
-			World.Tap("ActivityPanel/activity_02_btn");
+			World.Tap(PlanPage + "btn");
 			Engine.Wait(0.5f);
 			World.Tap("ActivityPanel/closeBtn");
 			OpenPanel();
-			Assert.Equal(new[] { "已领取", "未达成" }, new[] { World.Text("ActivityPanel/activity_01_btnTexts[0]"), World.Text("ActivityPanel/activity_01_btnTexts[1]") });
+			Assert.Equal(new[] { "已领取", "未达成" }, new[] { World.Text(Tiers + "btnTexts[0]"), World.Text(Tiers + "btnTexts[1]") });
 			World.Restart();
 			World.Load("Loading");
 			Engine.Wait(4);
@@ -227,13 +228,13 @@ namespace Game.Tests
 			shop.transactions.Add(new TransactionRecord { state = TransactionState.Done, sdkPrice = "40", purchaseSuccessTime = DateTime.Now.ToString() });
 			Database.Instance().Save();
 			OpenPanel();
-			Assert.Equal(new[] { "领取", "未达成" }, new[] { World.Text("ActivityPanel/activity_01_btnTexts[0]"), World.Text("ActivityPanel/activity_01_btnTexts[1]") });
+			Assert.Equal(new[] { "领取", "未达成" }, new[] { World.Text(Tiers + "btnTexts[0]"), World.Text(Tiers + "btnTexts[1]") });
 			Assert.Equal("活动已过期", World.Text("ActivityPanel/activityTimeLeftText"));
-			World.Tap("ActivityPanel/activity_01_btns[0]");
+			World.Tap(Tiers + "btns[0]");
 			Engine.Wait(0.5f);
 			Assert.Equal("领取时间在活动时间之外", Message());
 			Assert.Equal(0, PlayerPrefs.GetInt("ITEM_ADVANCESLOT", 0));
-			Assert.Equal("领取", World.Text("ActivityPanel/activity_01_btnTexts[0]"));
+			Assert.Equal("领取", World.Text(Tiers + "btnTexts[0]"));
 		}
 
 		[Fact]
@@ -253,19 +254,19 @@ namespace Game.Tests
 			int fish = Database.Instance().player.fish;
 			OpenPanel();
 			World.Tap("ActivityPanel/activityBtns[1]");
-			World.Tap("ActivityPanel/activity_02_btn");
+			World.Tap(PlanPage + "btn");
 			Engine.Wait(0.5f);
 			Assert.Equal("已成功领取50鱼", Message());
 			Assert.Equal(fish + 50, Database.Instance().player.fish);
 			Assert.Equal(new object[] { "NotGot", "Got", "NotGot" }, new[] { "day1", "day2", "day3" }.Select(k => PlanData()[k]));
-			Assert.Equal("您已加入萌猫理财计划，剩余5天", World.Text("ActivityPanel/activity_02_StatusText"));
+			Assert.Equal("您已加入萌猫理财计划，剩余5天", World.Text(PlanPage + "StatusText"));
 
 			boughtHoursAgo(7 * 24 + 1);
 			World.Tap("ActivityPanel/closeBtn");
 			OpenPanel();
 			World.Tap("ActivityPanel/activityBtns[1]");
-			Assert.Equal("本次萌猫理财计划已结束。", World.Text("ActivityPanel/activity_02_StatusText"));
-			Assert.False(World.Get<CustomButton>("ActivityPanel/activity_02_btn").alive);
+			Assert.Equal("本次萌猫理财计划已结束。", World.Text(PlanPage + "StatusText"));
+			Assert.False(World.Get<CustomButton>(PlanPage + "btn").alive);
 		}
 
 		[Fact]
@@ -304,7 +305,7 @@ namespace Game.Tests
 			Pay(1);
 			Assert.True(collect());
 			OpenPanel();
-			World.Tap("ActivityPanel/activity_01_btns[0]");
+			World.Tap(Tiers + "btns[0]");
 			Engine.Wait(0.5f);
 			Message();
 			World.Tap("ActivityPanel/closeBtn");
@@ -313,7 +314,7 @@ namespace Game.Tests
 			Database.Instance().player.fish = 200;
 			OpenPanel();
 			World.Tap("ActivityPanel/activityBtns[1]");
-			World.Tap("ActivityPanel/activity_02_btn");
+			World.Tap(PlanPage + "btn");
 			Engine.Wait(0.5f);
 			Message();
 			World.Tap("ActivityPanel/closeBtn");
