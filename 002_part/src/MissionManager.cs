@@ -73,9 +73,13 @@ public class MissionManager : MonoBehaviour
 		healthPercentLeft = 0;
 	}
 	
+	/// <summary>
+	/// The skill items bought for this run count for it only.
+	/// </summary>
 	public virtual void onGameEnd()
 	{
 		running = false;
+		ItemManager.Instance().itemsUsedInLevel.Clear();
 	}
 	
 	public virtual void ReportShipLevel()

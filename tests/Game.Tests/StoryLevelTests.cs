@@ -267,6 +267,23 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void SkillItemsBoughtForARunFailItsNoItemMissionOnly()
+		{
+			Veteran();
+			Open(3);
+			World.Tap("StoryModeReadyPanel/buySkillBtn[1]");
+			World.Tap("MessageManager/box/yesBtn");
+			Start();
+			Send("LevelFinish");
+			Assert.Equal(new[] { true, true, false }, Lv("1-4").missionList.Select(m => m.IsClear()));
+			Quit();
+			Play(3);
+			Send("LevelFinish");
+			Assert.True(Lv("1-4").missionList[2].IsClear());
+			World.NoErrors();
+		}
+
+		[Fact]
 		public void PresentPopsUpOnFirstClearsOfItsLevelsJudgedBeforeTheMissionCheck()
 		{
 			Veteran();
