@@ -12,7 +12,7 @@ namespace Host
 	/// </summary>
 	public static class Program
 	{
-		const string Usage = "commands: tap PATH | drag PATH DX DY | send PATH METHOD [ARG] | back | wait SECONDS | look [PATH] | get PATH COMPONENT.MEMBER[.MEMBER] | pause | resume | quit";
+		const string Usage = "commands: tap PATH | drag PATH DX DY | send PATH METHOD [ARG] | back | wait SECONDS | look [PATH] | get PATH COMPONENT.MEMBER[.MEMBER] | pause | resume | network on|off | quit";
 
 		public static int Main(string[] args)
 		{
@@ -60,6 +60,9 @@ namespace Host
 					break;
 				case "look":
 					Look(w.Length > 1 ? w[1] : null);
+					break;
+				case "network" when w.Length == 2:
+					Engine.Reachability = w[1] == "off" ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork;
 					break;
 				case "pause":
 					Engine.ApplicationPause(true);
@@ -110,7 +113,7 @@ namespace Host
 				var t = o?.GetType();
 				o = t?.GetField(n, Any)?.GetValue(o) ?? t?.GetProperty(n, Any)?.GetValue(o);
 			}
-			return o ?? "none";
+			return o is System.Collections.IEnumerable list && !(o is string) ? string.Join(", ", list.Cast<object>()) : o ?? "none";
 		}
 
 		/// <summary>The text shown by the object's components, such as a sprite font's.</summary>

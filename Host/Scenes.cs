@@ -124,6 +124,17 @@ namespace Host
 
 			SetUpPlay(wiring);
 
+			// The activity panel's detail pages (by ActivityType) hold their own widgets.
+			var act = wiring.Root<ActivityPanel>();
+			var pages = new Component[][]
+			{
+				act.activity_01_btns.Concat<Component>(act.activity_01_btnTexts).Concat(act.activity_01_descriptionText).ToArray(),
+				new Component[] { act.activity_02_btn, act.activity_02_btnText, act.activity_02_StatusText, act.activity_02_TipText, act.activity_02_Mask.transform },
+				new Component[0], new Component[0], new Component[] { act.activity_05_btn },
+			};
+			for(int i = 0; i < pages.Length; i++)
+				foreach(var c in pages[i]) c.transform.parent = act.activityDetails[i].transform;
+
 			// Buttons are touched through their collider and framed by a border sprite.
 			foreach(var root in Engine.Roots())
 			{
@@ -137,8 +148,8 @@ namespace Host
 
 		/// <summary>A level's play: the level buttons' labels; the in-game UI's widgets inside the
 		/// objects that show and hide them (the pause button shows only in play); the player's ship,
-		/// which the repair bullet hits; the pieces of the play field no class holds: the pooled
-		/// repair bullet, the door lights and the flash bar.</summary>
+		/// which the repair bullet hits, and its skills' ready sound; the pieces of the play field no
+		/// class holds: the pooled repair bullet, the door lights and the flash bar.</summary>
 		static void SetUpPlay(Wiring wiring)
 		{
 			var levels = Database.LoadTable<Level[]>("Levels").Where(l => l.mode == GameMode.Story || l.mode == GameMode.Endless).ToArray();
@@ -160,9 +171,10 @@ namespace Host
 			Under(ui.armorBar.gameObject, ui.armorBarGameObject);
 			ui.chestPrefab.AddComponent<DropChestAnimHandler>();
 
-			var player = wiring.Root<PlayerController>().gameObject;
-			player.tag = "Player";
-			player.AddComponent<BoxCollider>();
+			var player = wiring.Root<PlayerController>();
+			player.readySound = new AudioClip { name = "ready" };
+			player.gameObject.tag = "Player";
+			player.gameObject.AddComponent<BoxCollider>();
 			wiring.Root(typeof(RepairBullet), "RepairBullet").gameObject.AddComponent<Entity>();
 			var door = (DoorLight)wiring.Root(typeof(DoorLight), "doorLight");
 			Under(door.gameObject, ui.gameObject);

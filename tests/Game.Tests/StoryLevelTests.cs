@@ -267,6 +267,23 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void SkillItemsBoughtForARunFailItsNoItemMissionOnly()
+		{
+			Veteran();
+			Open(3);
+			World.Tap("StoryModeReadyPanel/buySkillBtn[1]");
+			World.Tap("MessageManager/box/yesBtn");
+			Start();
+			Send("LevelFinish");
+			Assert.Equal(new[] { true, true, false }, Lv("1-4").missionList.Select(m => m.IsClear()));
+			Quit();
+			Play(3);
+			Send("LevelFinish");
+			Assert.True(Lv("1-4").missionList[2].IsClear());
+			World.NoErrors();
+		}
+
+		[Fact]
 		public void PresentPopsUpOnFirstClearsOfItsLevelsJudgedBeforeTheMissionCheck()
 		{
 			Veteran();
@@ -431,8 +448,11 @@ namespace Game.Tests
 			Assert.Equal(1, Item("ITEM_1").num);
 			Assert.False(World.Get<SkillButton>(UI + "fireBtn").alive);
 			Assert.True(World.Shown(UI + "fireBtn/coolDownMask"));
+			var audio = AudioManager.Instance().audioSource;
+			audio.clip = null;
 			Engine.Wait(10.1f);
 			Assert.True(World.Get<SkillButton>(UI + "fireBtn").alive);
+			Assert.Same(Player.readySound, audio.clip);
 			Assert.Equal("1", World.Text(UI + "fireBtn/countText"));
 			Assert.False(World.Get<SkillButton>(UI + "skillBtn").alive);
 
