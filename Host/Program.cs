@@ -100,10 +100,10 @@ namespace Host
 			for(int i = 0; i < go.transform.childCount; i++) Look(go.transform.GetChild(i).gameObject);
 		}
 
-		/// <summary>A value on the screen that no text shows (a colour, a scale, the ship's HP): a
-		/// component of the object by its class name, then its fields or properties by name.</summary>
 		const BindingFlags Any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 
+		/// <summary>A value on the screen that no text shows (a colour, a scale, the ship's HP): a
+		/// component of the object by its class name, then its fields or properties by name.</summary>
 		static object Get(string path, string members)
 		{
 			var names = members.Split('.');

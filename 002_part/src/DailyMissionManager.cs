@@ -3,28 +3,14 @@ using System.Linq;
 using UnityEngine;
 
 /// <summary>
-/// A daily mission (element of MissionConfig.configData): clear once it has been done count times
+/// A daily mission (element of MissionConfig.configData): clear once it has been done value times
 /// today. type names its check: FinishOnceEndlessLevel, GetCat or UpgradeShip.
 /// </summary>
 [Serializable]
-public class MissionDetail
+public class MissionDetail : Mission
 {
-	public string type;
-	public int count = 1;
 	public int times;
 	public int activePoint;
-	public string description;
-	public bool clear;
-
-	public virtual bool IsClear()
-	{
-		return clear;
-	}
-
-	public virtual void SetClear(bool _clear)
-	{
-		clear = _clear;
-	}
 }
 
 [Serializable]
@@ -134,7 +120,7 @@ public class DailyMissionManager : MonoBehaviour
 			if(mission.type == _type && !mission.IsClear())
 			{
 				mission.times++;
-				mission.SetClear(mission.times >= mission.count);
+				mission.SetClear(mission.times >= mission.value);
 			}
 		}
 		Database.Instance().Save();
