@@ -20,9 +20,10 @@ public class LevelReward
 }
 
 /// <summary>
-/// One of a level's missions, and the base of the daily missions. type names the MissionManager hook that decides it (FinishLevel,
-/// FinishLevelHealthPercentLeft, ShipLevel, NewCat, CatsLevel, NotUseWeapon, LessEnemyCrash,
-/// EnemyRun, NoFireCanon, NoCatDie, SpecificCat, SpecificShip); value is its threshold or target.
+/// One of a level's missions, and the base of the daily missions. type names the MissionManager
+/// hook that decides it (FinishLevel, FinishLevelHealthPercentLeft, ShipLevel, NewCat, CatsLevel,
+/// NotUseWeapon, LessEnemyCrash, EnemyRun, NoFireCanon, NoCatDie, SpecificCat, SpecificShip);
+/// value is its threshold or target.
 /// </summary>
 [Serializable]
 public class Mission
