@@ -63,6 +63,7 @@ public class ReadyMenu : GameMenu {
         MenuSystem ui = MenuSystem.Instance();
 
         catsBtn.releaseFunc = SlideToCatMenu;
+        shipsBtn.releaseFunc = ui.shipUpgradeMenu.ShowMenu;
         itemBtn.releaseFunc = ui.itemPanel.ShowMenu;
         bagBtn.releaseFunc = bagPanel.ShowMenu;
         catSlotBtn.releaseFunc = SlideToCatSlotMenu;
@@ -337,9 +338,10 @@ public class ReadyMenu : GameMenu {
             }
         }
 
-        if (Database.Instance().tutorials[3] == 0 || TutorialManager.Instance().InTutorial(TutorialStage.UpgradeShip))
+        if (Database.Instance().tutorials[3] == 0 || TutorialManager.Instance().InTutorial(TutorialStage.UpgradeShip)) {
+            shipsBtn.gameObject.SetActive(true);
             shipsEmptyBtn.gameObject.collider.enabled = false;
-        else 
+        } else 
             shipsBtn.gameObject.SetActive(false);
 
         if (Database.Instance().tutorials[2] == 0 || TutorialManager.Instance().InTutorial(TutorialStage.SlotCat)) {
@@ -350,9 +352,10 @@ public class ReadyMenu : GameMenu {
             catSlotEmptyBtn.gameObject.collider.enabled = true;
         }
 
-        if (Database.Instance().tutorials[5] == 0)
+        if (Database.Instance().tutorials[5] == 0) {
+            itemBtn.gameObject.SetActive(true);
             itemEmptyBtn.gameObject.collider.enabled = false;
-        else {
+        } else {
             itemBtn.gameObject.SetActive(false);
             itemEmptyBtn.gameObject.collider.enabled = true;
         }

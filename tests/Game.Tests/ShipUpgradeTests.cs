@@ -13,16 +13,27 @@ namespace Game.Tests
 			Engine.Step();
 		}
 
+		/// <summary>Back to the title and into the ready menu again, in the same session.</summary>
+		static void ReopenReadyMenu()
+		{
+			World.Tap("ReadyMenu/backBtn");
+			World.Tap("titleMenu/readyMenuBtn");
+		}
+
 		[Fact]
-		public void StepUpgradeSpendsCoinsIsLoggedCountsForTheDailyMissionAndEndsTheTutorialStep()
+		public void ShipsButtonOpensTheUpgradeWhoseStepSpendsCoinsIsLoggedAndEndsTheTutorialThenTheItemTutorialFollows()
 		{
 			var db = AtReadyMenu(setup: d =>
 			{
-				d.tutorials[(int)TutorialStage.UpgradeShip] = 1;
-				foreach(var level in EnemyManager.Instance().levels.Where(l => l.mode == GameMode.Story).Take(4)) level.missionList[0].SetClear(true);
+				d.tutorials[(int)TutorialStage.UpgradeShip] = d.tutorials[(int)TutorialStage.Item] = 1;
+				foreach(var level in EnemyManager.Instance().levels.Where(l => l.mode == GameMode.Story).Take(3)) level.missionList[0].SetClear(true);
 			});
+			Assert.False(World.Shown("ReadyMenu/shipsBtn") || World.Shown("ReadyMenu/itemBtn"));
+			EnemyManager.Instance().levels.First(l => l.name == "1-4").missionList[0].SetClear(true);
+			ReopenReadyMenu();
 			Assert.Equal("UpgradeShip", World.Text("TutorialManager/tipText"));
-			Open("ShowMenuWithItemID", "ITEM_200");
+			World.Tap("ReadyMenu/shipsBtn");
+			Assert.Equal("Truck Lv.1", World.Text("ShipUpgradeMenu/originShipDetail/detailText"));
 			Assert.Equal("1000", World.Text("ShipUpgradeMenu/upgradeText"));
 			Assert.True(World.Shown("ShipUpgradeMenu/upgradeCoin"));
 			World.Tap("ShipUpgradeMenu/upgradeBtn");
@@ -34,6 +45,14 @@ namespace Game.Tests
 			Assert.True(DailyMissionManager.Instance().missionList.Single(m => m.type == "UpgradeShip").IsClear());
 			Assert.Equal(0, db.tutorials[(int)TutorialStage.UpgradeShip]);
 			Assert.False(TutorialManager.Instance().InTutorial());
+			World.Tap("ShipUpgradeMenu/closeBtn");
+			Assert.Equal("Truck Lv.2", World.Text("ReadyMenu/shipSelectBoard/shipText"));
+
+			ReopenReadyMenu();
+			Assert.Equal("Tip", World.Text("TutorialManager/tipText"));
+			World.Tap("TutorialManager/tipBtn");
+			World.Tap("ReadyMenu/itemBtn");
+			Assert.True(World.Shown("itemPanel"));
 			World.NoErrors();
 		}
 
