@@ -61,7 +61,7 @@ namespace Game.Tests
 		{
 			var db = AtReadyMenu(setup: d => { d.GetShipByID(100000).level = 2; d.player.fish = 5; });
 			var truck = db.GetShipByID(100000);
-			Open("ShowMenuWithShipID", "100000");
+			World.Tap("ReadyMenu/shipsBtn");
 			Assert.Equal("2000", World.Text("ShipUpgradeMenu/upgradeText"));
 			World.Tap("ShipUpgradeMenu/upgradeBtn");
 			Assert.Equal(3000, db.player.coins);
@@ -81,7 +81,7 @@ namespace Game.Tests
 
 			db.player.coins = 0;
 			truck.level = 0;
-			Open("ShowMenuWithShipID", "100000");
+			Open("ShowMenuWithItemID", "ITEM_200");
 			World.Tap("ShipUpgradeMenu/upgradeBtn");
 			Answer("okBtn");
 			Assert.Equal(5, db.player.fish);
@@ -93,7 +93,7 @@ namespace Game.Tests
 		public void UpgradeToMaxCostsFishOnceTheShipPackIsGotElseItIsSold()
 		{
 			var db = AtReadyMenu();
-			Open("ShowMenuWithShipID", "100000");
+			World.Tap("ReadyMenu/shipsBtn");
 			Assert.True(World.Shown("ShipUpgradeMenu/payUpgradePay"));
 			World.Tap("ShipUpgradeMenu/payUpgradeBtn");
 			Assert.Equal("您即将跳转到支付界面，购买价值为20元的商品:“一键升满”，是否确认？", Message);
