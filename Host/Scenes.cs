@@ -39,7 +39,7 @@ namespace Host
 			{ "PresentMenu.presentGotButtons", 6 }, { "PresentMenu.presentText", 6 }, { "PresentMenu.pricesText", 5 },
 			{ "ShopManager.shopPacks", 4 }, { "FishPanel.shopItemBtns", 4 },
 			{ "DailyMissionPanel.chests", 3 }, { "DailyMissionPanel.RewardBtns", 3 },
-			{ "MissionBoard.missionTexts", 3 }, { "CatTeamBar.catTexts", 3 }, { "RewardList.todayMarks", 7 },
+			{ "MissionBoard.missionTexts", 3 }, { "CatTeamBar.catTexts", 3 }, { "CatTeamBar.slotBtns", 3 }, { "RewardList.todayMarks", 7 },
 			{ "Database.shipPreviews", 6 }, { "Database.levelPreviews", 4 }, { "SelectFoodPanel.foodBtns", 3 },
 			{ "DailyMissionPanel.missionItems", 3 }, { "ActivityPanel.activityBtns", 5 }, { "ActivityPanel.activityDetails", 5 },
 			{ "ActivityPanel.activityTitleTexts", 5 }, { "ActivityPanel.activityReadButtonNums", 5 }, { "ActivityPanel.activity_01_btns", 4 },

@@ -128,8 +128,19 @@ public class Database : MonoBehaviour
 		return GetShipByID(player.curShip);
 	}
 
+	/// <summary>
+	/// One slot per cat the current ship takes: slots a bigger ship adds are empty, a smaller ship
+	/// drops the last ones.
+	/// </summary>
 	public virtual CatTeam GetCurTeam()
 	{
+		int cats = GetCurShip().cats;
+		if(team.weapons.Length != cats)
+		{
+			WeaponType[] weapons = Enumerable.Repeat(WeaponType.None, cats).ToArray();
+			Array.Copy(team.weapons, weapons, Math.Min(cats, team.weapons.Length));
+			team.weapons = weapons;
+		}
 		return team;
 	}
 
