@@ -33,6 +33,22 @@ namespace Host
 			return 0;
 		}
 
+		/// <summary>What send reaches: the calls into the scene from outside the game's code (the
+		/// GATest scene's buttons, the in-play simulation these scripts lack) and the screens and
+		/// purchase requests no game code opens. No billing callback and nothing that hands over
+		/// goods is among them.</summary>
+		static readonly string[] Entries =
+		{
+			"GATest.GALog", "GATest.AutoLog", "GATest.GATransactionLog", "GATest.GAExceptionLog", "GATest.StartSession", "GATest.EndSession",
+			"GameManager.LevelFinish", "GameManager.GameOver", "GameManager.QuitGame", "GameManager.DailyLevelFinish",
+			"GameManager.GamePauseWithoutMenu", "CountDownMenu.ShowMenu", "PlayerController.PowerUp", "ChestManager.AddChest",
+			"RepairBullet.Reset", "RepairBullet.OnTriggerEnter", "DoorLight.SetProgress", "DoorLight.LightOff",
+			"FlashBar.Flash", "FlashBar.PingPongFlash", "FlashBar.Stop", "EnemyDetailPanel.ShowDetail",
+			"ShipsMenu.ShowMenu", "LevelDetailPanel.ShowPlayMenu", "LevelDetailPanel.ShowLockMenu",
+			"ShipUpgradeMenu.ShowMenuWithShipID", "ShipUpgradeMenu.ShowMenuWithItemID",
+			"ShopManager.BuyShip", "ShopManager.BuyItem", "ShopManager.UpgradeCatToMax",
+		};
+
 		static bool Run(string[] w)
 		{
 			switch(w[0])
@@ -42,6 +58,11 @@ namespace Host
 					Engine.Step();
 					break;
 				case "send" when w.Length >= 3:
+					if(Engine.Find(w[1])?.GetComponents<Component>().Any(c => Entries.Contains(c.GetType().Name + "." + w[2])) != true)
+					{
+						Console.WriteLine("cannot send " + w[2] + " to " + w[1] + ": send reaches only the entry points the README lists");
+						break;
+					}
 					Engine.Send(w[1], w[2], w.Length > 3 ? string.Join(" ", w.Skip(3)) : null);
 					Engine.Step();
 					break;

@@ -245,6 +245,21 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheHostsSendReachesNoBillingCallbackAndNoGrant()
+		{
+			World.New();
+			var output = new System.IO.StringWriter();
+			var console = Console.Out;
+			Console.SetIn(new System.IO.StringReader("wait 4\nsend ShopManager PurchaseItemSuccess\nsend Database AddFish 100\nsend GameManager QuitGame\nquit\n"));
+			Console.SetOut(output);
+			try { Host.Program.Main(new string[0]); }
+			finally { Console.SetOut(console); }
+			Assert.Equal(new[] { "cannot send PurchaseItemSuccess to ShopManager", "cannot send AddFish to Database" },
+				output.ToString().Split('\n').Where(l => l.StartsWith("cannot")).Select(l => l.Split(':')[0]));
+			Assert.Equal(20, Database.Instance().player.fish);
+		}
+
+		[Fact]
 		public void DiscountPanelOpensOnlyWithADiscountPackAndSellsItThroughBilling()
 		{
 			var end = DateTime.Now.AddDays(1).AddHours(2).AddMinutes(30);
