@@ -83,11 +83,12 @@ public class DailyRewardManager : MonoBehaviour
 	/// </summary>
 	private IEnumerator CheckDate()
 	{
-		ActivityManager actMgr = ActivityManager.Instance();
-		StartCoroutine(actMgr.UpdateCurServerTime());
-		while(!actMgr.GetUpdateCurServerTimeIsDone())
+		ParseInstance pi = new ParseClass("/functions/GetDateTime").RunCloudCode(new Hashtable(), null);
+		while(!pi.isDone)
 			yield return null;
-		DateTime today = actMgr.GetCurServerTime().Date;
+		if(pi.error != null)
+			yield break;
+		DateTime today = DateTime.Parse(pi.json["result"] as string).Date;
 		if(today > lastRewardDate)
 		{
 			currentRewardLevel = lastRewardDate == today.AddDays(-1) ? (currentRewardLevel + 1) % rewards.Length : 0;

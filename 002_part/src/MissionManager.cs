@@ -99,7 +99,7 @@ public class MissionManager : MonoBehaviour
 	{
 		newCat = false;
 		foreach(DictionaryEntry pair in GameManager.Instance().catConfig)
-			if((string)pair.Key != WeaponType.MachineGun.ToString() && (string)pair.Key != WeaponType.RepairRobot.ToString())
+			if((string)pair.Key != WeaponType.Calico.ToString() && (string)pair.Key != WeaponType.Persian.ToString())
 				newCat = true;
 	}
 	

@@ -115,6 +115,19 @@ namespace Game.Tests
 				if(day.day != null) Assert.Equal(day.day, World.Text("DailyRewardPanel/tLogonDay"));
 				Assert.Equal(day.amount, day.got());
 			}
+
+			// A new day, the connection lost after the start: no server date, nothing granted.
+			DailyRewardManager.Instance().lastRewardDate = DateTime.Today.AddDays(-1);
+			Database.Instance().Save();
+			World.Restart();
+			Host.Server.SeedActivities();
+			World.Load("Loading");
+			Engine.Wait(4);
+			Engine.Reachability = NetworkReachability.NotReachable;
+			World.Tap("titleMenu/readyMenuBtn");
+			Engine.Wait(0.5f);
+			Assert.False(World.Shown("DailyRewardPanel"));
+			Assert.Equal(5, Database.Instance().player.fish - fish);
 			World.NoErrors();
 		}
 	}

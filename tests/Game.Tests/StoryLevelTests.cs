@@ -267,6 +267,21 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheNewCatMissionNeedsACatBesidesTheStartingTwo()
+		{
+			Veteran(d => d.CatUnlock(WeaponType.Crown));
+			Play(2);
+			Send("LevelFinish");
+			Assert.False(Lv("1-3").missionList[2].IsClear());
+			Quit();
+			Open(2);
+			World.Tap("StoryModeReadyPanel/catTeamBar/slotBtns[1]");
+			Start();
+			Send("LevelFinish");
+			Assert.True(Lv("1-3").missionList[2].IsClear());
+		}
+
+		[Fact]
 		public void SkillItemsBoughtForARunFailItsNoItemMissionOnly()
 		{
 			Veteran();
