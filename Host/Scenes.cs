@@ -74,6 +74,7 @@ namespace Host
 			var game = wiring.Root<GameManager>();
 			game.countDownMenu = wiring.Root<CountDownMenu>().gameObject;
 			game.puaseBtn.gameObject.SetActive(false);
+			wiring.Root<ReadyMenu>().sNewShip.SetActive(false);
 			wiring.Root<EnemyDetailPanel>().tDescription.gameObject.AddComponent<WrapText>();
 			var presents = wiring.Root<PresentManager>();
 			presents.PopUpAtStart = true;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Newtonsoft.Json;
 
 /// <summary>
 /// Kinds of enemy; the name is the enemy's localisation key (sheet "Enemy").
@@ -51,7 +50,7 @@ public class EnemyManager : MonoBehaviour
 	public virtual void Awake()
 	{
 		if(levels == null)
-			levels = JsonConvert.DeserializeObject<Level[]>(Resources.Load<TextAsset>("Levels").text);
+			levels = Database.LoadTable<Level[]>("Levels");
 		if(enemyStatusDict == null)
 		{
 			enemyStatusDict = new Dictionary<EnemyType, EnemyStatus>();
@@ -76,7 +75,7 @@ public class EnemyManager : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// The speed play runs at, restored after a pause.
+	/// The level's speed, which play runs at and a pause restores: 1 for every level.
 	/// </summary>
 	public virtual float GetTimeScale()
 	{

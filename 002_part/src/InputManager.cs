@@ -12,11 +12,6 @@ public class InputManager : MonoBehaviour
 	[NonSerialized]
 	private static InputManager instance;
 
-	/// <summary>
-	/// On while a game is played.
-	/// </summary>
-	public bool gameInput;
-
 	private List<Action> backFunctions = new List<Action>();
 
 	public static InputManager Instance()
@@ -44,9 +39,11 @@ public class InputManager : MonoBehaviour
 		backFunctions.Clear();
 	}
 
+	/// <summary>
+	/// The back key works the same in play, so a game's start changes nothing here.
+	/// </summary>
 	public virtual void GameStart()
 	{
-		gameInput = true;
 	}
 
 	public virtual void Update()

@@ -96,7 +96,6 @@ public class MenuSystem : MonoBehaviour
 	public virtual void GameEnd()
 	{
 		inGameUI.gameObject.SetActive(false);
-		InputManager.Instance().gameInput = false;
 	}
 
 	/// <summary>

@@ -51,14 +51,7 @@ public class MissionManager : MonoBehaviour
 	/// </summary>
 	public int curMissionIndex
 	{
-		get
-		{
-			int num = 0;
-			foreach(Level level in EnemyManager.Instance().levels)
-				if(level.mode == GameMode.Story && level.missionList[0].IsClear())
-					num++;
-			return num;
-		}
+		get { return Database.Instance().GetPlayerLevel(); }
 	}
 	
 	public virtual void LoadMission(Level _level)

@@ -48,6 +48,8 @@ public class SinglePresentMenu : BasePanel
 			inLevel = false;
 			MenuSystem.Instance().storyModeResultMenu.ShowResult();
 		}
+		else
+			MenuSystem.Instance().readyMenu.UpdatePresentBtn();
 	}
 
 	private void ShowPresent()

@@ -1,6 +1,4 @@
 using UnityEngine;
-using Newtonsoft.Json;
-using Newtonsoft.Json.Converters;
 
 /// <summary>
 /// Tutorial stages. Game to SelectNewCat and ExchangeNewCat are tutorials (their value is their
@@ -48,7 +46,7 @@ public class TutorialManager : MonoBehaviour
 	public virtual void Awake()
 	{
 		flows = new TutorialFlow[System.Enum.GetValues(typeof(TutorialStage)).Length];
-		TutorialFlow[] list = JsonConvert.DeserializeObject<TutorialFlow[]>(Resources.Load<TextAsset>("TutorialFlows").text, new StringEnumConverter());
+		TutorialFlow[] list = Database.LoadTable<TutorialFlow[]>("TutorialFlows");
 		foreach(TutorialFlow flow in list)
 			flows[(int)flow.stage] = flow;
 		HideTip();

@@ -155,17 +155,13 @@ namespace UnityEngine
 	{
 	}
 
-	/// <summary>No sound is made: Play records the clip that was played.</summary>
+	/// <summary>No sound is made: the source only holds the clip it was given.</summary>
 	public sealed class AudioSource : Behaviour
 	{
 		public AudioClip clip;
-		public bool isPlaying { get; private set; }
-		public int playCount { get; private set; }
 
 		public void Play()
 		{
-			isPlaying = true;
-			playCount++;
 		}
 	}
 

@@ -97,7 +97,6 @@ namespace UnityEngine
 		class Store
 		{
 			public Dictionary<string, int> ints = new Dictionary<string, int>();
-			public Dictionary<string, float> floats = new Dictionary<string, float>();
 			public Dictionary<string, string> strings = new Dictionary<string, string>();
 		}
 
@@ -121,7 +120,7 @@ namespace UnityEngine
 
 		public static bool HasKey(string key)
 		{
-			return Data.ints.ContainsKey(key) || Data.floats.ContainsKey(key) || Data.strings.ContainsKey(key);
+			return Data.ints.ContainsKey(key) || Data.strings.ContainsKey(key);
 		}
 
 		public static string GetString(string key)
@@ -144,11 +143,6 @@ namespace UnityEngine
 			return GetInt(key, 0);
 		}
 
-		public static float GetFloat(string key, float defaultValue)
-		{
-			return Data.floats.TryGetValue(key, out var v) ? v : defaultValue;
-		}
-
 		public static void SetString(string key, string value)
 		{
 			DeleteKey(key);
@@ -163,17 +157,9 @@ namespace UnityEngine
 			Save();
 		}
 
-		public static void SetFloat(string key, float value)
-		{
-			DeleteKey(key);
-			Data.floats[key] = value;
-			Save();
-		}
-
 		public static void DeleteKey(string key)
 		{
 			Data.ints.Remove(key);
-			Data.floats.Remove(key);
 			Data.strings.Remove(key);
 			Save();
 		}

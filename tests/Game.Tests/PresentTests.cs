@@ -23,15 +23,19 @@ namespace Game.Tests
 		{
 			var db = AtReadyMenu();
 			Assert.Equal("5", World.Text("ReadyMenu/presentBtnNum/numText"));
-			World.Tap("ReadyMenu/presentBtn");
-			Assert.Equal("1/5", World.Text("PresentMenu/uiPage/pageText"));
-			World.Tap(Block(0, "presentButtons"));
+			Assert.Equal("5 cannons, 5 shields", World.Text("SinglePresentMenu/presentText"));
+			World.Tap("SinglePresentMenu/getBtn");
 			Assert.Equal("You got:\n5 cannons, 5 shields", Message);
 			Assert.Equal(5, Bag("ITEM_0"));
 			Assert.Equal(5, Bag("ITEM_1"));
-			Assert.True(Got(0));
 			Answer("okBtn");
-
+			Assert.False(World.Shown("SinglePresentMenu"));
+			Assert.Equal("4", World.Text("ReadyMenu/presentBtnNum/numText"));
+			World.Tap("ReadyMenu/presentBtn");
+			Assert.Equal("2/5", World.Text("PresentMenu/uiPage/pageText"));
+			World.Tap("PresentMenu/leftButton");
+			Assert.Equal("1/5", World.Text("PresentMenu/uiPage/pageText"));
+			Assert.True(Got(0));
 			World.Tap("PresentMenu/rightButton");
 			Assert.Equal("2/5", World.Text("PresentMenu/uiPage/pageText"));
 			Assert.Equal("售价: 6元", World.Text("PresentMenu/scrollingList/target/presentBlocks[1]/pricesText[0]"));

@@ -138,7 +138,7 @@ namespace Game.Tests
 			foreach(var info in ActivityManager.Instance().GetInfos()) PlayerPrefs.SetInt(info.id, 1);
 			World.Tap("ReadyMenu/backBtn");
 			OpenReadyMenu();
-			Assert.False(Mark("sNewCat") || Mark("sNewLevel") || Mark("bagBtnNew") || Mark("bagBtnFlag") || Mark("presentBtn") || Mark("activityBtnNum/point"));
+			Assert.False(Mark("sNewCat") || Mark("sNewShip") || Mark("sNewLevel") || Mark("bagBtnNew") || Mark("bagBtnFlag") || Mark("presentBtn") || Mark("activityBtnNum/point"));
 			Assert.Equal("领", World.Text("ReadyMenu/dailyMissionBtnNum/numText"));
 		}
 

@@ -31,7 +31,7 @@ namespace Game.Tests
 			Assert.False(World.Shown("ReadyMenu/shipsBtn") || World.Shown("ReadyMenu/itemBtn"));
 			EnemyManager.Instance().levels.First(l => l.name == "1-4").missionList[0].SetClear(true);
 			ReopenReadyMenu();
-			Assert.Equal("UpgradeShip", World.Text("TutorialManager/tipText"));
+			Assert.Equal("Open the ships and upgrade your ship.", World.Text("TutorialManager/tipText"));
 			World.Tap("ReadyMenu/shipsBtn");
 			Assert.Equal("Truck Lv.1", World.Text("ShipUpgradeMenu/originShipDetail/detailText"));
 			Assert.Equal("1000", World.Text("ShipUpgradeMenu/upgradeText"));
@@ -49,7 +49,7 @@ namespace Game.Tests
 			Assert.Equal("Truck Lv.2", World.Text("ReadyMenu/shipSelectBoard/shipText"));
 
 			ReopenReadyMenu();
-			Assert.Equal("Tip", World.Text("TutorialManager/tipText"));
+			Assert.Equal(Language.Get("Tip", "Tutorial"), World.Text("TutorialManager/tipText"));
 			World.Tap("TutorialManager/tipBtn");
 			World.Tap("ReadyMenu/itemBtn");
 			Assert.True(World.Shown("itemPanel"));

@@ -237,7 +237,7 @@ namespace Game.Tests
 				d.tutorials[(int)TutorialStage.SlotCat] = 1;
 				foreach(var level in EnemyManager.Instance().levels.Where(l => l.mode == GameMode.Story).Take(3)) level.missionList[0].SetClear(true);
 			});
-			Assert.Equal("SlotCat", World.Text("TutorialManager/tipText"));
+			Assert.Equal(Language.Get("SlotCat", "Tutorial"), World.Text("TutorialManager/tipText"));
 			World.Tap("ReadyMenu/catSlotBtn");
 			Assert.True(World.Shown("CatSlotMenu/textFree"));
 			World.Tap("CatSlotMenu/advanceSlotBtn");
@@ -245,7 +245,7 @@ namespace Game.Tests
 			Assert.Equal(20, db.player.fish);
 			Assert.Equal(ItemState.Bought, WeaponManager.Instance().GetState(WeaponType.Crown));
 			Assert.Equal(0, db.tutorials[(int)TutorialStage.SlotCat]);
-			Assert.Equal("SelectNewCat", World.Text("TutorialManager/tipText"));
+			Assert.Equal(Language.Get("SelectNewCat", "Tutorial"), World.Text("TutorialManager/tipText"));
 			Engine.Wait(1.1f);
 			Assert.Equal("Crown", World.Text("SlotPanel/prizeText"));
 			World.NoErrors();

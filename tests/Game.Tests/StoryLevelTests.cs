@@ -133,9 +133,9 @@ namespace Game.Tests
 				db.tutorials[(int)TutorialStage.SelectNewCat] = 1;
 				WeaponManager.Instance().weapons[(int)WeaponType.Calico].newGet = 1;
 			});
-			Assert.Equal("SelectNewCat", World.Text("TutorialManager/tipText"));
+			Assert.Equal(Language.Get("SelectNewCat", "Tutorial"), World.Text("TutorialManager/tipText"));
 			Open(0);
-			Assert.Equal("Departure", World.Text("TutorialManager/tipText"));
+			Assert.Equal(Language.Get("Departure", "Tutorial"), World.Text("TutorialManager/tipText"));
 			World.Tap("StoryModeReadyPanel/startGameBtn");
 			Assert.Equal(9, Db.player.stamina);
 			Assert.Equal(1, Calls("Event(TapGameStartInTutorial)"));
@@ -421,7 +421,7 @@ namespace Game.Tests
 			Assert.Equal(100000, Gm.GetCurShipID());
 			Assert.Equal(0, Gm.GetCatLevel(WeaponType.RepairRobot));
 			Assert.Equal(1, Calls("Event(PlayTutorial)"));
-			Assert.Equal("Game", World.Text("TutorialManager/tipText"));
+			Assert.Equal(Language.Get("Game", "Tutorial"), World.Text("TutorialManager/tipText"));
 			Assert.False(World.Shown(UI + "puaseBtn") || World.Shown(UI + "skillBtn"));
 			Engine.Step();
 			Assert.True(World.Get<SkillButton>(UI + "fireBtn").alive);
@@ -434,7 +434,7 @@ namespace Game.Tests
 			Assert.True(World.Shown("ReadyMenu"));
 			Assert.Equal(0, Db.tutorials[(int)TutorialStage.Game]);
 			Assert.True(World.Shown("TutorialManager/tipText"));
-			Assert.Equal("GetGift", World.Text("TutorialManager/tipText"));
+			Assert.Equal(Language.Get("GetGift", "Tutorial"), World.Text("TutorialManager/tipText"));
 			World.NoErrors();
 		}
 
