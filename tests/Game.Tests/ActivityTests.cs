@@ -9,7 +9,7 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>Jobs G25 (activities) and G26 (GenerateActivityInfo), and the rules they rest on.</summary>
-	public class ActivityTests
+	public class ActivityTests : PlayerTest
 	{
 		const string AddUp = "act-addup-payment", Plan = "act-financial-plan", Double = "act-double-experience";
 		const string Tiers = "ActivityPanel/activityDetails[0]/activity_01_", PlanPage = "ActivityPanel/activityDetails[1]/activity_02_";
@@ -20,14 +20,13 @@ namespace Game.Tests
 		/// test moves it; the game started on the ready menu with the tutorials done.</summary>
 		static void Start(Action<List<Dictionary<string, object>>> server = null)
 		{
-			World.New();
-			Host.Server.SeedActivities();
-			foreach(var a in Server) Window(a, -24, 24);
-			server?.Invoke(Server);
-			World.Load("Loading");
-			Engine.Wait(4);
-			World.ToReadyMenuTutorialsDone();
-			World.Tap("DailyRewardPanel/okBtn");
+			AtReadyMenu(arrange: () =>
+			{
+				Host.Server.SeedActivities();
+				foreach(var a in Server) Window(a, -24, 24);
+				server?.Invoke(Server);
+			});
+			Engine.Wait(1);
 		}
 
 		static void Window(Dictionary<string, object> activity, double fromHours, double toHours)
@@ -64,7 +63,7 @@ namespace Game.Tests
 			World.Tap("MessageManager/box/okBtn");
 		}
 
-		static string Message()
+		static string TakeMessage()
 		{
 			string text = World.Text("MessageManager/box/message");
 			World.Tap("MessageManager/box/okBtn");
@@ -119,13 +118,19 @@ namespace Game.Tests
 			Assert.Equal(new[] { "领取", "未达成", "未达成", "未达成" }, Enumerable.Range(0, 4).Select(i => World.Text(Tiers + "btnTexts[" + i + "]")));
 			World.Tap(Tiers + "btns[0]");
 			Engine.Wait(0.5f);
-			Assert.Equal("领取成功", Message());
+			Assert.Equal("领取成功", TakeMessage());
 			Assert.Equal(1, PlayerPrefs.GetInt("ITEM_ADVANCESLOT", 0));
 			Assert.Equal(5, ItemManager.Instance().GetItemNumInBag("ITEM_1"));
 			Assert.Equal("已领取", World.Text(Tiers + "btnTexts[0]"));
 			World.Tap(Tiers + "btns[0]");
 			Assert.Equal(5, ItemManager.Instance().GetItemNumInBag("ITEM_1"));
+			World.Tap("ActivityPanel/closeBtn");
+			OpenPanel();
+			Assert.Equal(new[] { "已领取", "未达成" }, new[] { World.Text(Tiers + "btnTexts[0]"), World.Text(Tiers + "btnTexts[1]") });
 			World.NoErrors();
+			Reopen();
+			var tiers = ActivityManager.Instance().GetActivityDataByIDAndType(AddUp, ActivityType.AddUpPayment).GetData();
+			Assert.Equal(new[] { "Got", "NotGot", "NotGot", "NotGot" }, new[] { "pay1", "pay2", "pay3", "pay4" }.Select(k => tiers[k]));
 		}
 
 		[Fact]
@@ -138,19 +143,18 @@ namespace Game.Tests
 			Assert.Equal("您尚未加入萌猫理财计划。", World.Text(PlanPage + "StatusText"));
 			World.Tap(PlanPage + "btn");
 			Engine.Wait(0.5f);
-			Assert.Equal("购买成功！", Message());
+			Assert.Equal("购买成功！", TakeMessage());
 			Assert.Equal(30, Database.Instance().player.fish);
 			Assert.Equal("您已加入萌猫理财计划，今日可领取：", World.Text(PlanPage + "StatusText"));
 			World.Tap(PlanPage + "btn");
 			Engine.Wait(0.5f);
-			Assert.Equal("已成功领取50鱼", Message());
+			Assert.Equal("已成功领取50鱼", TakeMessage());
 			Assert.Equal(80, Database.Instance().player.fish);
 			Assert.Equal("您已加入萌猫理财计划，剩余6天", World.Text(PlanPage + "StatusText"));
 			Assert.Equal("已领取", World.Text(PlanPage + "btnText"));
-			World.Restart();
-			World.Load("Loading");
-			Engine.Wait(4);
+			Reopen();
 			Assert.Equal(80, Database.Instance().player.fish);
+			Assert.Equal(true, PlanData()["bought"]);
 			Assert.Equal("Got", PlanData()["day1"]);
 			World.NoErrors();
 		}
@@ -172,7 +176,7 @@ namespace Game.Tests
 			{
 				change();
 				OpenPanel();
-				Assert.Equal(message, Message());
+				Assert.Equal(message, TakeMessage());
 				Assert.False(World.Shown("ActivityPanel"));
 			}
 			World.NoErrors();
@@ -197,34 +201,12 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void ClaimedTierAndPlanPurchaseSurviveARefreshAndARestart()
-		{
-			Start();
-			Pay(2);
-			Database.Instance().player.fish = 200;
-			OpenPanel();
-			World.Tap(Tiers + "btns[0]");
-			World.Tap("ActivityPanel/activityBtns[1]");
-			World.Tap(PlanPage + "btn");
-			Engine.Wait(0.5f);
-			World.Tap("ActivityPanel/closeBtn");
-			OpenPanel();
-			Assert.Equal(new[] { "已领取", "未达成" }, new[] { World.Text(Tiers + "btnTexts[0]"), World.Text(Tiers + "btnTexts[1]") });
-			World.Restart();
-			World.Load("Loading");
-			Engine.Wait(4);
-			var tiers = ActivityManager.Instance().GetActivityDataByIDAndType(AddUp, ActivityType.AddUpPayment).GetData();
-			Assert.Equal(new[] { "Got", "NotGot", "NotGot", "NotGot" }, new[] { "pay1", "pay2", "pay3", "pay4" }.Select(k => tiers[k]));
-			Assert.Equal(true, PlanData()["bought"]);
-			Assert.Equal("NotGot", PlanData()["day7"]);
-		}
-
-		[Fact]
-		public void AddUpPaymentIsRefusedOutsideTheWindowAndPaymentsCountOnlyInside()
+		public void AddUpPaymentIsRefusedOutsideTheWindowAndOnlyDonePaymentsInsideItCount()
 		{
 			Start(s => Window(Activity(AddUp), -48, -1));
 			var shop = ShopManager.Instance();
 			shop.transactions.Add(new TransactionRecord { state = TransactionState.Done, sdkPrice = "10", purchaseSuccessTime = DateTime.Now.AddDays(-1).ToString() });
+			shop.transactions.Add(new TransactionRecord { state = TransactionState.NotDeal, sdkPrice = "10", purchaseSuccessTime = DateTime.Now.AddDays(-1).ToString() });
 			shop.transactions.Add(new TransactionRecord { state = TransactionState.Done, sdkPrice = "40", purchaseSuccessTime = DateTime.Now.ToString() });
 			Database.Instance().Save();
 			OpenPanel();
@@ -232,7 +214,7 @@ namespace Game.Tests
 			Assert.Equal("活动已过期", World.Text("ActivityPanel/activityTimeLeftText"));
 			World.Tap(Tiers + "btns[0]");
 			Engine.Wait(0.5f);
-			Assert.Equal("领取时间在活动时间之外", Message());
+			Assert.Equal("领取时间在活动时间之外", TakeMessage());
 			Assert.Equal(0, PlayerPrefs.GetInt("ITEM_ADVANCESLOT", 0));
 			Assert.Equal("领取", World.Text(Tiers + "btnTexts[0]"));
 		}
@@ -256,7 +238,7 @@ namespace Game.Tests
 			World.Tap("ActivityPanel/activityBtns[1]");
 			World.Tap(PlanPage + "btn");
 			Engine.Wait(0.5f);
-			Assert.Equal("已成功领取50鱼", Message());
+			Assert.Equal("已成功领取50鱼", TakeMessage());
 			Assert.Equal(fish + 50, Database.Instance().player.fish);
 			Assert.Equal(new object[] { "NotGot", "Got", "NotGot" }, new[] { "day1", "day2", "day3" }.Select(k => PlanData()[k]));
 			Assert.Equal("您已加入萌猫理财计划，剩余5天", World.Text(PlanPage + "StatusText"));
@@ -307,7 +289,7 @@ namespace Game.Tests
 			OpenPanel();
 			World.Tap(Tiers + "btns[0]");
 			Engine.Wait(0.5f);
-			Message();
+			TakeMessage();
 			World.Tap("ActivityPanel/closeBtn");
 			Assert.False(collect());
 
@@ -316,7 +298,7 @@ namespace Game.Tests
 			World.Tap("ActivityPanel/activityBtns[1]");
 			World.Tap(PlanPage + "btn");
 			Engine.Wait(0.5f);
-			Message();
+			TakeMessage();
 			World.Tap("ActivityPanel/closeBtn");
 			Assert.True(collect());
 		}

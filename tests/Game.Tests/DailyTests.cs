@@ -6,7 +6,7 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>Jobs G23 (daily missions) and G24 (login reward).</summary>
-	public class DailyTests
+	public class DailyTests : PlayerTest
 	{
 		static void OpenMissions()
 		{
@@ -23,9 +23,7 @@ namespace Game.Tests
 		[Fact]
 		public void DailyMissionsCountPointsGiveEachChestOnceAndResetOnANewDay()
 		{
-			World.StartGame();
-			World.ToReadyMenuTutorialsDone();
-			World.Tap("DailyRewardPanel/okBtn");
+			AtReadyMenu();
 			OpenMissions();
 			Assert.Equal("0", World.Text("DailyMissionPanel/aPoint"));
 			Assert.Equal("完成一次无尽模式", World.Text("DailyMissionPanel/missionItems[0]/desc"));
@@ -60,9 +58,7 @@ namespace Game.Tests
 			Assert.True(World.Shown("DailyMissionPanel/chests[0]/chestOpenObj"));
 
 			// The same day after a restart: saved, nothing to claim again.
-			World.Restart();
-			World.Load("Loading");
-			Engine.Wait(4);
+			Reopen();
 			World.Tap("titleMenu/readyMenuBtn");
 			OpenMissions();
 			Assert.Equal("30", World.Text("DailyMissionPanel/aPoint"));
@@ -83,10 +79,13 @@ namespace Game.Tests
 		[Fact]
 		public void LoginRewardShowsTheDayAndGrantsItsRewardOnceADay()
 		{
-			World.StartGame();
-			var player = Database.Instance().player;
-			int coins = player.coins, fish = player.fish, stamina = player.stamina;
-			World.ToReadyMenuTutorialsDone();
+			int coins = 0, fish = 0, stamina = 0;
+			var player = AtReadyMenu(setup: d =>
+			{
+				(coins, fish, stamina) = (d.player.coins, d.player.fish, d.player.stamina);
+				DailyRewardManager.Instance().lastRewardDate = default;
+			}).player;
+			Engine.Wait(1);
 			Assert.Equal("Day 1", World.Text("DailyRewardPanel/tLogonDay"));
 			Assert.True(World.Shown("DailyRewardPanel/list/todayMarks[0]"));
 			Assert.Equal(coins + 1000, player.coins);
@@ -106,9 +105,7 @@ namespace Game.Tests
 			{
 				if(day.day != null) DailyRewardManager.Instance().lastRewardDate = DateTime.Today.AddDays(-1);
 				Database.Instance().Save();
-				World.Restart();
-				World.Load("Loading");
-				Engine.Wait(4);
+				Reopen();
 				World.Tap("titleMenu/readyMenuBtn");
 				Engine.Wait(0.5f);
 				Assert.Equal(day.day != null, World.Shown("DailyRewardPanel"));
@@ -119,10 +116,8 @@ namespace Game.Tests
 			// A new day, the connection lost after the start: no server date, nothing granted.
 			DailyRewardManager.Instance().lastRewardDate = DateTime.Today.AddDays(-1);
 			Database.Instance().Save();
-			World.Restart();
 			Host.Server.SeedActivities();
-			World.Load("Loading");
-			Engine.Wait(4);
+			Reopen();
 			Engine.Reachability = NetworkReachability.NotReachable;
 			World.Tap("titleMenu/readyMenuBtn");
 			Engine.Wait(0.5f);

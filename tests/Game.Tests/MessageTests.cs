@@ -5,7 +5,7 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>Job G2: the message box.</summary>
-	public class MessageTests
+	public class MessageTests : PlayerTest
 	{
 		const string Box = "MessageManager/box/";
 
@@ -17,10 +17,7 @@ namespace Game.Tests
 		[Fact]
 		public void QueuedMessagesShowOneAtATimeInOrderAndADebugErrorShowsAsOoops()
 		{
-			ReadyMenuTests.ReturningPlayer(0);
-			var db = Database.Instance();
-			db.tutorials[(int)TutorialStage.UpgradeCat] = db.tutorials[(int)TutorialStage.SlotCat] = 1;
-			World.Tap("titleMenu/readyMenuBtn");
+			AtReadyMenu(setup: db => db.tutorials[(int)TutorialStage.UpgradeCat] = db.tutorials[(int)TutorialStage.SlotCat] = 1);
 			World.Tap("ReadyMenu/catsEmptyBtn");
 			World.Tap("ReadyMenu/catSlotEmptyBtn");
 			Assert.Equal("Clear 1 more missions to unlock this.", World.Text(Box + "message"));

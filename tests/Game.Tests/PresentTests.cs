@@ -121,10 +121,8 @@ namespace Game.Tests
 			Assert.InRange(presents.GetPresentTimeLeft().TotalMinutes, 59.9, 60);
 			foreach(var (minutes, open) in new[] { (-59, true), (-61, false) })
 			{
-				World.Restart();
 				PlayerPrefs.SetString("PresentStartTime", DateTime.Now.AddMinutes(minutes).ToString());
-				World.Load("Loading");
-				Engine.Wait(4);
+				Reopen();
 				Assert.Equal(open, PresentManager.Instance().CheckPresent());
 			}
 			DebugMgr.IsOn = true;

@@ -6,24 +6,8 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>Job G3: the ready menu, its buttons, unlock hints, badges and back key.</summary>
-	public class ReadyMenuTests
+	public class ReadyMenuTests : PlayerTest
 	{
-		/// <summary>The game started for a player whose tutorials are done and who has cleared the
-		/// first story levels; the login reward of today is already got unless loginDue.</summary>
-		internal static void ReturningPlayer(int cleared, bool loginDue = false, bool activities = false)
-		{
-			World.New();
-			if(activities) Host.Server.SeedActivities();
-			World.Load("Loading");
-			Engine.Wait(4);
-			var db = Database.Instance();
-			for(int i = 0; i < db.tutorials.Length; i++) db.tutorials[i] = 0;
-			foreach(var level in EnemyManager.Instance().levels.Where(l => l.mode == GameMode.Story).Take(cleared))
-				level.missionList[0].SetClear(true);
-			DailyRewardManager.Instance().lastRewardDate = loginDue ? DateTime.Now.Date.AddDays(-1) : DateTime.Now.Date;
-			db.Save();
-		}
-
 		static void OpenReadyMenu()
 		{
 			World.Tap("titleMenu/readyMenuBtn");
@@ -38,8 +22,8 @@ namespace Game.Tests
 		[Fact]
 		public void ReadyMenuButtonsLeadToTheirMenusAndBackToTheTitle()
 		{
-			ReturningPlayer(5);
-			OpenReadyMenu();
+			AtReadyMenu(cleared: 5);
+			Engine.Wait(0.5f);
 			Assert.True(World.Shown("ReadyMenu"));
 			Assert.True(World.Shown("SinglePresentMenu"));
 			World.Tap("SinglePresentMenu/closeBtn");
@@ -94,10 +78,8 @@ namespace Game.Tests
 		[Fact]
 		public void LockedFeaturesTellHowManyMissionsAreLeft()
 		{
-			ReturningPlayer(2);
-			var db = Database.Instance();
-			db.tutorials[(int)TutorialStage.SlotCat] = db.tutorials[(int)TutorialStage.UpgradeShip] = db.tutorials[(int)TutorialStage.Item] = 1;
-			OpenReadyMenu();
+			AtReadyMenu(cleared: 2, setup: db => db.tutorials[(int)TutorialStage.SlotCat] = db.tutorials[(int)TutorialStage.UpgradeShip] = db.tutorials[(int)TutorialStage.Item] = 1);
+			Engine.Wait(0.5f);
 			Assert.True(Mark("catsBtn"));
 			Assert.False(Mark("catSlotBtn") || Mark("shipsBtn") || Mark("itemBtn"));
 			World.Tap("ReadyMenu/catSlotEmptyBtn");
@@ -114,16 +96,17 @@ namespace Game.Tests
 		[Fact]
 		public void BadgesShowWhatIsWaiting()
 		{
-			ReturningPlayer(2, activities: true);
-			var db = Database.Instance();
+			var db = AtReadyMenu(cleared: 2, arrange: Host.Server.SeedActivities, setup: d =>
+			{
+				WeaponManager.Instance().weapons[(int)WeaponType.Tabby].newGet = 1;
+				d.itemsDataList.First(i => i.itemID == "ITEM_0").isNew = true;
+				d.itemsDataList.First(i => i.itemID == "ITEM_300").num = 10;
+				d.player.presentInfo = 1;
+				DailyMissionManager.Instance().missionList[1].SetClear(true);
+				DailyMissionManager.Instance().dailyMissionRewardConfig.configData[0].SetClear(true);
+			});
 			var dm = DailyMissionManager.Instance();
-			WeaponManager.Instance().weapons[(int)WeaponType.Tabby].newGet = 1;
-			db.itemsDataList.First(i => i.itemID == "ITEM_0").isNew = true;
-			db.itemsDataList.First(i => i.itemID == "ITEM_300").num = 10;
-			db.player.presentInfo = 1;
-			dm.missionList[1].SetClear(true);
-			dm.dailyMissionRewardConfig.configData[0].SetClear(true);
-			OpenReadyMenu();
+			Engine.Wait(0.5f);
 			Assert.True(Mark("sNewCat") && Mark("sNewLevel") && Mark("bagBtnNew") && Mark("bagBtnFlag") && Mark("activityBtnNum/point"));
 			Assert.Equal("4", World.Text("ReadyMenu/presentBtnNum/numText"));
 			Assert.Equal("2", World.Text("ReadyMenu/dailyMissionBtnNum/numText"));
@@ -145,9 +128,8 @@ namespace Game.Tests
 		[Fact]
 		public void OpeningStartsADueTutorialAndLeavesThePopupsForLater()
 		{
-			ReturningPlayer(1, loginDue: true);
-			Database.Instance().tutorials[(int)TutorialStage.UpgradeCat] = 1;
-			OpenReadyMenu();
+			AtReadyMenu(cleared: 1, loginDue: true, setup: db => db.tutorials[(int)TutorialStage.UpgradeCat] = 1);
+			Engine.Wait(0.5f);
 			Assert.True(TutorialManager.Instance().InTutorial(TutorialStage.UpgradeCat));
 			Assert.True(World.Shown("TutorialManager/tipBtn"));
 			Assert.False(World.Shown("SinglePresentMenu") || World.Shown("DailyRewardPanel"));
@@ -159,8 +141,8 @@ namespace Game.Tests
 		[Fact]
 		public void BackKeyClosesTheTopPanelFirstThenLeavesForTheTitle()
 		{
-			ReturningPlayer(0, loginDue: true);
-			OpenReadyMenu();
+			AtReadyMenu(loginDue: true);
+			Engine.Wait(0.5f);
 			Assert.True(World.Shown("SinglePresentMenu"));
 			Assert.Equal("Day 2", World.Text("DailyRewardPanel/tLogonDay"));
 			Engine.Back();

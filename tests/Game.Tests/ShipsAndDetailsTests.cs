@@ -5,13 +5,12 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>Job G4: the ships menu, the level detail popup and the enemy detail popup.</summary>
-	public class ShipsAndDetailsTests
+	public class ShipsAndDetailsTests : PlayerTest
 	{
 		[Fact]
 		public void ShipsMenuShowsTheShipBoardAndLeadsBackToTheReadyMenu()
 		{
-			ReadyMenuTests.ReturningPlayer(0);
-			World.Tap("titleMenu/readyMenuBtn");
+			AtReadyMenu();
 			foreach(var leave in new System.Action[] { Engine.Back, () => Engine.Tap("ShipsMenu/backBtn") })
 			{
 				Engine.Send("ShipsMenu", "ShowMenu", null);
@@ -32,8 +31,7 @@ namespace Game.Tests
 		[Fact]
 		public void DetailPopupsShowTheStageAndTheEnemyAndResumeTheGame()
 		{
-			ReadyMenuTests.ReturningPlayer(2);
-			World.Tap("titleMenu/readyMenuBtn");
+			AtReadyMenu(cleared: 2);
 			World.Tap("ReadyMenu/storyModeBtn");
 			World.Tap("StoryModeMenu/levelBtns[2]");
 			World.Tap("StoryModeReadyPanel/startGameBtn");

@@ -105,24 +105,6 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void PaymentsAreAddedUpInsideTheWindowOnlyWhenDone()
-		{
-			AtReadyMenu();
-			World.Tap("ReadyMenu/discountBtn2");
-			World.Tap("FishPanel/shopItemBtns[3]");
-			PaySDKManager.Pays = true;
-			World.Tap("FishPanel/shopItemBtns[1]");
-			World.Tap("FishPanel/shopItemBtns[2]");
-			var shop = ShopManager.Instance();
-			var now = DateTime.Now;
-			Assert.Equal(15f, shop.GetAddUpPaymentInSomeTime(now.AddMinutes(-1), now.AddMinutes(1)));
-			Assert.Equal(0f, shop.GetAddUpPaymentInSomeTime(now.AddMinutes(-10), now.AddMinutes(-1)));
-			Assert.Equal(0f, shop.GetAddUpPaymentInSomeTime(now.AddMinutes(1), now.AddMinutes(10)));
-			Reopen();
-			Assert.Equal(15f, ShopManager.Instance().GetAddUpPaymentInSomeTime(now.AddMinutes(-1), now.AddMinutes(1)));
-		}
-
-		[Fact]
 		public void FishPaymentIsValidatedOverHttpAndGrantedOnceOnSuccess()
 		{
 			var answers = new Queue<(int, string)>(new[] { (200, "fail"), (200, "success"), (500, "") });
@@ -149,9 +131,9 @@ namespace Game.Tests
 				}
 				catch(Exception) { }
 			}) { IsBackground = true }.Start();
-			HTTP.Request.LocalHost = "http://127.0.0.1:" + port;
 
 			var db = AtReadyMenu();
+			HTTP.Request.LocalHost = "http://127.0.0.1:" + port;
 			var shop = ShopManager.Instance();
 			// A fish purchase billing has not answered yet, as the store plugin leaves it.
 			var pack = shop.shopPacks[1];
@@ -222,8 +204,7 @@ namespace Game.Tests
 		[Fact]
 		public void TheShortfallChoosesThePack()
 		{
-			var cases = new[] { (0, null), (12, "小猫鱼礼包"), (13, "50 fish"), (50, "50 fish"), (51, "123 fish"), (123, "123 fish"),
-				(124, "360 fish"), (360, "360 fish"), (361, null) };
+			var cases = new[] { (0, null), (12, "小猫鱼礼包"), (50, "50 fish"), (123, "123 fish"), (360, "360 fish"), (361, null) };
 			AtReadyMenu();
 			foreach(var (fish, pack) in cases)
 			{

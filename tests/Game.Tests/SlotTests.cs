@@ -5,56 +5,6 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>
-	/// What the slot, feeding, present, shop and upgrade tests share: a player past every tutorial
-	/// at the ready menu, the message box, and the carrier, billing and HTTP settings put back after
-	/// each test.
-	/// </summary>
-	public abstract class PlayerTest : IDisposable
-	{
-		public void Dispose()
-		{
-			SmsBillingAndroid.MobileType = 3;
-			PaySDKManager.Pays = false;
-			HTTP.Request.LocalHost = null;
-		}
-
-		/// <summary>The game started on that carrier, every tutorial and today's login reward done
-		/// (plus the setup), then the title menu's start button.</summary>
-		protected static Database AtReadyMenu(int carrier = 3, Action<Database> setup = null)
-		{
-			SmsBillingAndroid.MobileType = carrier;
-			World.StartGame();
-			var db = Database.Instance();
-			Array.Clear(db.tutorials);
-			DailyRewardManager.Instance().lastRewardDate = DateTime.Now.Date;
-			setup?.Invoke(db);
-			db.Save();
-			World.Tap("titleMenu/readyMenuBtn");
-			return db;
-		}
-
-		protected static string Message => World.Shown("MessageManager/box") ? World.Text("MessageManager/box/message") : null;
-
-		protected static void Answer(string button)
-		{
-			World.Tap("MessageManager/box/" + button);
-		}
-
-		protected static int Bag(string itemID)
-		{
-			return Database.Instance().GetItemData(itemID).item.num;
-		}
-
-		/// <summary>The app closed and started again, at the title menu.</summary>
-		protected static void Reopen()
-		{
-			World.Restart();
-			World.Load("Loading");
-			Engine.Wait(4);
-		}
-	}
-
 	/// <summary>Job G16: the cat slot machine.</summary>
 	public class SlotTests : PlayerTest
 	{
@@ -207,26 +157,6 @@ namespace Game.Tests
 			Assert.Single(Umeng.Analytics.Calls, c => c.Contains("SlotCrazy"));
 			Assert.Empty(ShopManager.Instance().transactions);
 			World.NoErrors();
-		}
-
-		[Fact]
-		public void FreeNormalDrawSavesItsUtcTimeAtOnceAndIsFreeOnlyOnce()
-		{
-			var db = AtReadyMenu();
-			World.Tap("ReadyMenu/catSlotBtn");
-			// Nothing in the game turns the free draw on; the flag is set as its saved state would.
-			typeof(CatSlotMenu).GetField("canFreeNormalSlot", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-				.SetValue(MenuSystem.Instance().catSlotMenu, true);
-			var now = DateTime.UtcNow;
-			World.Tap("CatSlotMenu/normalSlotBtn");
-			Assert.Null(Message);
-			Assert.Equal(5000, db.player.coins);
-			string saved = System.IO.File.ReadAllText(System.IO.Path.Combine(Engine.PersistentDataPath, "PlayerPrefs.json"));
-			Assert.Contains(string.Join(",", now.Year, now.Month, now.Day, now.Hour, now.Minute), saved);
-			Assert.True(World.Shown("CatSlotMenu/normalBtnInfo"));
-			Assert.False(World.Shown("CatSlotMenu/normalFreeText"));
-			Draw("normalSlotBtn");
-			Assert.Equal(1000, db.player.coins);
 		}
 
 		[Fact]

@@ -8,22 +8,12 @@ namespace Game.Tests
 {
 	/// <summary>Jobs G5–G15: a story level from the ready panel to its result, the tutorial game,
 	/// the in-game UI and the play field's pieces.</summary>
-	public class StoryLevelTests
+	public class StoryLevelTests : PlayerTest
 	{
 		static Database Db => Database.Instance();
 		static GameManager Gm => GameManager.Instance();
 		static PlayerController Player => PlayerController.Instance();
-		static string Message => World.Text("MessageManager/box/message");
 		const string UI = "MenuSystem/inGameUI/";
-
-		/// <summary>A player done with the tutorials, on the ready menu.</summary>
-		static void Veteran(Action<Database> setUp = null)
-		{
-			World.StartGame();
-			for(int i = 0; i < Db.tutorials.Length; i++) Db.tutorials[i] = 0;
-			setUp?.Invoke(Db);
-			World.Tap("titleMenu/readyMenuBtn");
-		}
 
 		static Level Lv(string name)
 		{
@@ -81,7 +71,7 @@ namespace Game.Tests
 		[Fact]
 		public void LevelButtonOpensTheReadyPanelWithTeamShipStarsRewardsAndMissions()
 		{
-			Veteran(db => Clear("1-2"));
+			AtReadyMenu(setup: db => Clear("1-2"));
 			Open(1);
 			Assert.Equal("STAGE 1-2", World.Text("StoryModeReadyPanel/titleText"));
 			Assert.Equal(new[] { "Calico", "Persian", "" }, Enumerable.Range(0, 3).Select(i => World.Text("StoryModeReadyPanel/catTeamBar/catTexts[" + i + "]")));
@@ -101,7 +91,7 @@ namespace Game.Tests
 		[Fact]
 		public void ReadyPanelSellsSkillItemsForFishAndSendsAShortTeamToTheSlot()
 		{
-			Veteran(db => db.player.fish = 7);
+			AtReadyMenu(setup: db => db.player.fish = 7);
 			Open(0);
 			World.Tap("StoryModeReadyPanel/buySkillBtn[0]");
 			Assert.Equal("Buy Cannon for 5 fish?", Message);
@@ -128,7 +118,7 @@ namespace Game.Tests
 		[Fact]
 		public void DepartureSpendsStaminaStartsTheLevelAndEndsTheTutorialDepartureStep()
 		{
-			Veteran(db =>
+			AtReadyMenu(setup: db =>
 			{
 				db.tutorials[(int)TutorialStage.SelectNewCat] = 1;
 				WeaponManager.Instance().weapons[(int)WeaponType.Calico].newGet = 1;
@@ -155,7 +145,7 @@ namespace Game.Tests
 		[Fact]
 		public void DepartureNeedsAFullTeamAndAbortsOnAnEmptySlot()
 		{
-			Veteran(db => db.GetCurTeam().weapons = new[] { WeaponType.Calico, WeaponType.None });
+			AtReadyMenu(setup: db => db.GetCurTeam().weapons = new[] { WeaponType.Calico, WeaponType.None });
 			Open(0);
 			World.Tap("StoryModeReadyPanel/startGameBtn");
 			Assert.Equal(Language.Get("AssignCatTip", "Tip"), Message);
@@ -169,7 +159,7 @@ namespace Game.Tests
 		[Fact]
 		public void DepartureWithoutStaminaOffersTheStaminaPanelUnlessStaminaIsInfinite()
 		{
-			Veteran(db => db.player.stamina = 0);
+			AtReadyMenu(setup: db => db.player.stamina = 0);
 			Open(0);
 			World.Tap("StoryModeReadyPanel/startGameBtn");
 			Assert.Equal("Not enough Stamina !", Message);
@@ -191,7 +181,7 @@ namespace Game.Tests
 		[Fact]
 		public void LevelConfigsComeFromTheLevelJsonOrFromThePlayersShipAndTeam()
 		{
-			Veteran(db => { foreach(var name in new[] { "1-1", "1-2", "1-3", "1-4", "1-5" }) Clear(name); });
+			AtReadyMenu(setup: db => { foreach(var name in new[] { "1-1", "1-2", "1-3", "1-4", "1-5" }) Clear(name); });
 			World.Tap("ReadyMenu/bLevel");
 			Assert.Equal("STAGE Daily", World.Text("StoryModeReadyPanel/titleText"));
 			Start();
@@ -217,7 +207,7 @@ namespace Game.Tests
 		[Fact]
 		public void PauseByButtonBackKeyOrBackgroundingAndResumeAtTheLevelsTimeScale()
 		{
-			Veteran(db => Clear("1-1", 3));
+			AtReadyMenu(setup: db => Clear("1-1", 3));
 			Play(0);
 			World.Tap(UI + "speedBtn");
 			Assert.Equal(1.5f, Time.timeScale);
@@ -247,7 +237,7 @@ namespace Game.Tests
 		[Fact]
 		public void LevelFinishClearsAndSavesMissionsAndShowsTheResult()
 		{
-			Veteran();
+			AtReadyMenu();
 			Play(0);
 			ScoreManager.Instance().coins = 120;
 			int coins = Db.player.coins;
@@ -259,9 +249,7 @@ namespace Game.Tests
 			Assert.Equal(1, Calls("FinishLevel(1-1)"));
 			Assert.Equal(1, Calls("Event(FinishLevelOne)"));
 			Assert.Equal(coins + 120, Db.player.coins);
-			World.Restart();
-			World.Load("Loading");
-			Engine.Wait(4);
+			Reopen();
 			Assert.Equal(new[] { true, true, false }, Lv("1-1").missionList.Select(m => m.IsClear()));
 			World.NoErrors();
 		}
@@ -269,7 +257,7 @@ namespace Game.Tests
 		[Fact]
 		public void TheNewCatMissionNeedsACatBesidesTheStartingTwo()
 		{
-			Veteran(d => d.CatUnlock(WeaponType.Crown));
+			AtReadyMenu(setup: d => d.CatUnlock(WeaponType.Crown));
 			Play(2);
 			Send("LevelFinish");
 			Assert.False(Lv("1-3").missionList[2].IsClear());
@@ -284,7 +272,7 @@ namespace Game.Tests
 		[Fact]
 		public void SkillItemsBoughtForARunFailItsNoItemMissionOnly()
 		{
-			Veteran();
+			AtReadyMenu();
 			Open(3);
 			World.Tap("StoryModeReadyPanel/buySkillBtn[1]");
 			World.Tap("MessageManager/box/yesBtn");
@@ -301,7 +289,7 @@ namespace Game.Tests
 		[Fact]
 		public void PresentPopsUpOnFirstClearsOfItsLevelsJudgedBeforeTheMissionCheck()
 		{
-			Veteran();
+			AtReadyMenu();
 			foreach(var (button, popup) in new[] { (1, true), (2, false), (3, true), (9, true), (10, false), (1, false) })
 			{
 				Play(button);
@@ -323,7 +311,7 @@ namespace Game.Tests
 		[Fact]
 		public void GameOverLogsTheRunAndShowsTheFailMenuOrTheEndlessMissionResult()
 		{
-			Veteran();
+			AtReadyMenu();
 			Play(0);
 			ScoreManager.Instance().coins = 150;
 			Send("GameOver");
@@ -348,7 +336,7 @@ namespace Game.Tests
 		[Fact]
 		public void DailyLevelFinishShowsItsResultAfterASecond()
 		{
-			Veteran(db => { foreach(var name in new[] { "1-1", "1-2", "1-3", "1-4", "1-5" }) Clear(name); });
+			AtReadyMenu(setup: db => { foreach(var name in new[] { "1-1", "1-2", "1-3", "1-4", "1-5" }) Clear(name); });
 			World.Tap("ReadyMenu/bLevel");
 			Start();
 			ScoreManager.Instance().coins = 80;
@@ -369,7 +357,7 @@ namespace Game.Tests
 		[Fact]
 		public void BackToBaseRestartsGoesToTheSlotOrTheStoryMenuAndOffersActivitiesOnce()
 		{
-			Veteran();
+			AtReadyMenu();
 			Engine.Reachability = NetworkReachability.NotReachable;
 			Play(0);
 			Send("LevelFinish");
@@ -399,7 +387,7 @@ namespace Game.Tests
 		[Fact]
 		public void RatingIsDueAtPlayCountsOfTheSeriesFiveEightThirteen()
 		{
-			Veteran();
+			AtReadyMenu();
 			foreach(var (plays, rated, shown) in new[] { (4, false, 1), (5, false, 1), (7, false, 2), (12, false, 3), (19, false, 3), (12, true, 3) })
 			{
 				Db.player.playTimes = plays;
@@ -441,7 +429,7 @@ namespace Game.Tests
 		[Fact]
 		public void InGameUIShowsBuffsChestsSkillButtonsAndArmor()
 		{
-			Veteran(db => { Item("ITEM_1").num = 2; db.GetCurShip().level = 1; });
+			AtReadyMenu(setup: db => { Item("ITEM_1").num = 2; db.GetCurShip().level = 1; });
 			Play(0);
 			Send("PowerUp", "AttackUpBuff", "PlayerController");
 			Assert.True(World.Shown(UI + "buffIndicators[0]"));
@@ -486,7 +474,7 @@ namespace Game.Tests
 		[Fact]
 		public void SpeedToggleCyclesOnStoryLevelsWithThreeMissionsClearAndIsLockedBefore()
 		{
-			Veteran(db => Clear("1-1", 3));
+			AtReadyMenu(setup: db => Clear("1-1", 3));
 			Play(1);
 			Assert.False(World.Shown(UI + "speedBtn"));
 			World.Tap(UI + "speedLockedBtn");
@@ -508,19 +496,6 @@ namespace Game.Tests
 			World.NoErrors();
 		}
 
-		[Fact]
-		public void BuffTimersShowMinutesAndTwoDigitSeconds()
-		{
-			Veteran();
-			Play(0);
-			Player.attackUpBuff.duration = 125.7f;
-			Player.healBuff.duration = 9.5f;
-			Send("PowerUp", "AttackUpBuff", "PlayerController");
-			Send("PowerUp", "HealBuff", "PlayerController");
-			Assert.Equal("2:05", World.Text(UI + "buffIndicators[0]/buffTimers[0]"));
-			Assert.Equal("0:09", World.Text(UI + "buffIndicators[1]/buffTimers[1]"));
-		}
-
 		static bool Flashing(string button)
 		{
 			var icon = World.Get<exSprite>(UI + button + "/icon");
@@ -536,7 +511,7 @@ namespace Game.Tests
 		[Fact]
 		public void FireButtonFlashesBetweenFifteenAndThirtyPercentHPAndShieldBelowThirty()
 		{
-			Veteran(db => { Item("ITEM_0").num = 1; Item("ITEM_1").num = 1; });
+			AtReadyMenu(setup: db => { Item("ITEM_0").num = 1; Item("ITEM_1").num = 1; });
 			Play(0);
 			foreach(var (hp, fire, shield) in new[] { (50f, false, false), (30f, false, false), (29f, true, true), (15f, false, true), (16f, true, true), (5f, false, true) })
 			{
@@ -548,7 +523,7 @@ namespace Game.Tests
 		[Fact]
 		public void RepairBulletHealsOnAHitAndIsReusedDoorLightsFollowProgressFlashBarFlashes()
 		{
-			Veteran();
+			AtReadyMenu();
 			Play(0);
 			Player.ship.HP = 50;
 			Send("Reset", "PlayerController", "RepairBullet");

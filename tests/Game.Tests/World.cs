@@ -33,6 +33,9 @@ namespace Game.Tests
 			}
 			Engine.Echo = false;
 			Engine.Reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+			SmsBillingAndroid.MobileType = 3;
+			PaySDKManager.Pays = false;
+			HTTP.Request.LocalHost = null;
 			Restart();
 		}
 
@@ -85,16 +88,51 @@ namespace Game.Tests
 		{
 			Assert.Empty(Engine.Errors);
 		}
+	}
 
-		/// <summary>From the title menu to the ready menu, the player having done every tutorial (set
-		/// through Database and its Save).</summary>
-		public static void ToReadyMenuTutorialsDone()
+	/// <summary>What the game's tests share: one starter, the message box and restarts.</summary>
+	public abstract class PlayerTest
+	{
+		/// <summary>The game started on that carrier (after the arrange step, such as seeding the
+		/// server) for a player who has done every tutorial and cleared the first story levels, with
+		/// today's login reward got unless loginDue (then it was got yesterday), plus the setup, saved;
+		/// then the title menu's start button.</summary>
+		protected static Database AtReadyMenu(int carrier = 3, Action<Database> setup = null, int cleared = 0, bool loginDue = false, Action arrange = null)
 		{
+			World.New();
+			SmsBillingAndroid.MobileType = carrier;
+			arrange?.Invoke();
+			World.Load("Loading");
+			Engine.Wait(4);
 			var db = Database.Instance();
-			for(int i = 0; i < db.tutorials.Length; i++) db.tutorials[i] = 0;
+			Array.Clear(db.tutorials);
+			foreach(var level in EnemyManager.Instance().levels.Where(l => l.mode == GameMode.Story).Take(cleared))
+				level.missionList[0].SetClear(true);
+			DailyRewardManager.Instance().lastRewardDate = DateTime.Now.Date.AddDays(loginDue ? -1 : 0);
+			setup?.Invoke(db);
 			db.Save();
-			Tap("titleMenu/readyMenuBtn");
-			Engine.Wait(1);
+			World.Tap("titleMenu/readyMenuBtn");
+			return db;
+		}
+
+		protected static string Message => World.Shown("MessageManager/box") ? World.Text("MessageManager/box/message") : null;
+
+		protected static void Answer(string button)
+		{
+			World.Tap("MessageManager/box/" + button);
+		}
+
+		protected static int Bag(string itemID)
+		{
+			return Database.Instance().GetItemData(itemID).item.num;
+		}
+
+		/// <summary>The app closed and started again, at the title menu.</summary>
+		protected static void Reopen()
+		{
+			World.Restart();
+			World.Load("Loading");
+			Engine.Wait(4);
 		}
 	}
 }
