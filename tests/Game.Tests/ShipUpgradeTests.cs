@@ -76,7 +76,7 @@ namespace Game.Tests
 			Assert.True(World.Shown("ShipUpgradeMenu/upgradeFish"));
 			World.Tap("ShipUpgradeMenu/upgradeBtn");
 			Assert.Equal(5, db.player.fish);
-			Assert.Equal("Insufficient blueprints.ITEM_200_Draw", Message);
+			Assert.Equal("Insufficient blueprints. Collect more Truck Blueprints.", Message);
 			Assert.Equal(3, truck.level);
 
 			db.player.coins = 0;

@@ -80,7 +80,7 @@ namespace Game.Tests
 			Assert.Equal(new[] { 1, 0, 0 }, Enumerable.Range(0, 3).Select(i => World.Get<exSprite>("StoryModeReadyPanel/stars[" + i + "]").index));
 			Assert.True(World.Shown("StoryModeReadyPanel/rewardItemSlots[1]"));
 			World.Tap("StoryModeReadyPanel/rewardItemSlots[1]/btn");
-			Assert.StartsWith("ITEM_100", World.Text("MenuSystem/floatingWindow"));
+			Assert.Equal("Mag\nCat food: feeding it cheers a cat up.", World.Text("MenuSystem/floatingWindow"));
 			Assert.Equal("No cat is knocked out", World.Text("StoryModeReadyPanel/missionBoard/missionTexts[1]"));
 			Open(2);
 			Assert.Equal("STAGE 1-3", World.Text("StoryModeReadyPanel/titleText"));
@@ -436,7 +436,7 @@ namespace Game.Tests
 			Assert.False(World.Shown(UI + "buffIndicators[1]"));
 			Assert.Equal("0:09", World.Text(UI + "buffIndicators[0]/buffTimers[0]"));
 			World.Tap(UI + "buffIndicators[0]/buffButtons[0]");
-			Assert.Equal("AttackUpBuff", World.Text("MenuSystem/floatingWindow"));
+			Assert.Equal("Attack up: your cats hit harder for a while.", World.Text("MenuSystem/floatingWindow"));
 			Engine.Wait(10);
 			Assert.False(World.Shown(UI + "buffIndicators[0]"));
 
