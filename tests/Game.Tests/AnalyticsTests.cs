@@ -206,7 +206,7 @@ namespace Game.Tests
 			Assert.Contains("FailLevel(1-2)", calls);
 			Assert.Contains("Buy(ITEM_0, 2, 3.0)", calls);
 			Assert.Contains("Use(ITEM_0, 1, 3.0)", calls);
-			Assert.Contains("Pay(6.0, AppStore, 60.0)", calls);
+			Assert.Contains("Pay(6.0, Source7, 60.0)", calls);
 			Assert.Contains("Bonus(10.0, Source2)", calls);
 			Assert.Contains("SetUserLevel(5)", calls);
 			Assert.Contains("Event(SpendMoney, {\"Item\":\"Fish\"}, 6)", calls);

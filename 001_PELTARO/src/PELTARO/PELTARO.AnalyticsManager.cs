@@ -464,6 +464,7 @@ namespace PELTARO{
 			var loggerCISGA = GetSDKByName("LoggerCISGA");
 			if(loggerCISGA != null && loggerCISGA.IsActive){
 				loglist.Add(logger);
+				SaveLoggerCache();
 			}
 		}
 		void Log(string content){

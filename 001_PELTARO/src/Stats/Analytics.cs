@@ -275,8 +275,7 @@ namespace Stats
 		}
 
 		/// <summary>
-		/// The carrier-based _source value is worked out but never passed on. Umeng always receives
-		/// PaySource.AppStore.
+		/// The carrier decides the payment source that Umeng receives.
 		/// </summary>
 		public static void iap(double _cash, int _source, double _coins){
 			int mobileType = SmsBillingAndroid.GetMobileType();
@@ -287,7 +286,7 @@ namespace Stats
 			}else if(mobileType == 3){
 				_source = 7;
 			}
-			Umeng.GA.Pay(_cash, Umeng.GA.PaySource.AppStore, _coins);
+			Umeng.GA.Pay(_cash, (Umeng.GA.PaySource)_source, _coins);
 		}
 
 		public static void iap(double _cash, int _source, string _item, int _amount, double _price){
@@ -299,7 +298,7 @@ namespace Stats
 			}else if(mobileType == 3){
 				_source = 7;
 			}
-			Umeng.GA.Pay(_cash, Umeng.GA.PaySource.AppStore, _item, _amount, _price);
+			Umeng.GA.Pay(_cash, (Umeng.GA.PaySource)_source, _item, _amount, _price);
 		}
 
 		public static void Bonus(double _coin, int _source){
