@@ -337,13 +337,13 @@ public class ActivityManager : UnityEngine.MonoBehaviour {
 		updateCurServerTimeIsDone = true;
 	}
 	/// <summary>
-	/// Needs infos to be non-null. Returns the first match in list order.
+	/// Returns the first match in list order, or null when no request has filled the list.
 	/// </summary>
 	public virtual ActivityInfo GetActivityInfoByType (ActivityType _type)
 	{
 		int i = (int)0;
 		i = (int)0;
-		while ((i < infos.Count)) {
+		while ((i < GetInfos ().Count)) {
 			if ((infos [i].type == _type)) {
 				return infos [i];
 			}

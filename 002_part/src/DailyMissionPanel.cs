@@ -194,6 +194,8 @@ public class DailyMissionPanel : BasePanel {
 		//设置箱子的状态
 		for (int i = 0; i < chests.Length; i++) {
 			chests[i].boxCollider.enabled = true;
+			chests[i].chestObj.SetActive(true);
+			chests[i].chestOpenObj.SetActive(false);
 			SetRewardBtnEnable(i, false);
 			SetChestSpecialText(i);
 			// This overrides the hint handler that SetRewardBtnEnable set just above, so every

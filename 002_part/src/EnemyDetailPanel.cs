@@ -50,11 +50,10 @@ public class EnemyDetailPanel : BasePanel {
 		// status is never set by the shown code, so this guard never stops the call.
 		if (this.status != 0) return;
 		
-		// The game is paused before the prefab check, so with no prefab the pause stays set while
-		// the panel does not open.
-		Time.timeScale = 0;
-
+		// With no prefab the panel does not open, so the game is not paused.
 		if (previewPrefab == null) return;
+
+		Time.timeScale = 0;
 		
 		if (preview != null) Destroy (preview);
 		

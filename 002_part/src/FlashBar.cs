@@ -44,9 +44,8 @@ public class FlashBar : MonoBehaviour
 		if (exsprite != null &&  !pingPong) 
 		{
 			pingPong = true;
-			// The offset makes the ping-pong begin at white; it uses Time.time while Update uses
-			// realtimeSinceStartup, so the two match only when those clocks agree.
-			originOffset = 2f * Time.time;
+			// The offset makes the ping-pong begin at white, on the clock that Update reads.
+			originOffset = 2f * Time.realtimeSinceStartup;
 		}
 	}
 	

@@ -604,12 +604,9 @@ public class GameManager : MonoBehaviour {
 			}
 			weaponManager.equipedWeapons.Add(curTeam.weapons[i]);
 			
-			weaponManager.weapons[(int)curTeam.weapons[i]].AddUseTimes();
 			if(weaponManager.weapons[(int)curTeam.weapons[i]].newGet == 1)
 				weaponManager.weapons[(int)curTeam.weapons[i]].newGet = 0;
 		}
-
-		curShip.AddUseTimes();
 
 		// Without enough stamina, the player is offered the stamina panel and nothing starts.
 		if(StaminaManager.Instance().StaminaCheck() == false){
@@ -617,6 +614,9 @@ public class GameManager : MonoBehaviour {
 			MessageManager.Instance().AddMessage(Language.Get("Message","Menu"),Language.Get("Not enough Stamina !","Menu"),MenuSystem.Instance().staminaPanel.ShowMenu);
 			MessageManager.Instance().SetYNDisplay(Language.Get("GET NOW","Menu"), Language.Get("I SEE","Menu"));
 		}else{	
+			foreach(WeaponType weapon in weaponManager.equipedWeapons)
+				weaponManager.weapons[(int)weapon].AddUseTimes();
+			curShip.AddUseTimes();
 			Stats.Analytics.LogEvent("Departure");
 			if(TutorialManager.Instance().InTutorial(TutorialStage.Departure)){
 				Stats.Analytics.LogEvent("TapGameStartInTutorial");

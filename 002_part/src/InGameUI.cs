@@ -133,6 +133,7 @@ public class InGameUI : MonoBehaviour
 		else
 		{
 			this.speedBtn.gameObject.SetActive(false);
+			this.speedLockedBtn.gameObject.SetActive(false);
 		}
 	}
 

@@ -343,9 +343,7 @@ public class PresentManager : MonoBehaviour
 		{
 			if (list.Count == 0)
 			{
-				// With int arguments, Range excludes the max, so the last entry of weapons is
-				// never picked here.
-				int index = UnityEngine.Random.Range(0, weaponManager.weapons.Length - 1);
+				int index = UnityEngine.Random.Range(0, weaponManager.weapons.Length);
 				WeaponType type = weaponManager.weapons[index].type;
 				for (int j = 0; j < 7; j++)
 				{

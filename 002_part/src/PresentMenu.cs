@@ -133,7 +133,8 @@ public class PresentMenu : BasePanel
 		
 		var randomIndex = 0;
 		var presentManager = PresentManager.Instance();
-		while(presentManager.GetPresentGot((PresentType)randomIndex))
+		// If every pack is got, the menu falls back to the first pack, as ShowMenu does.
+		while(GetPresentNotGotNum() > 0 && presentManager.GetPresentGot((PresentType)randomIndex))
 			randomIndex = UnityEngine.Random.Range(0, PRESENT_SHOW_NUM);
 		
 		SetIndex(randomIndex);
@@ -155,7 +156,7 @@ public class PresentMenu : BasePanel
 			menuSystem.resultMenu.UpdateLevelUpTimes();
 		else if (menuSystem.storyModeResultMenu != null && menuSystem.storyModeResultMenu.gameObject.activeInHierarchy)
 			menuSystem.resultMenu.UpdateLevelUpTimes();
-		else if (menuSystem.inGameUI.gameObject.activeInHierarchy)
+		else if (menuSystem.inGameUI.gameObject.activeInHierarchy && menuSystem.storyModeResultMenu != null)
 			MenuSystem.Instance().storyModeResultMenu.ShowResult();
 		else if (menuSystem.readyMenu.gameObject.activeInHierarchy)
 		{

@@ -45,7 +45,7 @@ public class ScrollingBlockList : ScrollingList
 		
 		if (direction == ScrollingDirection.Vertical)
 		{
-			var newBlockPosY = blockListStart - ((_index - 0.5f) * blockSize);
+			var newBlockPosY = blockListStart - ((_index + 0.5f) * blockSize);
 			var newBlockPos = target.transform.localPosition;
 			newBlockPos.y = newBlockPosY;
 			target.transform.localPosition = newBlockPos;
@@ -66,7 +66,7 @@ public class ScrollingBlockList : ScrollingList
 		index = Mathf.Clamp(_index, 0, blockNum - 1);
 		
 		if (direction == ScrollingDirection.Vertical)
-			iTween.MoveTo(target.gameObject, iTween.Hash("islocal", true, "y", blockListStart - ((_index - 0.5f) * blockSize), "time", 0.1f, "easetype", iTween.EaseType.easeOutQuad));
+			iTween.MoveTo(target.gameObject, iTween.Hash("islocal", true, "y", blockListStart - ((_index + 0.5f) * blockSize), "time", 0.1f, "easetype", iTween.EaseType.easeOutQuad));
 		else
 			iTween.MoveTo(target.gameObject, iTween.Hash("islocal", true, "x", -blockListEnd - ((_index + 0.5f) * blockSize), "time", 0.1f, "easetype", iTween.EaseType.easeOutQuad));
 	}

@@ -93,8 +93,7 @@ public class ShipUpgradeMenu : BasePanel
 	{
 		base.ShowMenu();
 		
-		// RefreshMenu and RequestEvolveWithFish act on shipData. Upgrade and GetEvolveFishPrice
-		// read the current ship from Database instead.
+		// Every upgrade on this screen acts on shipData, the ship shown.
 		shipData = Database.Instance().GetShipByID(_shipID);
 		RefreshMenu();
 		
@@ -121,7 +120,7 @@ public class ShipUpgradeMenu : BasePanel
 		var itemManager = ItemManager.Instance();
 		var audioManager = AudioManager.Instance();
 		
-		var curShip = database.GetCurShip();
+		var curShip = shipData;
 		var draw = database.GetBlueprintData(curShip.id);
 		// 如果未购买
 		if (curShip.itemState != ItemState.Bought) return;
@@ -275,7 +274,7 @@ public class ShipUpgradeMenu : BasePanel
 
 	virtual public void BuyUpgradeMax()
 	{
-		var shipId = Database.Instance().GetCurShip().id;
+		var shipId = shipData.id;
 		ShopManager.Instance().UpgradeShipToMax(shipId);
 	}
 	
@@ -419,6 +418,7 @@ public class ShipUpgradeMenu : BasePanel
 		}
 		else
 		{
+			database.AddFish(-fishNumNeed);
 			// do the upgrade
 			Stats.Analytics.LogShipLevelUp(shipData.id, shipData.GetLevel());
 			shipData.Levelup();
@@ -444,7 +444,7 @@ public class ShipUpgradeMenu : BasePanel
 		var audioManager = AudioManager.Instance();
 		var itemManager = ItemManager.Instance();
 		
-		var curShip = database.GetCurShip();
+		var curShip = shipData;
 		
 		// 如果未购买
 		if (curShip.itemState != ItemState.Bought)

@@ -179,6 +179,9 @@ namespace Game.Tests
 				Assert.Equal(message, TakeMessage());
 				Assert.False(World.Shown("ActivityPanel"));
 			}
+			Reopen();
+			Engine.Wait(1);
+			Assert.False(ActivityManager.Instance().IsDoubleExperience());
 			World.NoErrors();
 		}
 

@@ -72,6 +72,10 @@ namespace Game.Tests
 			World.Tap("ReadyMenu/presentBtn");
 			Assert.Equal(new[] { false, true, false, true, false }, Enumerable.Range(0, 5).Select(Got));
 			Assert.Equal("1/5", World.Text("PresentMenu/uiPage/pageText"));
+
+			Database.Instance().player.presentInfo = 63;
+			Assert.True(System.Threading.Tasks.Task.Run(World.Get<PresentMenu>("PresentMenu").ShowMenuWithRandom).Wait(5000));
+			Assert.Equal("1/5", World.Text("PresentMenu/uiPage/pageText"));
 		}
 
 		[Fact]

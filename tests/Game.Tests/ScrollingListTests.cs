@@ -28,6 +28,13 @@ namespace Game.Tests
 				Assert.Equal(x, target.localPosition.x, 3);
 				Assert.Equal(page, World.Text("PresentMenu/uiPage/pageText"));
 			}
+
+			World.Get<ScrollingBlockList>("PresentMenu/scrollingList").direction = ScrollingDirection.Vertical;
+			World.Get<PresentMenu>("PresentMenu").SetIndex(2);
+			Assert.True(Engine.Drag("PresentMenu/scrollingList", 0, 0));
+			Engine.Wait(0.2f);
+			Assert.Equal(800f, target.localPosition.y, 3);
+			Assert.Equal("3/5", World.Text("PresentMenu/uiPage/pageText"));
 			World.NoErrors();
 		}
 	}

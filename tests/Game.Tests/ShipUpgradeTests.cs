@@ -87,6 +87,14 @@ namespace Game.Tests
 			Assert.Equal(5, db.player.fish);
 			Assert.Equal("Insufficient coins.", Message);
 			Assert.Equal(0, truck.level);
+
+			Answer("noBtn");
+			db.player.coins = 1000;
+			db.GetShipByID(100001).itemState = ItemState.Bought;
+			Open("ShowMenuWithShipID", "100001");
+			World.Tap("ShipUpgradeMenu/upgradeBtn");
+			Assert.Equal(1, db.GetShipByID(100001).level);
+			Assert.Equal(0, truck.level);
 		}
 
 		[Fact]

@@ -57,6 +57,11 @@ namespace Game.Tests
 			var saved = JObject.Parse(PlayerPrefs.GetString("Save"));
 			Assert.Equal(1, (int)saved["enemies"]["Fighter"]["status"]);
 			Assert.Equal(0, (int)saved["enemies"]["Bomber"]["status"]);
+
+			World.Get<EnemyDetailPanel>("EnemyDetailPanel").SetEnemy(new GameObject("enemy").AddComponent<Enemy>(), 0);
+			Engine.Send("EnemyDetailPanel", "ShowDetail", null);
+			Assert.Equal(1, Time.timeScale);
+			Assert.False(World.Shown("EnemyDetailPanel"));
 			World.NoErrors();
 		}
 	}

@@ -480,6 +480,9 @@ namespace Game.Tests
 			World.Tap(UI + "speedLockedBtn");
 			Assert.Equal("Clear 3 missions to unlock.", World.Text("MenuSystem/floatingWindow"));
 			Quit();
+			Play(11);
+			Assert.False(World.Shown(UI + "speedLockedBtn"));
+			Quit();
 			Play(0);
 			Assert.False(World.Shown(UI + "speedLockedBtn"));
 			Assert.Equal("x1", World.Text(UI + "speedBtn/speedText"));
