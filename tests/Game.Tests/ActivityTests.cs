@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Jobs G25 (activities) and G26 (GenerateActivityInfo), and the rules they rest on.</summary>
+	/// <summary>The activities and GenerateActivityInfo, and the rules they rest on.</summary>
 	public class ActivityTests : PlayerTest
 	{
 		const string AddUp = "act-addup-payment", Plan = "act-financial-plan", Double = "act-double-experience";

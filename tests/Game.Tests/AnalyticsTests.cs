@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Jobs A1–A11: the PELTARO test scene, its uploads and Stats.Analytics.</summary>
+	/// <summary>The PELTARO test scene, its uploads and Stats.Analytics.</summary>
 	public class AnalyticsTests
 	{
 		static List<Dictionary<string, object>> Records(string className)

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Jobs G23 (daily missions) and G24 (login reward).</summary>
+	/// <summary>The daily missions and the login reward.</summary>
 	public class DailyTests : PlayerTest
 	{
 		static void OpenMissions()

@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Job G17: feeding a cat from the cats menu.</summary>
+	/// <summary>Feeding a cat from the cats menu.</summary>
 	public class FeedingTests : PlayerTest
 	{
 		[Fact]

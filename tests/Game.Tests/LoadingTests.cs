@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Job G1: the loading screen.</summary>
+	/// <summary>The loading screen.</summary>
 	public class LoadingTests
 	{
 		[Fact]

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Job G2: the message box.</summary>
+	/// <summary>The message box.</summary>
 	public class MessageTests : PlayerTest
 	{
 		const string Box = "MessageManager/box/";

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Job G18: the presents, their carousel and their purchase.</summary>
+	/// <summary>The presents, their carousel and their purchase.</summary>
 	public class PresentTests : PlayerTest
 	{
 		static string Block(int i, string widget)

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Job G3: the ready menu, its buttons, unlock hints, badges and back key.</summary>
+	/// <summary>The ready menu, its buttons, unlock hints, badges and back key.</summary>
 	public class ReadyMenuTests : PlayerTest
 	{
 		static void OpenReadyMenu()

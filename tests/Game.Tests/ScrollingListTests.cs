@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Job G27: ScrollingBlockList, as the present carousel uses it.</summary>
+	/// <summary>ScrollingBlockList, as the present carousel uses it.</summary>
 	public class ScrollingListTests : PlayerTest
 	{
 		[Fact]

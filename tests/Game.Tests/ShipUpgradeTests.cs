@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Job G22: the ship upgrade panel.</summary>
+	/// <summary>The ship upgrade panel.</summary>
 	public class ShipUpgradeTests : PlayerTest
 	{
 		static void Open(string method, string arg)

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Job G4: the ships menu, the level detail popup and the enemy detail popup.</summary>
+	/// <summary>The ships menu, the level detail popup and the enemy detail popup.</summary>
 	public class ShipsAndDetailsTests : PlayerTest
 	{
 		[Fact]

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Jobs G19–G21: the shop and billing, the not-enough-fish panel, the discount panel.</summary>
+	/// <summary>The shop and billing, the not-enough-fish panel, the discount panel.</summary>
 	public class ShopTests : PlayerTest
 	{
 		static List<TransactionRecord> Deals => ShopManager.Instance().transactions;

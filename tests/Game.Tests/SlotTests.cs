@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Job G16: the cat slot machine.</summary>
+	/// <summary>The cat slot machine.</summary>
 	public class SlotTests : PlayerTest
 	{
 		static string[] Items(params int[] ids) => ids.Select(i => "ITEM_" + i).ToArray();

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Jobs G5–G15: a story level from the ready panel to its result, the tutorial game,
+	/// <summary>A story level from the ready panel to its result, the tutorial game,
 	/// the in-game UI and the play field's pieces.</summary>
 	public class StoryLevelTests : PlayerTest
 	{

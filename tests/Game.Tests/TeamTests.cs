@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Jobs G5, G6 and G16: the team on the story ready panel.</summary>
+	/// <summary>The team on the story ready panel.</summary>
 	public class TeamTests : PlayerTest
 	{
 		static string Slot(int i) => World.Text("StoryModeReadyPanel/catTeamBar/catTexts[" + i + "]");
