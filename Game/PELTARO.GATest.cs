@@ -5,8 +5,8 @@ using PELTARO;
 /// Test component for sending sample events, transactions and exceptions to AnalyticsManager.
 /// </summary>
 public class GATest : MonoBehaviour {
-	private float autofirelogTime = -1;
-	private float fireescapetime = 2;
+	private float autoLogTimer = -1;
+	private float autoLogInterval = 2;
 	// Use this for initialization
 	void Start () {
 	}
@@ -14,12 +14,12 @@ public class GATest : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		// A negative timer means auto-logging is off. Otherwise it sends one test event every
-		// fireescapetime seconds.
-		if(autofirelogTime >= 0){
-			autofirelogTime += Time.deltaTime;
-			if(autofirelogTime >= fireescapetime){
+		// autoLogInterval seconds.
+		if(autoLogTimer >= 0){
+			autoLogTimer += Time.deltaTime;
+			if(autoLogTimer >= autoLogInterval){
 				GALog();
-				autofirelogTime = 0;
+				autoLogTimer = 0;
 			}
 		}
 	}
@@ -37,11 +37,11 @@ public class GATest : MonoBehaviour {
 	/// interval.
 	/// </summary>
 	public void AutoLog(){
-		if(autofirelogTime < 0){
-			autofirelogTime = 0;
+		if(autoLogTimer < 0){
+			autoLogTimer = 0;
 		}
 		else{
-			autofirelogTime = -1;
+			autoLogTimer = -1;
 		}
 	}
 	

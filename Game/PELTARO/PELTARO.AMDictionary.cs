@@ -42,8 +42,7 @@ namespace PELTARO{
 		/// been handed out.
 		/// </summary>
 		public Dictionary<string,object> GetDicCopy(){
-			var result = new Dictionary<string, object>(_internal);
-			return result;
+			return new Dictionary<string, object>(_internal);
 		}
 
 		public Dictionary<string,string> GetStringDicCopy()
