@@ -65,7 +65,7 @@ namespace PELTARO{
 		[HideInInspector]
 		public GameObject UniParseObj;
 
-		private ParseInstance passInstance = null;
+		private ParseInstance uploadInstance = null;
 		private PELTARO_LoggerBase currentLogger = null;
 		private ParseInstanceCollection acquireCollection = null;
 		
@@ -142,16 +142,16 @@ namespace PELTARO{
 		/// LoggerCISGA, and not as the base GASDKInfo.
 		/// </summary>
 		public void LoadConfigData(){
-			var jfile = Resources.Load<TextAsset>("GAConfig");
-			if(jfile != null){
-				var jstring = jfile.text;
+			var configAsset = Resources.Load<TextAsset>("GAConfig");
+			if(configAsset != null){
+				var json = configAsset.text;
 				
 				var settings = new JsonSerializerSettings();
 				settings.TypeNameHandling = TypeNameHandling.All;
 				
-				SDKs = JsonConvert.DeserializeObject<List<GASDKInfo>>(jstring,settings);
+				SDKs = JsonConvert.DeserializeObject<List<GASDKInfo>>(json,settings);
 				Debug.Log("+++++++++++Load GAConfig file complete!++++++++++++");
-				Resources.UnloadAsset(jfile);
+				Resources.UnloadAsset(configAsset);
 			}
 		}
 		
@@ -159,12 +159,12 @@ namespace PELTARO{
 			var settings = new JsonSerializerSettings();
 			settings.TypeNameHandling = TypeNameHandling.All;
 			
-			var jstring = JsonConvert.SerializeObject(SDKs,Newtonsoft.Json.Formatting.None,settings);
+			var json = JsonConvert.SerializeObject(SDKs,Newtonsoft.Json.Formatting.None,settings);
 			
 			// Writes under Assets, next to the folder Resources.Load reads from. This only works
 			// where that project folder is writable.
 			StreamWriter file = File.CreateText(Application.dataPath+"/../"+ConfigPathFile);
-			file.Write(jstring);
+			file.Write(json);
 			file.Flush();
 			file.Close();
 		}
@@ -183,19 +183,19 @@ namespace PELTARO{
 		/// When no config exists, defaults are built and saved, so the next load finds the file.
 		/// </summary>
 		void InitGAManager(){
-			var res = Resources.Load<TextAsset>("GAConfig");
-			if(res == null){
+			var configAsset = Resources.Load<TextAsset>("GAConfig");
+			if(configAsset == null){
 				InitConfigData();
 				SaveConfigData();
 			}else{
 				LoadConfigData();
-				Resources.UnloadAsset(res);
+				Resources.UnloadAsset(configAsset);
 			}
 			
-			var guga = (GoogleCISGA)GetSDKByName("GoogleCISGA");
+			var googleCISGA = (GoogleCISGA)GetSDKByName("GoogleCISGA");
 			
-			if(guga != null && guga.IsActive){
-				CopyGooglyGAConfig(guga);
+			if(googleCISGA != null && googleCISGA.IsActive){
+				CopyGooglyGAConfig(googleCISGA);
 			}
 			
 			GenerateUniParseConfig(GetSDKByName("LoggerCISGA"));
@@ -383,19 +383,19 @@ namespace PELTARO{
 			// Uploads one record per frame at most, and only one at a time. An entry leaves the
 			// list and the cache only after its upload finishes, so a crash during upload means it
 			// is sent again.
-			if(passInstance != null && !passInstance.isDone)return;
+			if(uploadInstance != null && !uploadInstance.isDone)return;
 			
-			if(passInstance != null && passInstance.isDone){
+			if(uploadInstance != null && uploadInstance.isDone){
 				if(currentLogger != null){
 					loglist.Remove(currentLogger);
-					Debug.Log("New log: "+passInstance.objectId+" added!");
+					Debug.Log("New log: "+uploadInstance.objectId+" added!");
 				}
-				passInstance = null;
+				uploadInstance = null;
 				currentLogger = null;
 				SaveLoggerCache();
 			}
 			
-			if(passInstance == null && currentLogger == null && loglist.Count > 0){
+			if(uploadInstance == null && currentLogger == null && loglist.Count > 0){
 				currentLogger = loglist[0];
 				
 				var type = currentLogger.GetType();
@@ -412,26 +412,26 @@ namespace PELTARO{
 				BindingFlags.Instance);
 				
 				if(fields != null && fields.Length > 0){
-					passInstance = collection.New();
+					uploadInstance = collection.New();
 					foreach(var field in fields){
 						if(field.FieldType == typeof(float)){
-							passInstance.Set(field.Name,(float)field.GetValue(currentLogger));
+							uploadInstance.Set(field.Name,(float)field.GetValue(currentLogger));
 						}else if(field.FieldType == typeof(DateTime)){
 							var dt = (DateTime)field.GetValue(currentLogger);
 							// Converts the time to text in ISO 8601 with a literal Z. The
 							// timestamps are set from UtcNow, so the Z is accurate.
-							passInstance.Set(field.Name,dt.ToString("yyyy-MM-ddTHH:mm:ss.fffZ"));
+							uploadInstance.Set(field.Name,dt.ToString("yyyy-MM-ddTHH:mm:ss.fffZ"));
 						}
 						else{
 							// A null field value throws NullReferenceException here, which stops
 							// the upload of this record.
-							passInstance.Set(field.Name,field.GetValue(currentLogger).ToString());
+							uploadInstance.Set(field.Name,field.GetValue(currentLogger).ToString());
 						}
 					}
 					
 					// If the type has no public fields, nothing is created and currentLogger stays
 					// set, which stops every later upload.
-					passInstance.Create(null);
+					uploadInstance.Create(null);
 				}
 			}
 		}
