@@ -6,9 +6,9 @@ public class GenerateActivityInfo {
 	
 	public GenerateActivityInfo ()
 	{
-		int i = (int)0;
-		System.Collections.Hashtable hash = new System.Collections.Hashtable ();
-		i = (int)0;
+		int i = 0;
+		System.Collections.Hashtable addupPayments = new System.Collections.Hashtable ();
+		i = 0;
 		while ((i < 4)) {
 			System.Collections.Hashtable addupInfo = new System.Collections.Hashtable ();
 			addupInfo ["pay"] = 2;
@@ -17,9 +17,9 @@ public class GenerateActivityInfo {
 			addupInfo ["item_02"] = "ITEM_2";
 			addupInfo ["num_02"] = 2;
 			string key = ("addupPayment_0" + (i + 1).ToString ());
-			hash [key] = addupInfo;
+			addupPayments [key] = addupInfo;
 			// Logs after every tier, so only the last log holds all four.
-			UnityEngine.Debug.Log ((UniParseJSON.JSONHelper.JsonEncode (hash) as string));
+			UnityEngine.Debug.Log (UniParseJSON.JSONHelper.JsonEncode (addupPayments));
 			i += 1;
 		}
 	}

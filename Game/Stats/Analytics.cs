@@ -110,8 +110,8 @@ namespace Stats
 		/// </summary>
 		float iOSVersion(){
 			float osVersion = -1f;
-			string osName = SystemInfo.operatingSystem.Replace("iPhone OS ", string.Empty);
-			float.TryParse(osName.Substring(0, 1), out osVersion);
+			string versionText = SystemInfo.operatingSystem.Replace("iPhone OS ", string.Empty);
+			float.TryParse(versionText.Substring(0, 1), out osVersion);
 			return osVersion;
 		}
 
@@ -279,11 +279,11 @@ namespace Stats
 		/// </summary>
 		public static void iap(double _cash, int _source, double _coins){
 			int mobileType = SmsBillingAndroid.GetMobileType();
-			if(mobileType == 1){
+			if(mobileType == (int)MobileType.China_Unicom){
 				_source = 5;
-			}else if(mobileType == 2){
+			}else if(mobileType == (int)MobileType.China_Telecom){
 				_source = 6;
-			}else if(mobileType == 3){
+			}else if(mobileType == (int)MobileType.China_Mobile){
 				_source = 7;
 			}
 			Umeng.GA.Pay(_cash, (Umeng.GA.PaySource)_source, _coins);
@@ -291,11 +291,11 @@ namespace Stats
 
 		public static void iap(double _cash, int _source, string _item, int _amount, double _price){
 			int mobileType = SmsBillingAndroid.GetMobileType();
-			if(mobileType == 1){
+			if(mobileType == (int)MobileType.China_Unicom){
 				_source = 5;
-			}else if(mobileType == 2){
+			}else if(mobileType == (int)MobileType.China_Telecom){
 				_source = 6;
-			}else if(mobileType == 3){
+			}else if(mobileType == (int)MobileType.China_Mobile){
 				_source = 7;
 			}
 			Umeng.GA.Pay(_cash, (Umeng.GA.PaySource)_source, _item, _amount, _price);
