@@ -69,7 +69,7 @@ public class ShopManager : MonoBehaviour
 
 	public static ShopManager Instance()
 	{
-		if ((UnityEngine.Object)instance == (UnityEngine.Object)null)
+		if (instance == null)
 		{
 			instance = (ShopManager)UnityEngine.Object.FindObjectOfType(typeof(ShopManager));
 		}
@@ -183,15 +183,13 @@ public class ShopManager : MonoBehaviour
 
 	public virtual void RefreshDiscountUI()
 	{
-		MenuSystem menuSystem = MenuSystem.Instance();
-		menuSystem.infoMenu.GetDiscountCallback();
+		MenuSystem.Instance().infoMenu.GetDiscountCallback();
 		specialPack.CheckDiscount();
 	}
 
 	public virtual void RecoverFromDiscount()
 	{
-		MenuSystem menuSystem = MenuSystem.Instance();
-		menuSystem.infoMenu.GetDiscountCallback();
+		MenuSystem.Instance().infoMenu.GetDiscountCallback();
 		for (int i = 0; i < shopPacks.Length; i++)
 		{
 			shopPacks[i].RecoverFromDiscount();
