@@ -62,8 +62,8 @@ public class DiscountPanel : BasePanel {
 	{
 		// Percent off relative to the old price, for example 40 to 18 gives 55, shown as "-55%".
 		// An old price of zero makes this divide by zero.
-		float i= (_old-_new)/_old*100;
-		textDiscount.text = String.Format("-{0}%",i.ToString("f0"));
+		float percentOff= (_old-_new)/_old*100;
+		textDiscount.text = String.Format("-{0}%",percentOff.ToString("f0"));
 	}
 	
 	
@@ -124,11 +124,10 @@ public class DiscountPanel : BasePanel {
 	
 	public override void Update() 
 	{
-		DateTime sys = DateTime.Now;
-		TimeSpan i = endTime - sys;
+		TimeSpan timeLeft = endTime - DateTime.Now;
 		string sLimit = Language.Get("LimitIn","Menu");
 		// Only hours, minutes and seconds are shown, so whole days left are dropped; after endTime
 		// the parts go negative.
-		tCountDown.text  = string.Format(sLimit, i.Hours, i.Minutes, i.Seconds);
+		tCountDown.text  = string.Format(sLimit, timeLeft.Hours, timeLeft.Minutes, timeLeft.Seconds);
 	}
 }

@@ -54,15 +54,15 @@ public class MessageManager : MonoBehaviour
 	
 	public virtual void AddMessage(string _title, string _message, Boo.Lang.ICallable _yesFunc, Boo.Lang.ICallable _midFunc )
 	{
-		MessageData temp = new MessageData();
-		temp.title = _title;
-		temp.message = _message;
-		temp.yesFunc = _yesFunc;
+		MessageData msg = new MessageData();
+		msg.title = _title;
+		msg.message = _message;
+		msg.yesFunc = _yesFunc;
 		// This overload sets no no-callback, so the no button has nothing to call.
-		temp.noFunc = null;
-		temp.midFunc = _midFunc;
-		temp.type = MessageBoxType.Choose;
-		msgs.Add(temp);
+		msg.noFunc = null;
+		msg.midFunc = _midFunc;
+		msg.type = MessageBoxType.Choose;
+		msgs.Add(msg);
 		// Button labels are set on the shared box when a message is queued, not when it is shown,
 		// so a later queued message overwrites the labels of an earlier one still waiting.
 		SetMidDefault();
@@ -71,60 +71,60 @@ public class MessageManager : MonoBehaviour
 	
 	public virtual void AddMessage(string _title, string _message, Boo.Lang.ICallable _noFunc, Boo.Lang.ICallable _yesFunc, Boo.Lang.ICallable _midFunc )
 	{
-		MessageData temp = new MessageData();
-		temp.title = _title;
-		temp.message = _message;
-		temp.noFunc = _noFunc;
-		temp.yesFunc = _yesFunc;
-		temp.midFunc = _midFunc;
-		temp.type = MessageBoxType.Choose;
-		msgs.Add(temp);
+		MessageData msg = new MessageData();
+		msg.title = _title;
+		msg.message = _message;
+		msg.noFunc = _noFunc;
+		msg.yesFunc = _yesFunc;
+		msg.midFunc = _midFunc;
+		msg.type = MessageBoxType.Choose;
+		msgs.Add(msg);
 		SetMidDefault();
 	}
 	
 	public virtual void AddOKMessage(string _title, string _message, Boo.Lang.ICallable _okFunc)
 	{
-		MessageData temp = new MessageData();
-		temp.title = _title;
-		temp.message = _message;
-		temp.okFunc = _okFunc;
-		temp.type = MessageBoxType.OK;
-		msgs.Add(temp);
+		MessageData msg = new MessageData();
+		msg.title = _title;
+		msg.message = _message;
+		msg.okFunc = _okFunc;
+		msg.type = MessageBoxType.OK;
+		msgs.Add(msg);
 		SetOKDefault();
 	}
 	
 	public virtual void AddYNMessage(string _title, string _message, Boo.Lang.ICallable _yesFunc, Boo.Lang.ICallable _noFunc)
 	{
-		MessageData temp = new MessageData();
-		temp.title = _title;
-		temp.message = _message;
-		temp.yesFunc = _yesFunc;
-		temp.noFunc = _noFunc;
-		temp.type = MessageBoxType.YN;
-		msgs.Add(temp);
+		MessageData msg = new MessageData();
+		msg.title = _title;
+		msg.message = _message;
+		msg.yesFunc = _yesFunc;
+		msg.noFunc = _noFunc;
+		msg.type = MessageBoxType.YN;
+		msgs.Add(msg);
 		SetYNDefault();
 	}
 
 	public virtual void AddMessage(string _title, string _message, Boo.Lang.ICallable _yesFunc)
 	{
-		MessageData temp = new MessageData();
-		temp.title = _title;
-		temp.message = _message;
-		temp.yesFunc = _yesFunc;
-		temp.noFunc = null;
-		temp.type = MessageBoxType.YN;
-		msgs.Add(temp);
+		MessageData msg = new MessageData();
+		msg.title = _title;
+		msg.message = _message;
+		msg.yesFunc = _yesFunc;
+		msg.noFunc = null;
+		msg.type = MessageBoxType.YN;
+		msgs.Add(msg);
 		SetYNDefault();
 	}
 
 
 	public virtual void AddMessage(string _title, string _message)
 	{
-		MessageData temp = new MessageData();
-		temp.title = _title;
-		temp.message = _message;
-		temp.type = MessageBoxType.Message;
-		msgs.Add(temp);
+		MessageData msg = new MessageData();
+		msg.title = _title;
+		msg.message = _message;
+		msg.type = MessageBoxType.Message;
+		msgs.Add(msg);
 		SetOKDefault();
 	}
 	
