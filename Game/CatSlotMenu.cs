@@ -436,11 +436,11 @@ public class CatSlotMenu : GameMenu
 	/// </summary>
 	public virtual void GetSpecialGift(int _randomLeft, int _randomRight, string[] _itemPool, int _times)
 	{
-		int randnum = UnityEngine.Random.Range(_randomLeft,_randomRight);
-		ItemData item = Database.Instance().GetItemData(_itemPool[randnum]);
+		int poolIndex = UnityEngine.Random.Range(_randomLeft,_randomRight);
+		ItemData itemData = Database.Instance().GetItemData(_itemPool[poolIndex]);
 		for(int i = 0; i< _times; i ++)
-			ItemManager.Instance().AddItemToBag( item.item);
-		slotInfos.Add(new SlotInfo(_itemPool[randnum], _times, false, SlotItemType.Item));
+			ItemManager.Instance().AddItemToBag( itemData.item);
+		slotInfos.Add(new SlotInfo(_itemPool[poolIndex], _times, false, SlotItemType.Item));
 		Database.Instance().Save();
 	}
 		
@@ -458,7 +458,7 @@ public class CatSlotMenu : GameMenu
 		ItemData itemData = null;
 		float total = 0;
 		int i =0;
-		int type = 0;
+		int catIndex = 0;
 		float rnd = 0;
 		float addUp = 0;
 		string itemID = "";
@@ -472,7 +472,7 @@ public class CatSlotMenu : GameMenu
 		{			
 			itemID = "";
 
-			string[] itemIDGet0_china = {
+			string[] normalItemIDs = {
 										"ITEM_100", "ITEM_101", "ITEM_102", 				//mag, cpu, cub
 										"ITEM_300", "ITEM_301", "ITEM_302", "ITEM_303", 	//normoal cat 1 2 3 4
 										"ITEM_304", "ITEM_305", "ITEM_306", "ITEM_307",		//normoal cat 5 6 7 8
@@ -484,7 +484,7 @@ public class CatSlotMenu : GameMenu
 			
 			// Normal tier weights: indices 3 to 17 (15 cats) weigh 3.6 each, and the other 11
 			// entries weigh 4.5 each. Total = 54 + 49.5 = 103.5.
-			for( i = 0; i < itemIDGet0_china.Length; i++)
+			for( i = 0; i < normalItemIDs.Length; i++)
 			{
 				if( i >= 3 && i <= 17 )
 				{
@@ -500,7 +500,7 @@ public class CatSlotMenu : GameMenu
 			rnd = UnityEngine.Random.Range(0, total);
 			Debug.Log( rnd );
 			
-			for( i = 0; i < itemIDGet0_china.Length; i++ )
+			for( i = 0; i < normalItemIDs.Length; i++ )
 			{
 				if( i >= 3 && i <= 17 )
 				{
@@ -515,7 +515,7 @@ public class CatSlotMenu : GameMenu
 				// 4.5, 9.0, 13.5, so index 2 is chosen.
 				if( addUp >= rnd )
 				{
-					itemID = itemIDGet0_china[i];
+					itemID = normalItemIDs[i];
 					break;
 				}
 			}
@@ -562,7 +562,7 @@ public class CatSlotMenu : GameMenu
 		{
 			itemID = "";
 			
-			string[] itemIDGet1_china = { 	"ITEM_300", "ITEM_301", "ITEM_302", "ITEM_303", 	//normoal cat 1 2 3 4
+			string[] advanceItemIDs = { 	"ITEM_300", "ITEM_301", "ITEM_302", "ITEM_303", 	//normoal cat 1 2 3 4
 											"ITEM_304", "ITEM_305", "ITEM_306", "ITEM_307",		//normoal cat 5 6 7 8
 											"ITEM_308", "ITEM_309", "ITEM_310", "ITEM_311",		//normoal cat 9 10 11 12
 											"ITEM_312", "ITEM_313", "ITEM_314", 				//normoal cat 13 14 15
@@ -573,13 +573,13 @@ public class CatSlotMenu : GameMenu
 			// Advanced tier weights as accumulated: indices 0 to 14 add 4.24 and also 5.3 (9.54
 			// each). Indices 15 to 19 add 5.3, and the last two add 5. Total = 143.1 + 26.5 + 10 =
 			// 179.6.
-			for( i = 0; i < itemIDGet1_china.Length; i++ )
+			for( i = 0; i < advanceItemIDs.Length; i++ )
 			{
 				if( i >=0 && i <=14 )
 				{
 					total += 4.24f;
 				}
-				if( i == itemIDGet1_china.Length-2 || i == itemIDGet1_china.Length-1)
+				if( i == advanceItemIDs.Length-2 || i == advanceItemIDs.Length-1)
 				{
 					total += 5f;
 				}
@@ -591,13 +591,13 @@ public class CatSlotMenu : GameMenu
 			rnd = UnityEngine.Random.Range(0, total);
 			Debug.Log( rnd );
 			
-			for( i = 0; i < itemIDGet1_china.Length; i++ )
+			for( i = 0; i < advanceItemIDs.Length; i++ )
 			{
 				if( i >=0 && i <=14 )
 				{
 					addUp += 4.24f;
 				}
-				if( i == itemIDGet1_china.Length-2 || i == itemIDGet1_china.Length-1)
+				if( i == advanceItemIDs.Length-2 || i == advanceItemIDs.Length-1)
 				{
 					addUp += 5f;
 				}
@@ -608,7 +608,7 @@ public class CatSlotMenu : GameMenu
 				
 				if( addUp >= rnd )
 				{
-					itemID = itemIDGet1_china[i];
+					itemID = advanceItemIDs[i];
 					break;
 				}
 			}
@@ -671,8 +671,8 @@ public class CatSlotMenu : GameMenu
 					{
 						// Int Range(0,15) returns 0 to 14, which are the 15 cat entries.
 						rnd = UnityEngine.Random.Range(0, 15);//normal catttype
-						type = (int)rnd;
-						itemID = itemIDGet1_china[type];
+						catIndex = (int)rnd;
+						itemID = advanceItemIDs[catIndex];
 						// A duplicate cat turns into 7 copies of the item, but only when it is a
 						// Fossil. Otherwise nothing is granted.
 						if(Database.Instance().ItemIsOwned(itemID))
@@ -721,7 +721,7 @@ public class CatSlotMenu : GameMenu
 			// by PerformCrazySlot.
 			slotPanel.isTenGacha = true;
 			
-			string[] itemIDGet1_china = { 	"ITEM_300", "ITEM_301", "ITEM_302", "ITEM_303", 	//normoal cat 1 2 3 4
+			string[] advanceItemIDs = { 	"ITEM_300", "ITEM_301", "ITEM_302", "ITEM_303", 	//normoal cat 1 2 3 4
 											"ITEM_304", "ITEM_305", "ITEM_306", "ITEM_307",		//normoal cat 5 6 7 8
 											"ITEM_308", "ITEM_309", "ITEM_310", "ITEM_311",		//normoal cat 9 10 11 12
 											"ITEM_312", "ITEM_313", "ITEM_314", 				//normoal cat 13 14 15
@@ -741,19 +741,19 @@ public class CatSlotMenu : GameMenu
 					itemID = "ITEM_204";
 					if(Database.Instance().ItemIsOwned(itemID))
 					{
-						bool noItem = false;
+						bool foundUnownedCat = false;
 						
-						for( int inum = 0; inum < 15; inum ++)
+						for( int j = 0; j < 15; j ++)
 						{
-							if( !Database.Instance().ItemIsOwned( itemIDGet1_china[inum] ))
+							if( !Database.Instance().ItemIsOwned( advanceItemIDs[j] ))
 							{
-								itemID = itemIDGet1_china[inum];
-								noItem = true;
+								itemID = advanceItemIDs[j];
+								foundUnownedCat = true;
 								break;
 							}
 						}
 						
-						if( noItem )
+						if( foundUnownedCat )
 						{
 							itemData = Database.Instance().GetItemData( itemID );
 							slotInfos.Add( new SlotInfo( itemID, 1, false, SlotItemType.Cat ) );
@@ -765,8 +765,8 @@ public class CatSlotMenu : GameMenu
 						}
 						else
 						{
-							type = UnityEngine.Random.Range(0, 15);//normal catttype
-							itemID = itemIDGet1_china[type];
+							catIndex = UnityEngine.Random.Range(0, 15);//normal catttype
+							itemID = advanceItemIDs[catIndex];
 							itemData = Database.Instance().GetItemData( itemID );
 							
 							if( itemData.item.type == ItemType.Fossil)
@@ -793,13 +793,13 @@ public class CatSlotMenu : GameMenu
 					total = 0;
 					addUp = 0;
 				
-					for( i = 0; i < itemIDGet1_china.Length; i++ )
+					for( i = 0; i < advanceItemIDs.Length; i++ )
 					{
 						if( i >=0 && i <=14 )
 						{
 							total += 4.24f;
 						}
-						if( i == itemIDGet1_china.Length-2 || i == itemIDGet1_china.Length-1)
+						if( i == advanceItemIDs.Length-2 || i == advanceItemIDs.Length-1)
 						{
 							total += 5f;
 						}
@@ -811,13 +811,13 @@ public class CatSlotMenu : GameMenu
 					rnd = UnityEngine.Random.Range(0, total);
 					Debug.Log( rnd );
 					
-					for( i = 0; i < itemIDGet1_china.Length; i++ )
+					for( i = 0; i < advanceItemIDs.Length; i++ )
 					{
 						if( i >=0 && i <=14 )
 						{
 							addUp += 4.24f;
 						}
-						if( i == itemIDGet1_china.Length-2 || i == itemIDGet1_china.Length-1)
+						if( i == advanceItemIDs.Length-2 || i == advanceItemIDs.Length-1)
 						{
 							addUp += 5f;
 						}
@@ -828,7 +828,7 @@ public class CatSlotMenu : GameMenu
 						
 						if( addUp >= rnd )
 						{
-							itemID = itemIDGet1_china[i];
+							itemID = advanceItemIDs[i];
 							break;
 						}
 					}
@@ -866,8 +866,8 @@ public class CatSlotMenu : GameMenu
 						}
 						else if( itemID == "ITEM_NEWCAT" )
 						{
-							type = UnityEngine.Random.Range(0, 15);//normal catttype
-							itemID = itemIDGet1_china[type];
+							catIndex = UnityEngine.Random.Range(0, 15);//normal catttype
+							itemID = advanceItemIDs[catIndex];
 							
 							if(Database.Instance().ItemIsOwned(itemID))
 							{
@@ -964,7 +964,7 @@ public class CatSlotMenu : GameMenu
 	
 	public override void SlideToReadyMenu()
 	{
-		SlideTo( (GameMenu)MenuSystem.Instance().readyMenu );
+		SlideTo( MenuSystem.Instance().readyMenu );
 	}
 
 	/// <summary>
@@ -975,7 +975,7 @@ public class CatSlotMenu : GameMenu
 	{
 		if( stage == 0 )
 		{
-			SlideTo( (GameMenu)MenuSystem.Instance().catsMenu );
+			SlideTo( MenuSystem.Instance().catsMenu );
 		}
 		else
 		{
