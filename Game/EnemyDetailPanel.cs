@@ -35,9 +35,9 @@ public class EnemyDetailPanel : BasePanel {
 		
 		// Marks this enemy type as seen and saves it. The dictionary lookup throws if enemyType
 		// has no entry.
-		EnemyStatus statu = em.enemyStatusDict[enemyType];
+		EnemyStatus enemyStatus = em.enemyStatusDict[enemyType];
 		
-		statu.status = 1;
+		enemyStatus.status = 1;
 		
 		ProfileManager.Instance().SaveEnemyStatus();
 		
@@ -64,19 +64,16 @@ public class EnemyDetailPanel : BasePanel {
 			// in front of it.
 			preview.transform.parent = anchor;
 
-			int x = 0;
 			Vector3 posX = preview.transform.localPosition;
-			posX.x = x;
+			posX.x = 0;
 			preview.transform.localPosition = posX;
 			
-			int y = 0;
 			Vector3 posY = preview.transform.localPosition;
-			posY.y = y;
+			posY.y = 0;
 			preview.transform.localPosition = posY;
 
-			int z = -1;
 			Vector3 posZ = preview.transform.localPosition;
-			posZ.z = z;
+			posZ.z = -1;
 			preview.transform.localPosition = posZ;
 		}
 		

@@ -62,12 +62,12 @@ public class FoodSlotMenu : MonoBehaviour {
 		else
 		{
 			// Random pick with no chosen food: 70% index 0, 20% index 1, 10% index 2.
-			float f = UnityEngine.Random.value;
-			if (f < 0.7f)
+			float roll = UnityEngine.Random.value;
+			if (roll < 0.7f)
 			{
 				foodIndex = 0;
 			}
-			else if ((f >= 0.7f) && (f < 0.9f))
+			else if ((roll >= 0.7f) && (roll < 0.9f))
 			{
 				foodIndex = 1;
 			}
@@ -81,14 +81,12 @@ public class FoodSlotMenu : MonoBehaviour {
 		
 		// Drops from y 600 to -130 in local space over 0.3 s; ShowFood runs when the tween
 		// completes.
-		int y = 600;
 		Vector3 posY = food[foodIndex].food.transform.localPosition;
-		posY.y = y;
+		posY.y = 600;
 		food[foodIndex].food.transform.localPosition = posY;
 		
-		int x = -70;
 		Vector3 posX = food[foodIndex].food.transform.localPosition;
-		posX.x = x;
+		posX.x = -70;
 		food[foodIndex].food.transform.localPosition = posX;
 		
 		iTween.MoveTo(food[foodIndex].food, iTween.Hash(
@@ -125,20 +123,20 @@ public class FoodSlotMenu : MonoBehaviour {
 		{
 			lightGlow.ShowSmall();
 			
-			ItemData cow101 = Database.Instance().GetItemData("ITEM_101");
-			if (cow101 != null)
+			ItemData itemData = Database.Instance().GetItemData("ITEM_101");
+			if (itemData != null)
 			{
-				ItemManager.Instance().DeleteItemFromBag(cow101.item);
+				ItemManager.Instance().DeleteItemFromBag(itemData.item);
 			}
 		}
 		else if (foodIndex == 2)
 		{
 			lightGlow.ShowBig();
 			
-			ItemData cow102 = Database.Instance().GetItemData("ITEM_102");
-			if (cow102 != null)
+			ItemData itemData = Database.Instance().GetItemData("ITEM_102");
+			if (itemData != null)
 			{
-				ItemManager.Instance().DeleteItemFromBag(cow102.item);
+				ItemManager.Instance().DeleteItemFromBag(itemData.item);
 			}
 		}
 		else if (foodIndex == 0)
@@ -161,14 +159,12 @@ public class FoodSlotMenu : MonoBehaviour {
 		textName.FadeIn(0.5f);
 		textExp.FadeIn(0.5f);
 		
-		int textNameEndingY = 0;
 		Vector3 namePos = textName.transform.localPosition;
-		namePos.y = textNameEndingY;
+		namePos.y = 0;
 		textName.transform.localPosition = namePos;
 		
-		int textExpEndingY = 0;
 		Vector3 expPos = textExp.transform.localPosition;
-		expPos.y = textExpEndingY;
+		expPos.y = 0;
 		textExp.transform.localPosition = expPos;
 		
 		iTween.MoveTo(textName.gameObject, iTween.Hash("islocal", true, "y", (-250), "time", 0.5f));
