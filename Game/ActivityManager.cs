@@ -35,8 +35,8 @@ public class ActivityData {
 	public ActivityData ()
 	{
 		id = string.Empty;
-		// 99 marks an entry whose type has not been set.
-		type = 99;
+		// ActivityType.Invalid marks an entry whose type has not been set.
+		type = (int)ActivityType.Invalid;
 		hash = string.Empty;
 	}
 	
@@ -213,7 +213,7 @@ public class ActivityManager : UnityEngine.MonoBehaviour {
 	{
 		requestIsDone = false;
 		status = "IsRequestingAvailableActivivties";
-		int i = (int)0;
+		int i = 0;
 		ParseClass parseClass = new ParseClass ("/functions/RequestAvailableActivities");
 		ParseInstance pi = null;
 		string deviceId = PluginManager.Instance ().GetDeviceId ();
@@ -249,7 +249,7 @@ public class ActivityManager : UnityEngine.MonoBehaviour {
 							activityInfo.startTime = System.DateTime.Parse (((hash ["StartTime"] as System.Collections.Hashtable)) ["iso"] as string);
 							activityInfo.endTime = System.DateTime.Parse (((hash ["EndTime"] as System.Collections.Hashtable)) ["iso"] as string);
 							activityInfo.content = hash ["Content"] as string;
-							UnityEngine.Debug.Log ((("activityInfo.content: " + activityInfo.content) as string));
+							UnityEngine.Debug.Log ("activityInfo.content: " + activityInfo.content);
 							infos.Add (activityInfo);
 							i += 1;
 						}
@@ -279,7 +279,7 @@ public class ActivityManager : UnityEngine.MonoBehaviour {
 		if ((error == string.Empty)) {
 			UpdateActivityInfo ();
 		}
-		UnityEngine.Debug.Log ((("error: " + error) as string));
+		UnityEngine.Debug.Log ("error: " + error);
 		requestIsDone = true;
 		status = "RequestAvailableActivitiesDone";
 	}
@@ -289,12 +289,12 @@ public class ActivityManager : UnityEngine.MonoBehaviour {
 	/// </summary>
 	public virtual void LoadActivityData (ActivityData[] _data)
 	{
-		int i = (int)0;
+		int i = 0;
 		actDataList = new System.Collections.Generic.List<ActivityData> ();
 		if (_data == null || (_data.Length == 0)) {
 			return;
 		}
-		i = (int)0;
+		i = 0;
 		while ((i < _data.Length)) {
 			actDataList.Add (new ActivityData (_data [i]));
 			i += 1;
@@ -341,8 +341,8 @@ public class ActivityManager : UnityEngine.MonoBehaviour {
 	/// </summary>
 	public virtual ActivityInfo GetActivityInfoByType (ActivityType _type)
 	{
-		int i = (int)0;
-		i = (int)0;
+		int i = 0;
+		i = 0;
 		while ((i < GetInfos ().Count)) {
 			if ((infos [i].type == _type)) {
 				return infos [i];
@@ -357,7 +357,7 @@ public class ActivityManager : UnityEngine.MonoBehaviour {
 	/// </summary>
 	public virtual ActivityData GetActivityDataByIDAndType (string _id, ActivityType _type)
 	{
-		int i = (int)0;
+		int i = 0;
 		ActivityData data = null;
 		for (i = 0; i < actDataList.Count; i++) {
 			data = actDataList [i];
@@ -373,13 +373,13 @@ public class ActivityManager : UnityEngine.MonoBehaviour {
 	}
 	public virtual void UpdateActivityInfo ()
 	{
-		int i = (int)0;
+		int i = 0;
 		ActivityInfo actInfo = null;
 		System.Collections.Hashtable content = null;
 		ActivityData data = null;
 		string payString = null;
 		System.Collections.Hashtable hash = null;
-		string typeString = null;
+		string dayString = null;
 		// Orders activities by ascending numeric type. Equal types compare as 0, and List.Sort
 		// keeps no order among them.
 		infos.Sort (delegate (ActivityInfo x, ActivityInfo y) {
@@ -394,7 +394,7 @@ public class ActivityManager : UnityEngine.MonoBehaviour {
 				// If a tier throws, the tiers read before it stay in the list and error is set,
 				// but the progress defaults below still run.
 				actAddUpPaymentInfos = new System.Collections.Generic.List<ActAddUpPaymentInfo> ();
-				i = (int)0;
+				i = 0;
 				while ((i < ADD_UP_PAYMENT_NUM)) {
 					ActAddUpPaymentInfo aInfo = new ActAddUpPaymentInfo ();
 					// Builds keys addupPayment_01 to addupPayment_04. The fixed "0" fits indexes
@@ -418,7 +418,7 @@ public class ActivityManager : UnityEngine.MonoBehaviour {
 			// survive a refresh.
 			data = GetActivityDataByIDAndType (actInfo.id, ActivityType.AddUpPayment);
 			hash = data.GetData ();
-			i = (int)0;
+			i = 0;
 			while ((i < ADD_UP_PAYMENT_NUM)) {
 				payString = ("pay" + (i + 1).ToString ());
 				if (!hash.Contains (payString)) {
@@ -440,11 +440,11 @@ public class ActivityManager : UnityEngine.MonoBehaviour {
 			if (!hash.Contains ("boughtTime")) {
 				hash ["boughtTime"] = default(System.DateTime).ToString ();
 			}
-			i = (int)0;
+			i = 0;
 			while ((i < FINANCIAL_PLAN_NUM)) {
-				typeString = ("day" + (i + 1).ToString ());
-				if (!hash.Contains (typeString)) {
-					hash [typeString] = "NotGot";
+				dayString = ("day" + (i + 1).ToString ());
+				if (!hash.Contains (dayString)) {
+					hash [dayString] = "NotGot";
 				}
 				i += 1;
 			}
@@ -469,19 +469,19 @@ public class ActivityManager : UnityEngine.MonoBehaviour {
 	/// </summary>
 	public virtual int GetNotReadActivityNum ()
 	{
-		int i = (int)0;
-		int activityNum = (int)0;
+		int i = 0;
+		int notReadNum = 0;
 		if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator (infos, null) || (infos.Count == 0)) {
 			return 0;
 		}
-		i = (int)0;
+		i = 0;
 		while ((i < infos.Count)) {
 			if (UnityEngine.PlayerPrefs.GetInt (infos [i].id, 0) != 1) {
-				activityNum += 1;
+				notReadNum += 1;
 			}
 			i += 1;
 		}
-		return activityNum;
+		return notReadNum;
 	}
 	/// <summary>
 	/// Needs actAddUpPaymentInfos to be non-null when an AddUpPayment activity exists.
