@@ -255,48 +255,48 @@ public class ActivityPanel : BasePanel
         int i;
         exSpriteBorder  spriteBorder = null;
         ActAddUpPaymentInfo actAddUpPaymentInfo = null;
-        string tempString;
-        int tempInt;
-        string tempString2;
-        int tempInt2;
+        string item1Name;
+        int item1Num;
+        string item2Name;
+        int item2Num;
         for (i = 0; i < actAddUpPaymentinfos.Count; i++)
         {
             actAddUpPaymentInfo = actAddUpPaymentinfos[i];
-            tempInt = actAddUpPaymentInfo.item1Num;
-            tempInt2 = actAddUpPaymentInfo.item2Num;
+            item1Num = actAddUpPaymentInfo.item1Num;
+            item2Num = actAddUpPaymentInfo.item2Num;
             
             // The two slot tickets are not bag items, so their display names are fixed here
             // instead of looked up through ItemManager.
             if (actAddUpPaymentInfo.item1 == "ITEM_CRAZYSLOT")
-                tempString = "免费疯狂抽";
+                item1Name = "免费疯狂抽";
             else if (actAddUpPaymentInfo.item1 == "ITEM_ADVANCESLOT")
-                tempString = "免费使劲抽";
+                item1Name = "免费使劲抽";
             else
-                tempString = itemMgr.GetItemName(actAddUpPaymentInfo.item1);
+                item1Name = itemMgr.GetItemName(actAddUpPaymentInfo.item1);
                 
             if (actAddUpPaymentInfo.item2 == "ITEM_CRAZYSLOT")
-                tempString2 = "免费疯狂抽";
+                item2Name = "免费疯狂抽";
             else if (actAddUpPaymentInfo.item2 == "ITEM_ADVANCESLOT")
-                tempString2 = "免费使劲抽";
+                item2Name = "免费使劲抽";
             else
-                tempString2 = itemMgr.GetItemName(actAddUpPaymentInfo.item2);
+                item2Name = itemMgr.GetItemName(actAddUpPaymentInfo.item2);
                 
             activity_01_descriptionText[i].text = 
                 string.Format("充值{0}元即送{1}x{2}、{3}x{4}"
                               , actAddUpPaymentInfo.targetPayment
-                              , tempString
-                              , tempInt
-                              , tempString2
-                              , tempInt2);
+                              , item1Name
+                              , item1Num
+                              , item2Name
+                              , item2Num);
             
             System.Collections.Hashtable    dataHash        = actData.GetData();
             // The data keys are 1-based. Tier i = 0 is stored under "pay1", i = 1 under "pay2",
             // and so on.
-            string str = "pay" + (i + 1);
+            string payString = "pay" + (i + 1);
             spriteBorder = activity_01_btns[i].gameObject.GetComponent("exSpriteBorder") as exSpriteBorder;
 	        // Only "NotGot" and "Got" are handled. Any other stored value leaves this button
 	        // exactly as it was before.
-	        if((dataHash[str] as string) == "NotGot")
+	        if((dataHash[payString] as string) == "NotGot")
 	        {
 	            // Progress counts only top-ups made between the activity's own start and end
 	            // times, so payments outside the window do not unlock a tier.
@@ -315,7 +315,7 @@ public class ActivityPanel : BasePanel
 	                activity_01_btnTexts[i].text = "未达成";
 	            }
 	        }
-	        else if((dataHash[str] as string) == "Got")
+	        else if((dataHash[payString] as string) == "Got")
 	        {
                 MenuSpriteManager.Instance().SetSpriteBorder(spriteBorder, "Button_Gray");
                 activity_01_btns[i].SetEnabled(false);
@@ -367,33 +367,33 @@ public class ActivityPanel : BasePanel
             {
                     System.Collections.Hashtable    dataHash        = actData.GetData();
                 
-                    string tempString   = actAddUpPaymentinfoList[_index].item1;
-                    int tempInt;
-                    if (tempString == "ITEM_ADVANCESLOT" || tempString == "ITEM_CRAZYSLOT")
+                    string key   = actAddUpPaymentinfoList[_index].item1;
+                    int ticketCount;
+                    if (key == "ITEM_ADVANCESLOT" || key == "ITEM_CRAZYSLOT")
                     {
                         // Slot tickets are plain counters in PlayerPrefs under the item key. The
                         // sum is floored at zero so a negative reward amount cannot leave a
                         // negative count.
-                        tempInt = PlayerPrefs.GetInt(tempString, 0) + actAddUpPaymentinfoList[_index].item1Num;
-                        if (tempInt < 0) tempInt = 0;
-                        PlayerPrefs.SetInt(tempString, tempInt);
+                        ticketCount = PlayerPrefs.GetInt(key, 0) + actAddUpPaymentinfoList[_index].item1Num;
+                        if (ticketCount < 0) ticketCount = 0;
+                        PlayerPrefs.SetInt(key, ticketCount);
                     }
                     else
-                        itemMgr.AddItemToBag((data.GetItemData(tempString).item), actAddUpPaymentinfoList[_index].item1Num);
-                    tempString  = actAddUpPaymentinfoList[_index].item2;
-                    if (tempString == "ITEM_ADVANCESLOT" || tempString == "ITEM_CRAZYSLOT")
+                        itemMgr.AddItemToBag((data.GetItemData(key).item), actAddUpPaymentinfoList[_index].item1Num);
+                    key  = actAddUpPaymentinfoList[_index].item2;
+                    if (key == "ITEM_ADVANCESLOT" || key == "ITEM_CRAZYSLOT")
                     {
-                        tempInt = PlayerPrefs.GetInt(tempString, 0) + actAddUpPaymentinfoList[_index].item2Num;
-                        if (tempInt < 0) tempInt = 0;
-                        PlayerPrefs.SetInt(tempString, tempInt);
+                        ticketCount = PlayerPrefs.GetInt(key, 0) + actAddUpPaymentinfoList[_index].item2Num;
+                        if (ticketCount < 0) ticketCount = 0;
+                        PlayerPrefs.SetInt(key, ticketCount);
                     }
                     else
-                        itemMgr.AddItemToBag((data.GetItemData(tempString).item), actAddUpPaymentinfoList[_index].item2Num);
+                        itemMgr.AddItemToBag((data.GetItemData(key).item), actAddUpPaymentinfoList[_index].item2Num);
                         
-                    tempString      = "pay" + (_index+1);
+                    key      = "pay" + (_index+1);
                     // The tier is marked as claimed only after both items have been granted.
                     // Database.Save then writes the rewards and the flag together.
-                    dataHash[tempString] = "Got";
+                    dataHash[key] = "Got";
                     actData.SetData(dataHash);
                     
                     data.Save();
@@ -660,6 +660,6 @@ public class ActivityPanel : BasePanel
 	    MenuSpriteManager.Instance().SetSpriteBorder(spriteBorder, "Button_Blue");
         activity_05_btn.SetEnabled(true);
         // This tab has no state of its own. The button always just opens the daily reward panel.
-        activity_05_btn.releaseFunc = (MenuSystem.Instance().dailyRewardPanel as DailyRewardPanel).ShowMenu;
+        activity_05_btn.releaseFunc = MenuSystem.Instance().dailyRewardPanel.ShowMenu;
     }
 }
