@@ -63,25 +63,25 @@ public class DailyMissionPanel : BasePanel {
 	
 	// 设置进度条锁定的文本
 	public virtual void SetRewardBtnEnable(int index, bool enable) {
-		exGUIBorder g_gui = Database.Instance().grayBorder.guiBorder;
-		exAtlas g_atlas = Database.Instance().grayBorder.atlas;
-		int g_index = Database.Instance().grayBorder.index;
+		exGUIBorder grayGui = Database.Instance().grayBorder.guiBorder;
+		exAtlas grayAtlas = Database.Instance().grayBorder.atlas;
+		int grayIndex = Database.Instance().grayBorder.index;
 		
-		exGUIBorder p_gui = Database.Instance().purpleBorder.guiBorder;
-		exAtlas p_atlas = Database.Instance().purpleBorder.atlas;
-		int p_index = Database.Instance().purpleBorder.index;
+		exGUIBorder purpleGui = Database.Instance().purpleBorder.guiBorder;
+		exAtlas purpleAtlas = Database.Instance().purpleBorder.atlas;
+		int purpleIndex = Database.Instance().purpleBorder.index;
 
 		for (int i = 0; i < RewardBtns.Length; i++) {
 			exSpriteBorder spriteBorder = RewardBtns[i].GetComponent(typeof(exSpriteBorder)) as exSpriteBorder;
-			BoxCollider r = RewardBtns[i].GetComponent(typeof(BoxCollider)) as BoxCollider;
+			BoxCollider boxCollider = RewardBtns[i].GetComponent(typeof(BoxCollider)) as BoxCollider;
 			if(index < 3 && i == index){
 				if(enable){
-					spriteBorder.SetBorder(p_gui,p_atlas,p_index);
+					spriteBorder.SetBorder(purpleGui,purpleAtlas,purpleIndex);
 					// Purple border means claimable, and a press claims the chest; gray means
 					// locked or already claimed, and a press only shows a hint.
 					RewardBtns[i].releaseFunc = GetChestReward(i);
 				}else{
-					spriteBorder.SetBorder(g_gui,g_atlas,g_index);
+					spriteBorder.SetBorder(grayGui,grayAtlas,grayIndex);
 					RewardBtns[i].releaseFunc = ShowRewardBtnText(i);
 				}
 			}
@@ -97,24 +97,24 @@ public class DailyMissionPanel : BasePanel {
 	}
 	public virtual void ShowSpecialText(int _index) {
 		// 弹出浮动文字窗口	
-		int curActP = dmm.GetActionPoint();   // 取得当前成就
+		int curActionPoint = dmm.GetActionPoint();   // 取得当前成就
 		// Negative diff is the number of points still missing; zero or more means the threshold is
 		// reached.
-		int diff = curActP - dmm.dailyMissionRewardConfig.configData[_index].ap; // 计算需要完成的活动度
-		string s=String.Empty;
+		int diff = curActionPoint - dmm.dailyMissionRewardConfig.configData[_index].ap; // 计算需要完成的活动度
+		string message=String.Empty;
 		if(diff < 0){
-			s = "还差" + Mathf.Abs(diff).ToString() + "点活跃度可以领取该奖励";
+			message = "还差" + Mathf.Abs(diff).ToString() + "点活跃度可以领取该奖励";
 		}else{
 			// A reached threshold is reported as already claimed here, even when the reward is
 			// still unclaimed.
-			s = "该奖励已经领取";
+			message = "该奖励已经领取";
 		}
 		
-		MenuSystem.Instance().ShowFloatingWindow(s,RewardBtns[_index].transform,new Vector3(0,0,-50));
+		MenuSystem.Instance().ShowFloatingWindow(message,RewardBtns[_index].transform,new Vector3(0,0,-50));
 	}
 	public virtual void SetChestSpecialText(int _index) {
-		int curActP = dmm.GetActionPoint(); // 取得当前成就
-		int diff = curActP - dmm.dailyMissionRewardConfig.configData[_index].ap;
+		int curActionPoint = dmm.GetActionPoint(); // 取得当前成就
+		int diff = curActionPoint - dmm.dailyMissionRewardConfig.configData[_index].ap;
 		if(diff < 0){
 			chests[_index].text = "还差"+Mathf.Abs(diff).ToString() + "点活跃度可以领取该奖励";
 		}else if(dmm.dailyMissionRewardConfig.configData[_index].IsClear() == false){
@@ -132,9 +132,9 @@ public class DailyMissionPanel : BasePanel {
 		};
 	}
 	public virtual void SetMissionText(int _index) {
-		string s = string.Empty;
-		s = "完成该任务可以获取" + dmm.missionList[_index].activePoint.ToString() + "点活跃度";
-		MenuSystem.Instance().ShowFloatingWindow(s, missionItems[_index].transform, new Vector3(0, 0, -50));
+		string message = string.Empty;
+		message = "完成该任务可以获取" + dmm.missionList[_index].activePoint.ToString() + "点活跃度";
+		MenuSystem.Instance().ShowFloatingWindow(message, missionItems[_index].transform, new Vector3(0, 0, -50));
 	}
 	
 	// 设置进度条的领取时间
@@ -209,8 +209,8 @@ public class DailyMissionPanel : BasePanel {
 			missionItems[i].txt_actionPoint.text = dmm.missionList[i].activePoint.ToString();
 			missionItems[i].desc.text = dmm.missionList[i].description;
 
-			CustomButton cB = missionItems[i].GetComponent(typeof(CustomButton)) as CustomButton;
-			cB.releaseFunc = ShowMissionTips(i);
+			CustomButton missionButton = missionItems[i].GetComponent(typeof(CustomButton)) as CustomButton;
+			missionButton.releaseFunc = ShowMissionTips(i);
 			
 			// 刷新每日任务是否完成		
 			if (dmm.missionList[i].IsClear()) {
