@@ -50,38 +50,36 @@ public class DoorLight : MonoBehaviour
 		{
 			if (lights[i].speed > 0)
 			{
-				float a = lights[i].exborder.color.g;
-				a = a + lights[i].speed*TimerController.deltaTime;
-				Color next = lights[i].exborder.color;
-				next.g = a;
-				lights[i].exborder.color = next;
+				float green = lights[i].exborder.color.g;
+				green = green + lights[i].speed*TimerController.deltaTime;
+				Color color = lights[i].exborder.color;
+				color.g = green;
+				lights[i].exborder.color = color;
 				
 				// Clamp to 1 once past it and stop, so the light rests exactly on full.
 				if (lights[i].exborder.color.g > 1.0f)
 				{
 					lights[i].speed = 0;
-					int a2 = 1;
-					Color next2 = lights[i].exborder.color;
-					next2.g = a2;
-					lights[i].exborder.color = next2;
+					Color clamped = lights[i].exborder.color;
+					clamped.g = 1;
+					lights[i].exborder.color = clamped;
 				}
 			}
 			else if (lights[i].speed < 0)
 			{
-				float b = lights[i].exborder.color.g;
-				b = b + lights[i].speed*TimerController.deltaTime;
-				Color next3 = lights[i].exborder.color;
-				next3.g = b;
-				lights[i].exborder.color = next3;
+				float green = lights[i].exborder.color.g;
+				green = green + lights[i].speed*TimerController.deltaTime;
+				Color color = lights[i].exborder.color;
+				color.g = green;
+				lights[i].exborder.color = color;
 				
 				// Clamp to 0 once below it and stop.
 				if (lights[i].exborder.color.g < 0f)
 				{
 					lights[i].speed = 0;
-					int b2 = 0;
-					Color next4 = lights[i].exborder.color;
-					next4.g = b2;
-					lights[i].exborder.color = next4;
+					Color clamped = lights[i].exborder.color;
+					clamped.g = 0;
+					lights[i].exborder.color = clamped;
 				}
 			}
 		}
