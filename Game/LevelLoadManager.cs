@@ -40,17 +40,16 @@ public class LevelLoadManager : MonoBehaviour
 		Vector3 tempStart;
 		// Viewport x runs from -0.1 to 1.3, so the ship starts just off the left edge and ends
 		// past the right edge of the main camera.
-		tempStart = Camera.main.ViewportToWorldPoint(new Vector3(-0.1f, (float)0, Camera.main.nearClipPlane));
+		tempStart = Camera.main.ViewportToWorldPoint(new Vector3(-0.1f, 0, Camera.main.nearClipPlane));
 		Vector3 tempEnd;
-		tempEnd = Camera.main.ViewportToWorldPoint(new Vector3(1.3f, (float)0, Camera.main.nearClipPlane));
+		tempEnd = Camera.main.ViewportToWorldPoint(new Vector3(1.3f, 0, Camera.main.nearClipPlane));
 		start = tempStart.x;			
 		end = tempEnd.x;				
 		
 		//重置飞船位置至起始点
-		float startMove;
-		Vector3 tempVector_0 = ship.transform.position;
-		tempVector_0.x = startMove = start;
-		ship.transform.position = tempVector_0;
+		Vector3 shipPosition = ship.transform.position;
+		shipPosition.x = start;
+		ship.transform.position = shipPosition;
 		if(test){
 			loadProgress = 0;	
 		}
@@ -83,9 +82,9 @@ public class LevelLoadManager : MonoBehaviour
 			// The ship eases toward the target, closing about twice deltaTime of the gap each
 			// frame (at 60 fps, about 3.3% of the gap), so it trails loadProgress.
 			moveX = ship.transform.position.x +(target-ship.transform.position.x) * Time.deltaTime*2;
-			Vector3 tempVector_1 = ship.transform.position;
-			tempVector_1.x = moveX;
-			ship.transform.position = tempVector_1;
+			Vector3 shipPosition = ship.transform.position;
+			shipPosition.x = moveX;
+			ship.transform.position = shipPosition;
 			
 			//载入进度值
 			tProgress.text = loadProgress.ToString("p0");//P%格式返回一个百分比,测试缓冲~~~
