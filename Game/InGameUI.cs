@@ -82,36 +82,34 @@ public class InGameUI : MonoBehaviour
 	public virtual void Start()
 	{
 		this.chestNumText.gameObject.SetActive(false);
-		int num = 0;
+		int i = 0;
 		int count = this.playerBuffs.Count;
-		while (num < count)
+		while (i < count)
 		{
-			this.buffIndicators[num].SetActive(false);
-			this.buffButtons[num].releaseFunc = null;
-			num++;
+			this.buffIndicators[i].SetActive(false);
+			this.buffButtons[i].releaseFunc = null;
+			i++;
 		}
 		this.buffInfo.SetActive(false);
 	}
 
 	public virtual void Update()
 	{
-		InGameUI inGameUI = this;
-		inGameUI.UpdatePlayerBuff();
-		inGameUI.UpdateSkillButton();
-		inGameUI.UpdateArmor();
+		this.UpdatePlayerBuff();
+		this.UpdateSkillButton();
+		this.UpdateArmor();
 	}
 
 	public virtual void OnGameStart()
 	{
-		InGameUI inGameUI = this;
 		this.chestNumText.gameObject.SetActive(false);
-		inGameUI.InitSkillButton();
+		this.InitSkillButton();
 		// The speed toggle exists only in Story mode. A new story game always starts back at
 		// "Normal".
 		if (EnemyManager.Instance().GetCurGameMode() == GameMode.Story)
 		{
 			this.speedUpState = "Normal";
-			inGameUI.UpdateSpeedBtn();
+			this.UpdateSpeedBtn();
 			this.speedBtn.releaseFunc = this.TimeScaleToggle;
 			this.speedLockedBtn.releaseFunc = delegate
 			{
@@ -139,38 +137,38 @@ public class InGameUI : MonoBehaviour
 
 	public virtual void OnGameOver()
 	{
-		int num = 0;
+		int i = 0;
 		int count = this.playerBuffs.Count;
-		while (num < count)
+		while (i < count)
 		{
-			this.buffIndicators[num].SetActive(false);
-			this.buffButtons[num].releaseFunc = null;
-			num++;
+			this.buffIndicators[i].SetActive(false);
+			this.buffButtons[i].releaseFunc = null;
+			i++;
 		}
 		this.buffInfo.SetActive(false);
 	}
 
 	/// <summary>
-	/// If _buff is not in playerBuffs, num ends equal to Count and the array access below throws.
+	/// If _buff is not in playerBuffs, i ends equal to Count and the array access below throws.
 	/// </summary>
 	public virtual void PlayerBuffOn(PlayerBuff _buff)
 	{
-		int num = 0;
+		int i = 0;
 		int count = this.playerBuffs.Count;
-		while (num < count)
+		while (i < count)
 		{
-			if (RuntimeServices.EqualityOperator(this.playerBuffs[num], _buff))
+			if (RuntimeServices.EqualityOperator(this.playerBuffs[i], _buff))
 			{
 				break;
 			}
-			num++;
+			i++;
 		}
-		this.buffIndicators[num].SetActive(true);
+		this.buffIndicators[i].SetActive(true);
 		// The handler is built each time the buff turns on and replaces the previous one for that
 		// slot.
-		this.buffButtons[num].releaseFunc = delegate
+		this.buffButtons[i].releaseFunc = delegate
 		{
-			MenuSystem.Instance().ShowFloatingWindow(Language.Get(this.playerBuffs[num].Instruction(), "Menu"), this.buffButtons[num].transform, new Vector3(100f, -175f, 0f));
+			MenuSystem.Instance().ShowFloatingWindow(Language.Get(this.playerBuffs[i].Instruction(), "Menu"), this.buffButtons[i].transform, new Vector3(100f, -175f, 0f));
 		};
 	}
 
@@ -179,16 +177,16 @@ public class InGameUI : MonoBehaviour
 	/// </summary>
 	public virtual void PlayerBuffOff(PlayerBuff _buff)
 	{
-		int num = 0;
+		int i = 0;
 		int count = this.playerBuffs.Count;
-		while (num < count)
+		while (i < count)
 		{
-			if (RuntimeServices.EqualityOperator(this.playerBuffs[num], _buff))
+			if (RuntimeServices.EqualityOperator(this.playerBuffs[i], _buff))
 			{
-				this.buffButtons[num].releaseFunc = null;
-				this.buffIndicators[num].SetActive(false);
+				this.buffButtons[i].releaseFunc = null;
+				this.buffIndicators[i].SetActive(false);
 			}
-			num++;
+			i++;
 		}
 	}
 
@@ -208,32 +206,32 @@ public class InGameUI : MonoBehaviour
 				this.buffInfo.SetActive(false);
 			}
 		}
-		int num = 0;
+		int i = 0;
 		int count = this.playerBuffs.Count;
-		while (num < count)
+		while (i < count)
 		{
-			if (!RuntimeServices.EqualityOperator(this.playerBuffs[num], null))
+			if (!RuntimeServices.EqualityOperator(this.playerBuffs[i], null))
 			{
-				if (this.playerBuffs[num].IsOn())
+				if (this.playerBuffs[i].IsOn())
 				{
-					float num2 = this.playerBuffs[num].TimeLeft();
+					float timeLeft = this.playerBuffs[i].TimeLeft();
 					// Formats seconds as m:ss. For example, 125.7 s gives 2 minutes and 5 seconds,
 					// shown as "2:05".
-					int num3 = Mathf.FloorToInt(num2 / 60f);
-					int num4 = Mathf.FloorToInt(num2 % 60f);
-					string text = null;
-					if (num4 < 10)
+					int minutes = Mathf.FloorToInt(timeLeft / 60f);
+					int seconds = Mathf.FloorToInt(timeLeft % 60f);
+					string secondsText = null;
+					if (seconds < 10)
 					{
-						text = RuntimeServices.op_Addition("0", num4.ToString());
+						secondsText = RuntimeServices.op_Addition("0", seconds.ToString());
 					}
 					else
 					{
-						text = num4.ToString();
+						secondsText = seconds.ToString();
 					}
-					this.buffTimers[num].text = string.Format("{0}:{1}", num3.ToString(), text);
+					this.buffTimers[i].text = string.Format("{0}:{1}", minutes.ToString(), secondsText);
 				}
 			}
-			num++;
+			i++;
 		}
 	}
 
@@ -243,11 +241,10 @@ public class InGameUI : MonoBehaviour
 	/// </summary>
 	public virtual void OnChestAdd(Transform _enemyTransform)
 	{
-		InGameUI inGameUI = this;
 		if (this.chestGameObject != null)
 		{
 			UnityEngine.Object.Destroy(this.chestGameObject);
-			inGameUI.SetChestNum();
+			this.SetChestNum();
 		}
 		Vector3 position = _enemyTransform.position;
 		// Moves the chest 100 units toward the camera on z so it draws in front of the enemy.
@@ -268,44 +265,43 @@ public class InGameUI : MonoBehaviour
 	/// </summary>
 	public virtual void TimeScaleToggle()
 	{
-		InGameUI inGameUI = this;
-		string a = this.speedUpState;
-		if (a == "Normal")
+		string state = this.speedUpState;
+		if (state == "Normal")
 		{
 			this.speedUpState = "1.5";
 			Time.timeScale = 1.5f;
 		}
-		else if (a == "1.5")
+		else if (state == "1.5")
 		{
 			this.speedUpState = "2";
 			Time.timeScale = 2f;
 		}
-		else if (a == "2")
+		else if (state == "2")
 		{
 			this.speedUpState = "Normal";
 			Time.timeScale = 1f;
 		}
-		inGameUI.UpdateSpeedBtn();
+		this.UpdateSpeedBtn();
 	}
 
 	private void UpdateSpeedBtn()
 	{
-		string a = this.speedUpState;
-		if (a == "Normal")
+		string state = this.speedUpState;
+		if (state == "Normal")
 		{
 			this.speedNormalIcon.SetActive(true);
 			this.speedUpIcon.SetActive(false);
 			this.speedMaxIcon.SetActive(false);
 			this.speedText.text = "x1";
 		}
-		else if (a == "1.5")
+		else if (state == "1.5")
 		{
 			this.speedNormalIcon.SetActive(false);
 			this.speedUpIcon.SetActive(true);
 			this.speedMaxIcon.SetActive(false);
 			this.speedText.text = "x1.5";
 		}
-		else if (a == "2")
+		else if (state == "2")
 		{
 			this.speedNormalIcon.SetActive(false);
 			this.speedUpIcon.SetActive(false);
@@ -316,11 +312,10 @@ public class InGameUI : MonoBehaviour
 
 	private void UpdateArmor()
 	{
-		InGameUI inGameUI = this;
 		// Armor fraction of max, e.g. 30 of 120 gives 0.25. A max of 0 gives a non-finite value
 		// that the clamp below does not turn into a bar.
-		float num = this.player.ship.armor.Get() / this.player.ship.armor.GetMax();
-		inGameUI.SetArmorValue(num);
+		float armorFraction = this.player.ship.armor.Get() / this.player.ship.armor.GetMax();
+		this.SetArmorValue(armorFraction);
 	}
 
 	private void SetArmorValue(float _value)
@@ -385,11 +380,11 @@ public class InGameUI : MonoBehaviour
 	/// </summary>
 	private void UpdateSkillButton()
 	{
-		ShipSkill ss = this.player.ship.fire;
-		ShipSkill ss2 = null;
-		if (ss != null)
+		ShipSkill fire = this.player.ship.fire;
+		ShipSkill shield = null;
+		if (fire != null)
 		{
-			if (ss.Ready)
+			if (fire.Ready)
 			{
 				if (!this.fireBtn.alive)
 				{
@@ -402,11 +397,11 @@ public class InGameUI : MonoBehaviour
 				}
 				else
 				{
-					this.fireBtn.SetCount(true, ss.ItemNum());
-					float num = PlayerController.Instance().ship.HP / PlayerController.Instance().ship.maxHP;
+					this.fireBtn.SetCount(true, fire.ItemNum());
+					float hpFraction = PlayerController.Instance().ship.HP / PlayerController.Instance().ship.maxHP;
 					// The fire button flashes only while the HP fraction is above 0.15 and below
 					// 0.3.
-					if (!(num >= 0.3f) && !(num <= 0.15f))
+					if (!(hpFraction >= 0.3f) && !(hpFraction <= 0.15f))
 					{
 						this.fireBtn.PingPongFlash();
 					}
@@ -423,13 +418,13 @@ public class InGameUI : MonoBehaviour
 				{
 					this.fireBtn.SetEnabled(false);
 				}
-				this.fireBtn.SetCoolDown(true, ss.GetCDRate());
+				this.fireBtn.SetCoolDown(true, fire.GetCDRate());
 			}
 		}
-		ss2 = this.player.ship.shield;
-		if (ss2 != null)
+		shield = this.player.ship.shield;
+		if (shield != null)
 		{
-			if (ss2.Ready)
+			if (shield.Ready)
 			{
 				Database database = Database.Instance();
 				if (!this.skillBtn.alive)
@@ -437,11 +432,11 @@ public class InGameUI : MonoBehaviour
 					AudioManager.Instance().PlaySFX(PlayerController.Instance().readySound);
 					this.skillBtn.SetEnabled(true);
 				}
-				this.skillBtn.SetCount(true, ss2.ItemNum());
+				this.skillBtn.SetCount(true, shield.ItemNum());
 				this.skillBtn.SetCoolDown(false, 0f);
-				float num2 = PlayerController.Instance().ship.HP / PlayerController.Instance().ship.maxHP;
+				float hpFraction = PlayerController.Instance().ship.HP / PlayerController.Instance().ship.maxHP;
 				// The shield button flashes at any HP fraction below 0.3, with no lower bound.
-				if (!(num2 >= 0.3f))
+				if (!(hpFraction >= 0.3f))
 				{
 					this.skillBtn.PingPongFlash();
 				}
@@ -456,7 +451,7 @@ public class InGameUI : MonoBehaviour
 				{
 					this.skillBtn.SetEnabled(false);
 				}
-				this.skillBtn.SetCoolDown(true, ss2.GetCDRate());
+				this.skillBtn.SetCoolDown(true, shield.GetCDRate());
 			}
 		}
 	}
