@@ -40,7 +40,7 @@ public class GameManager : MonoBehaviour {
 	public bool isInGamePlay;
 	
     private bool levelFinishedFirstTime;
-    private bool showActivity;
+    private bool activityPanelShown;
     [SerializeField]
     private CatTeam catTeam;
 	// ************************************
@@ -318,10 +318,10 @@ public class GameManager : MonoBehaviour {
 	}
 						
 	public virtual void ClearScene(){
-		var boatObjects = GameObject.FindGameObjectsWithTag ("Enemy");
+		var enemyObjects = GameObject.FindGameObjectsWithTag ("Enemy");
         int i = 0;
-        for (i = 0; i < boatObjects.Length; i++)  
-            Destroy(boatObjects[i]);
+        for (i = 0; i < enemyObjects.Length; i++)  
+            Destroy(enemyObjects[i]);
 	}
 	
 	public virtual void GoToCatSlotMenu(){
@@ -407,12 +407,12 @@ public class GameManager : MonoBehaviour {
 		MenuSystem.Instance().readyMenu.ShowNav();
 		CameraController.Instance().MoveToMenu(Menu.Base);
 		CheckToShowRating();
-        // Once showActivity is set, the activity panel is not offered again for this GameManager's
-        // lifetime.
+        // Once activityPanelShown is set, the activity panel is not offered again for this
+        // GameManager's lifetime.
         if (CheckShowActivityPanel())
         {
             ShowActivityPanel();
-            showActivity = true;
+            activityPanelShown = true;
         }
 	}
 	
@@ -424,7 +424,7 @@ public class GameManager : MonoBehaviour {
         if (CheckShowActivityPanel())
         {
             ShowActivityPanel();
-            showActivity = true;
+            activityPanelShown = true;
         }
 	}
 	
@@ -439,7 +439,7 @@ public class GameManager : MonoBehaviour {
 		CheckToShowRating();
 		if(CheckShowActivityPanel()){
 			ShowActivityPanel();
-			showActivity = true;
+			activityPanelShown = true;
 		}
 	}
 	
@@ -453,17 +453,16 @@ public class GameManager : MonoBehaviour {
 		// slowed or paused.
 		Time.timeScale = 1;
 	
-		Dictionary<string,object> dic = new Dictionary<string, object>();
-		int i = 0;
+		Dictionary<string,object> eventParams = new Dictionary<string, object>();
 		ShipData ship = data.GetShipByID(GameManager.Instance().GetCurShipID());
-		dic.Add("ShipName", ship.name);
-		dic.Add("ShipLevel", ship.level.ToString());			
+		eventParams.Add("ShipName", ship.name);
+		eventParams.Add("ShipLevel", ship.level.ToString());			
 		// Coin and distance are logged as ranges in buckets of 100, not as exact values.
-		dic.Add("Coin", Stats.Analytics.GetDataRange(sm.GetTotalCoins(), 100));
-		dic.Add("Distance", Stats.Analytics.GetDataRange(sm.GetDistance(), 100));
-		dic.Add("Continue", player.continueCount.ToString());
-		dic.Add("Difficulty", em.difficulty.ToString());
-		Stats.Analytics.LogEvent("GameOver", dic);	
+		eventParams.Add("Coin", Stats.Analytics.GetDataRange(sm.GetTotalCoins(), 100));
+		eventParams.Add("Distance", Stats.Analytics.GetDataRange(sm.GetDistance(), 100));
+		eventParams.Add("Continue", player.continueCount.ToString());
+		eventParams.Add("Difficulty", em.difficulty.ToString());
+		Stats.Analytics.LogEvent("GameOver", eventParams);	
 		
 		InputManager.Instance().RemoveBackFunction(GamePause);	
 		ScoreManager.Instance().onGameOver();
@@ -634,11 +633,10 @@ public class GameManager : MonoBehaviour {
 				StartCoroutine(WaitStart());
 			}else{
 				CameraFade.Instance().SlideTo(this.gameObject, "GameStarting", 2.0f);
-				float oriZ;oriZ = -150.1f;
 				// Pushes the ready panel's mission board to z = -150.1 as the departure slide
 				// begins.
 				Vector3 newPos = MenuSystem.Instance().readyPanel.missionBoard.transform.localPosition; 
-				newPos.z = oriZ = -150.1f;;
+				newPos.z = -150.1f;
 				MenuSystem.Instance().readyPanel.missionBoard.transform.localPosition = newPos;
 				am.PlaySound(am.depart);
 			}
@@ -653,9 +651,8 @@ public class GameManager : MonoBehaviour {
 		yield return new WaitForSeconds(1f);
 		am.PlaySound(am.depart);
 		CameraFade.Instance().SlideTo(this.gameObject, "GameStarting", 2.0f);
-		float oriZ;oriZ = -150.1f;
 		Vector3 newPos = MenuSystem.Instance().readyPanel.missionBoard.transform.localPosition; 
-		newPos.z = oriZ = -150.1f;;
+		newPos.z = -150.1f;
 		MenuSystem.Instance().readyPanel.missionBoard.transform.localPosition = newPos;
 	}
 	
@@ -748,7 +745,7 @@ public class GameManager : MonoBehaviour {
     bool CheckShowActivityPanel(){
         // The activity panel is skipped during any tutorial and after it has already been shown
         // once.
-        return !(TutorialManager.Instance().InTutorial()||showActivity);
+        return !(TutorialManager.Instance().InTutorial()||activityPanelShown);
     }
     void ShowActivityPanel(){
         MenuSystem ms= MenuSystem.Instance();
