@@ -90,35 +90,34 @@ public class PresentManager : MonoBehaviour
 
 	public virtual int GetPresentGotNum()
 	{
-		bool flag = true;
-		int num = 0;
+		int gotNum = 0;
 		LoadPresentInfo();
-		int num2 = 0;
-		while (num2 < this.MAX_PRESENT_NUM)
+		int i = 0;
+		while (i < this.MAX_PRESENT_NUM)
 		{
-			if (this.presentGot[num2] == flag)
+			if (this.presentGot[i])
 			{
-				num++;
+				gotNum++;
 			}
-			num2++;
+			i++;
 		}
-		return num;
+		return gotNum;
 	}
 
 	public virtual int GetPresentNotGotNum()
 	{
-		int num = 0;
+		int notGotNum = 0;
 		LoadPresentInfo();
-		int num2 = 0;
-		while (num2 < this.MAX_PRESENT_NUM)
+		int i = 0;
+		while (i < this.MAX_PRESENT_NUM)
 		{
-			if (!this.presentGot[num2])
+			if (!this.presentGot[i])
 			{
-				num++;
+				notGotNum++;
 			}
-			num2++;
+			i++;
 		}
-		return num;
+		return notGotNum;
 	}
 
 	public virtual bool GetPresentGot(PresentType _type)
@@ -326,25 +325,25 @@ public class PresentManager : MonoBehaviour
 		DebugMgr.Log("GetThreeRandomCats");
 		MenuSystem menuSystem = MenuSystem.Instance();
 		WeaponManager weaponManager = WeaponManager.Instance();
-		List<int> list = new List<int>();
-		int num = 0;
-		while (num < 15)
+		List<int> notBoughtTypes = new List<int>();
+		int typeIndex = 0;
+		while (typeIndex < 15)
 		{
-			if (weaponManager.GetState((WeaponType)num) != ItemState.Bought)
+			if (weaponManager.GetState((WeaponType)typeIndex) != ItemState.Bought)
 			{
-				list.Add(num);
+				notBoughtTypes.Add(typeIndex);
 			}
-			num++;
+			typeIndex++;
 		}
 		this.catSlotInfoList = new List<CatSlotInfo>();
 		this.catSlotIndex = 0;
 		int i = 0;
 		while (i < 3)
 		{
-			if (list.Count == 0)
+			if (notBoughtTypes.Count == 0)
 			{
-				int index = UnityEngine.Random.Range(0, weaponManager.weapons.Length);
-				WeaponType type = weaponManager.weapons[index].type;
+				int randomIndex = UnityEngine.Random.Range(0, weaponManager.weapons.Length);
+				WeaponType type = weaponManager.weapons[randomIndex].type;
 				for (int j = 0; j < 7; j++)
 				{
 					ItemManager.Instance().AddItemToBag(ItemManager.Instance().GetItemInfoFromCatType(type));
@@ -353,8 +352,8 @@ public class PresentManager : MonoBehaviour
 			}
 			else
 			{
-				int index2 = UnityEngine.Random.Range(0, list.Count);
-				WeaponType weaponType = (WeaponType)list[index2];
+				int listIndex = UnityEngine.Random.Range(0, notBoughtTypes.Count);
+				WeaponType weaponType = (WeaponType)notBoughtTypes[listIndex];
 				// The type came from the not-bought list, so the ownership flag recorded here is
 				// false.
 				this.catSlotInfoList.Add(new CatSlotInfo(weaponType, WeaponManager.Instance().GetState(weaponType) == ItemState.Bought));
@@ -362,7 +361,7 @@ public class PresentManager : MonoBehaviour
 				WeaponManager.Instance().weapons[(int)weaponType].itemState = ItemState.Bought;
 				WeaponManager.Instance().weapons[(int)weaponType].newGet = 1;
 				MenuSystem.Instance().catsMenu.SetCat(weaponType);
-				list.RemoveAt(index2);
+				notBoughtTypes.RemoveAt(listIndex);
 			}
 			i++;
 		}
@@ -389,18 +388,18 @@ public class PresentManager : MonoBehaviour
 
 	private void ShowPresentContent(PresentType _type)
 	{
-		int num = (int)_type;
-		MessageManager instance = MessageManager.Instance();
+		int index = (int)_type;
+		MessageManager messageManager = MessageManager.Instance();
 		// presentText needs one entry per gift index.
-		instance.AddMessage(Language.Get("Congratulations", "Menu"), RuntimeServices.op_Addition(RuntimeServices.op_Addition(Language.Get("YouHaveGot", "Tip"), "\n"), this.presentText[num]));
+		messageManager.AddMessage(Language.Get("Congratulations", "Menu"), RuntimeServices.op_Addition(RuntimeServices.op_Addition(Language.Get("YouHaveGot", "Tip"), "\n"), this.presentText[index]));
 	}
 
 	private Action ShowPresentContentFunc(PresentType _type)
 	{
-		int type = (int)_type;
+		int index = (int)_type;
 		return delegate
 		{
-			this.ShowPresentContent((PresentType)type);
+			this.ShowPresentContent((PresentType)index);
 		};
 	}
 }
