@@ -168,8 +168,8 @@ public class ReadyMenu : GameMenu {
         // unlock index.
         int unlockIndex = 1;
 
-        string str = Language.Get("UnlockTip1", "Tip");
-        MessageManager.Instance().AddMessage(Language.Get("Message", "Menu"), string.Format(str, unlockIndex - curMissionIndex));
+        string unlockTip = Language.Get("UnlockTip1", "Tip");
+        MessageManager.Instance().AddMessage(Language.Get("Message", "Menu"), string.Format(unlockTip, unlockIndex - curMissionIndex));
     }
 
     public virtual void ShowCatSlotUnlock() {
@@ -177,8 +177,8 @@ public class ReadyMenu : GameMenu {
         int curMissionIndex = missionMgr.curMissionIndex;
         int unlockIndex = 3;
 
-        string str = Language.Get("UnlockTip1", "Tip");
-        MessageManager.Instance().AddMessage(Language.Get("Message", "Menu"), string.Format(str, unlockIndex - curMissionIndex));
+        string unlockTip = Language.Get("UnlockTip1", "Tip");
+        MessageManager.Instance().AddMessage(Language.Get("Message", "Menu"), string.Format(unlockTip, unlockIndex - curMissionIndex));
     }
 
     public virtual void ShowShipsUnlock() {
@@ -186,8 +186,8 @@ public class ReadyMenu : GameMenu {
         int curMissionIndex = missionMgr.curMissionIndex;
         int unlockIndex = 4;
 
-        string str = Language.Get("UnlockTip1", "Tip");
-        MessageManager.Instance().AddMessage(Language.Get("Message", "Menu"), string.Format(str, unlockIndex - curMissionIndex));
+        string unlockTip = Language.Get("UnlockTip1", "Tip");
+        MessageManager.Instance().AddMessage(Language.Get("Message", "Menu"), string.Format(unlockTip, unlockIndex - curMissionIndex));
     }
 
     public virtual void ShowItemUnlock() {
@@ -195,8 +195,8 @@ public class ReadyMenu : GameMenu {
         int curMissionIndex = missionMgr.curMissionIndex;
         int unlockIndex = 4;
 
-        string str = Language.Get("UnlockTip1", "Tip");
-        MessageManager.Instance().AddMessage(Language.Get("Message", "Menu"), string.Format(str, unlockIndex - curMissionIndex));
+        string unlockTip = Language.Get("UnlockTip1", "Tip");
+        MessageManager.Instance().AddMessage(Language.Get("Message", "Menu"), string.Format(unlockTip, unlockIndex - curMissionIndex));
     }
 
     public virtual void ShowLeaderboard() {
@@ -217,8 +217,8 @@ public class ReadyMenu : GameMenu {
             int curMissionIndex = MissionManager.Instance().curMissionIndex;
             int unlockIndex = 1;
 
-            string str = Language.Get("UnlockTip1", "Tip");
-            MessageManager.Instance().AddMessage(Language.Get("Message", "Menu"), string.Format(str, unlockIndex - curMissionIndex));
+            string unlockTip = Language.Get("UnlockTip1", "Tip");
+            MessageManager.Instance().AddMessage(Language.Get("Message", "Menu"), string.Format(unlockTip, unlockIndex - curMissionIndex));
         }
     }
 
@@ -233,8 +233,8 @@ public class ReadyMenu : GameMenu {
             int curMissionIndex = MissionManager.Instance().curMissionIndex;
             int unlockIndex = 3;
 
-            string str = Language.Get("UnlockTip1", "Tip");
-            MessageManager.Instance().AddMessage(Language.Get("Message", "Menu"), string.Format(str, unlockIndex - curMissionIndex));
+            string unlockTip = Language.Get("UnlockTip1", "Tip");
+            MessageManager.Instance().AddMessage(Language.Get("Message", "Menu"), string.Format(unlockTip, unlockIndex - curMissionIndex));
         }
     }
 
@@ -402,28 +402,28 @@ public class ReadyMenu : GameMenu {
 
         dailyMissionBtn.gameObject.SetActive(true);
         if (presentBtn.gameObject.activeInHierarchy) {
-            UnityEngine.Vector3 count = activityBtn.transform.localPosition;
-            count.y = 90;
-            activityBtn.transform.localPosition = count;
-            UnityEngine.Vector3 count2 = dailyMissionBtn.transform.localPosition;
-            count2.y = -90;
-            dailyMissionBtn.transform.localPosition = count2;
+            UnityEngine.Vector3 activityPos = activityBtn.transform.localPosition;
+            activityPos.y = 90;
+            activityBtn.transform.localPosition = activityPos;
+            UnityEngine.Vector3 missionPos = dailyMissionBtn.transform.localPosition;
+            missionPos.y = -90;
+            dailyMissionBtn.transform.localPosition = missionPos;
         } else {
-            UnityEngine.Vector3 count = activityBtn.transform.localPosition;
-            count.y = 270;
-            activityBtn.transform.localPosition = count;
-            UnityEngine.Vector3 count2 = dailyMissionBtn.transform.localPosition;
-            count2.y = 90;
-            dailyMissionBtn.transform.localPosition = count2;
+            UnityEngine.Vector3 activityPos = activityBtn.transform.localPosition;
+            activityPos.y = 270;
+            activityBtn.transform.localPosition = activityPos;
+            UnityEngine.Vector3 missionPos = dailyMissionBtn.transform.localPosition;
+            missionPos.y = 90;
+            dailyMissionBtn.transform.localPosition = missionPos;
         }
 
-        int panelUpNum = ActivityManager.Instance().GetNotReadActivityNum();
+        int notReadActivityNum = ActivityManager.Instance().GetNotReadActivityNum();
         bool rewardCollectable = ActivityManager.Instance().IfNotGetReward();
 
         activityBtnNum.Hide();
         // Unread activities take priority over a collectable reward, so the badge shows a dot
         // before it shows the collect label.
-        if (panelUpNum != 0) {
+        if (notReadActivityNum != 0) {
             activityBtnNum.ShowPointOnly();
         } else if (rewardCollectable) {
             activityBtnNum.ShowWithText("领");
@@ -466,25 +466,25 @@ public class ReadyMenu : GameMenu {
     }
 
     public virtual void UpdateBagBtn() {
-        bool flag = false;
-        bool aFlag = false;
+        bool anyNew = false;
+        bool anyRedeemable = false;
 
         // "New" marks any item flagged new. The alert marks a fossil whose count has reached its
         // redeem amount while its item is not yet owned.
         for (int i = 0; i < Database.Instance().itemsDataList.Count; ++i) {
-            if (Database.Instance().itemsDataList[i].isNew) flag = true;
+            if (Database.Instance().itemsDataList[i].isNew) anyNew = true;
             if (Database.Instance().itemsDataList[i].type == ItemType.Fossil) {
                 if (Database.Instance().itemsDataList[i].num >= Database.Instance().itemsDataList[i].redeemNum)
-                    if (!Database.Instance().ItemIsOwned(Database.Instance().itemsDataList[i].itemID)) aFlag = true;
+                    if (!Database.Instance().ItemIsOwned(Database.Instance().itemsDataList[i].itemID)) anyRedeemable = true;
             }
         }
 
-        if (flag)
+        if (anyNew)
             bagBtnNew.SetActive(true);
         else
             bagBtnNew.SetActive(false);
 
-        if (aFlag)
+        if (anyRedeemable)
             bagBtnFlag.SetActive(true);
         else
             bagBtnFlag.SetActive(false);
