@@ -74,17 +74,15 @@ public class ShipUpgradeMenu : BasePanel
 	
 	virtual public void ShowMenuWithItemID(string _itemID)
 	{
-		var tempDatabase = Database.Instance();
-		var tempData = tempDatabase.GetItemData(_itemID);
+		var itemData = Database.Instance().GetItemData(_itemID);
 		
-		if (tempData == null)
+		if (itemData == null)
 			Debug.Log("Invalid Item ID");
-		else if (tempData.item.type != ItemType.Blueprint)
+		else if (itemData.item.type != ItemType.Blueprint)
 			Debug.Log("Not a ship item id");
 		else
 		{
-			var tempShipID = tempData.item.shipID;
-			ShowMenuWithShipID(tempShipID);
+			ShowMenuWithShipID(itemData.item.shipID);
 		}
 			
 	}
@@ -234,7 +232,7 @@ public class ShipUpgradeMenu : BasePanel
 			HideMenu();
 			// The cat slot menu's back button is repointed so it returns to the ready menu.
 			menuSystem.catSlotMenu.backBtn.releaseFunc = menuSystem.catSlotMenu.SlideToReadyMenu;
-			((GameMenu)menuSystem.readyMenu).SlideTo(menuSystem.catSlotMenu);
+			menuSystem.readyMenu.SlideTo(menuSystem.catSlotMenu);
 		}
 	}
 	
@@ -283,9 +281,9 @@ public class ShipUpgradeMenu : BasePanel
 	/// </summary>
 	virtual public void UpgradeToFull(int _shipID)
 	{
-		var shipData1 = Database.Instance().GetShipByID(_shipID);
+		var ship = Database.Instance().GetShipByID(_shipID);
 		
-		shipData1.LevelupMax();
+		ship.LevelupMax();
 		
 		var audioManager = AudioManager.Instance();
 		audioManager.PlaySound(audioManager.upgradeMaxClip);

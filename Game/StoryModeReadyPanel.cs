@@ -186,9 +186,7 @@ public class StoryModeReadyPanel : BasePanel
         titleText.text = string.Format("{0} {1}", Language.Get("STAGE", "Menu"), curLevel.name);
 
         //Team
-        CatTeam team = null;
-        team = Database.Instance().GetCurTeam();
-        catTeamBar.UpdateTeam(team);
+        catTeamBar.UpdateTeam(Database.Instance().GetCurTeam());
         catTeamBar.SetLock(false);
 
         //ShipPreview
@@ -286,8 +284,8 @@ public class StoryModeReadyPanel : BasePanel
         ItemData itemData = Database.Instance().GetItemData(itemID);
         int fish = itemData.item.fish;
         string title = Language.Get("BUY", "Menu");
-        string text = string.Format(Language.Get("BuyShipSkill_2", "Menu"), fish.ToString(), itemData.name);
-        MessageManager.Instance().AddMessage(title, text, BuyItem);
+        string message = string.Format(Language.Get("BuyShipSkill_2", "Menu"), fish.ToString(), itemData.name);
+        MessageManager.Instance().AddMessage(title, message, BuyItem);
     }
     private void BuyItem()
     {
