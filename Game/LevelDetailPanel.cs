@@ -9,9 +9,7 @@ public class LevelDetailPanel : BasePanel {
 
         // Starts at 0.8 scale and springs to 1 over 0.2 seconds. Resetting the scale on every open
         // replays the pop even if a tween was already running.
-        float count = 0.8f;
-        float count2 = 0.8f;
-        transform.localScale = new UnityEngine.Vector3(count, count2, transform.localScale.z);
+        transform.localScale = new UnityEngine.Vector3(0.8f, 0.8f, transform.localScale.z);
 
         iTween.ScaleTo(gameObject, iTween.Hash("x", 1, "y", 1, "time", 0.2f, "easetype", iTween.EaseType.spring));
         textTitle.text = Database.Instance().GetCurStageName();

@@ -19,7 +19,6 @@ public class ShipsMenu : GameMenu {
     /// The back button and the device back key both lead back to the ready menu.
     /// </summary>
     public override void SlideToReadyMenu() {
-        MenuSystem ui = MenuSystem.Instance();
-        SlideTo(ui.readyMenu);
+        SlideTo(MenuSystem.Instance().readyMenu);
     }
 }
