@@ -83,9 +83,9 @@ public class CameraController : MonoBehaviour
 		dayTime = 0;
 	}
 
-	public virtual void SetStage(int _background)
+	public virtual void SetStage(int _stage)
 	{
-		stage = _background;
+		stage = _stage;
 	}
 
 	public virtual void SetBackground(int _background)

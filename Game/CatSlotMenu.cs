@@ -274,11 +274,11 @@ public class CatSlotMenu : GameMenu
 	public virtual void AdvanceSlot()
 	{
 		if(TutorialManager.Instance().InTutorial(TutorialStage.SlotCat))
-			ConfirmAdcanceSlot();
+			ConfirmAdvanceSlot();
 		else
 		{
 			string tip1 = string.Format( Language.Get( "AdvanceSlotTipFish1", "Tip" ), advanceFish );
-			MessageManager.Instance().AddMessage( Language.Get( "Message", "Menu" ), tip1, ConfirmAdcanceSlot );
+			MessageManager.Instance().AddMessage( Language.Get( "Message", "Menu" ), tip1, ConfirmAdvanceSlot );
 		}
 		catLevel = 0;//brand new cat
 	}
@@ -388,7 +388,7 @@ public class CatSlotMenu : GameMenu
 	/// Outside the tutorial, an advance token is used before fish. Inside the tutorial the draw is
 	/// free and never touches PlayerPrefs or the fish balance.
 	/// </summary>
-	public virtual void ConfirmAdcanceSlot()
+	public virtual void ConfirmAdvanceSlot()
 	{
 		if( !TutorialManager.Instance().InTutorial( TutorialStage.SlotCat ) )
 		{

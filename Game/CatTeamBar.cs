@@ -27,8 +27,8 @@ public class CatTeamBar : MonoBehaviour
 	{
 		for(int i = 0; i < catTexts.Length; i++)
 		{
-			bool cat = i < _team.weapons.Length && _team.weapons[i] != WeaponType.None;
-			catTexts[i].text = cat ? Language.Get(_team.weapons[i].ToString(), "Cats") : string.Empty;
+			bool hasCat = i < _team.weapons.Length && _team.weapons[i] != WeaponType.None;
+			catTexts[i].text = hasCat ? Language.Get(_team.weapons[i].ToString(), "Cats") : string.Empty;
 		}
 	}
 

@@ -60,7 +60,7 @@ public class ConfigHelper : MonoBehaviour
 	/// <summary>
 	/// Opens the ready panel on the daily level.
 	/// </summary>
-	public virtual void CallRequestDialyLevel()
+	public virtual void CallRequestDailyLevel()
 	{
 		foreach(Level level in EnemyManager.Instance().levels)
 		{

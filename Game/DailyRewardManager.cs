@@ -67,7 +67,7 @@ public class DailyRewardManager : MonoBehaviour
 	/// <summary>
 	/// By the device clock, a day has begun since the last reward.
 	/// </summary>
-	public virtual bool LocalCheckDailReward()
+	public virtual bool LocalCheckDailyReward()
 	{
 		return DateTime.Now.Date > lastRewardDate;
 	}

@@ -13,7 +13,7 @@ public class PlayerData
 	public int coins = 5000;
 	public int fish = 20;
 	public int stamina = 10;
-	public int curShip = 100000;
+	public int curShip = ShipBoard.FIRST_SHIP_ID;
 	public bool infiniteStamina;
 	/// <summary>The rating prompt has been answered.</summary>
 	public bool rated;
@@ -53,7 +53,7 @@ public class Database : MonoBehaviour
 	public int[] tutorials;
 	public BorderGraphics grayBorder = new BorderGraphics();
 	public BorderGraphics purpleBorder = new BorderGraphics();
-	/// <summary>Ship preview prefabs by ship id - 100000.</summary>
+	/// <summary>Ship preview prefabs by ship id - ShipBoard.FIRST_SHIP_ID.</summary>
 	public GameObject[] shipPreviews;
 	/// <summary>Level preview prefabs by Level.background.</summary>
 	public GameObject[] levelPreviews;

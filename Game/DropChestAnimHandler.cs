@@ -9,9 +9,9 @@ public class DropChestAnimHandler : MonoBehaviour
 {
 	private float FLY_TIME = 1f;
 
-	public virtual void SetTextTransform(Transform _t)
+	public virtual void SetTextTransform(Transform _target)
 	{
-		iTween.MoveTo(gameObject, iTween.Hash("x", _t.position.x, "y", _t.position.y, "time", FLY_TIME, "oncomplete", "Arrive"));
+		iTween.MoveTo(gameObject, iTween.Hash("x", _target.position.x, "y", _target.position.y, "time", FLY_TIME, "oncomplete", "Arrive"));
 	}
 
 	private void Arrive()

@@ -59,7 +59,7 @@ public class FishPanel : BasePanel
 		storeText.text = _msg;
 	}
 
-	public virtual void TranactionCanceled()
+	public virtual void TransactionCanceled()
 	{
 		RefreshMenu();
 	}

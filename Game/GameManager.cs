@@ -193,12 +193,12 @@ public class GameManager : MonoBehaviour {
 		setUpTeam.weapons[0]=WeaponType.MachineGun;
 		setUpTeam.weapons[1]=WeaponType.RepairRobot;
 
-		wm.equipedWeapons.Clear();
+		wm.equippedWeapons.Clear();
 		
 		int i=0;
         for (i = 0; i < setUpTeam.weapons.Length; i++)
         {
-            wm.equipedWeapons.Add(setUpTeam.weapons[i]);
+            wm.equippedWeapons.Add(setUpTeam.weapons[i]);
         }
 		em.SetupCurLevel(em.levels[3]);
 		
@@ -592,16 +592,16 @@ public class GameManager : MonoBehaviour {
 		}
 		dataBase.Save();
 		
-		weaponManager.equipedWeapons.Clear();
+		weaponManager.equippedWeapons.Clear();
 		for(i=0;i<curTeam.weapons.Length;i++){
-			// Any empty slot aborts the launch with a tip. Weapons already added to equipedWeapons
+			// Any empty slot aborts the launch with a tip. Weapons already added to equippedWeapons
 			// in this loop stay there.
 			if(curTeam.weapons[i] == WeaponType.None){
 				am.PlaySound(am.errorClip);
 				MessageManager.Instance().AddMessage(Language.Get("Message","Menu"),Language.Get("AssignCatTip","Tip"));
 				return;
 			}
-			weaponManager.equipedWeapons.Add(curTeam.weapons[i]);
+			weaponManager.equippedWeapons.Add(curTeam.weapons[i]);
 			
 			if(weaponManager.weapons[(int)curTeam.weapons[i]].newGet == 1)
 				weaponManager.weapons[(int)curTeam.weapons[i]].newGet = 0;
@@ -613,7 +613,7 @@ public class GameManager : MonoBehaviour {
 			MessageManager.Instance().AddMessage(Language.Get("Message","Menu"),Language.Get("Not enough Stamina !","Menu"),MenuSystem.Instance().staminaPanel.ShowMenu);
 			MessageManager.Instance().SetYNDisplay(Language.Get("GET NOW","Menu"), Language.Get("I SEE","Menu"));
 		}else{	
-			foreach(WeaponType weapon in weaponManager.equipedWeapons)
+			foreach(WeaponType weapon in weaponManager.equippedWeapons)
 				weaponManager.weapons[(int)weapon].AddUseTimes();
 			curShip.AddUseTimes();
 			Stats.Analytics.LogEvent("Departure");

@@ -136,7 +136,7 @@ public class PlayerController : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// A power-up picked up in play (sent by the gameplay, which is not rebuilt) starts the buff
+	/// A power-up picked up in play (sent by the gameplay) starts the buff
 	/// with that instruction key.
 	/// </summary>
 	public virtual void PowerUp(string _instruction)

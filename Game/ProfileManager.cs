@@ -23,7 +23,7 @@ public class ProfileManager : MonoBehaviour
 		return instance;
 	}
 
-	public virtual void setDiscountCheckDoneCalback(Action _func)
+	public virtual void setDiscountCheckDoneCallback(Action _func)
 	{
 		discountCheckDone = _func;
 	}

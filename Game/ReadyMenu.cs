@@ -78,7 +78,7 @@ public class ReadyMenu : GameMenu {
 
         // Bound to the ConfigHelper instance that exists when Start runs, not looked up again on
         // each press.
-        bLevel.releaseFunc = ConfigHelper.Instance().CallRequestDialyLevel;
+        bLevel.releaseFunc = ConfigHelper.Instance().CallRequestDailyLevel;
 
         subshipBtn.releaseFunc = ui.subshipMenu.ShowMenu;
 
@@ -325,7 +325,7 @@ public class ReadyMenu : GameMenu {
 
         // 检查是否需要领取每日登陆奖励
         if (!TutorialManager.Instance().InTutorial()) {
-            if (DailyRewardManager.Instance().LocalCheckDailReward()) {
+            if (DailyRewardManager.Instance().LocalCheckDailyReward()) {
                 if (Stats.Analytics.DEBUG)
                     UnityEngine.Debug.Log("check daily reward");
                 DailyRewardManager.Instance().RequestDateTime();

@@ -73,6 +73,6 @@ public class ShipData
 
 	public virtual UnityEngine.Object GetPreview()
 	{
-		return Database.Instance().shipPreviews[id - 100000];
+		return Database.Instance().shipPreviews[id - ShipBoard.FIRST_SHIP_ID];
 	}
 }

@@ -97,7 +97,7 @@ public class ShopManager : MonoBehaviour
 	public virtual void TranactionCanceled()
 	{
 		DebugMgr.Log("shopmanager tranactioncanceled");
-		MenuSystem.Instance().fishPanel.TranactionCanceled();
+		MenuSystem.Instance().fishPanel.TransactionCanceled();
 	}
 
 	public virtual void OnDisable()
@@ -122,7 +122,7 @@ public class ShopManager : MonoBehaviour
 		InitPrice();
 		UpdateAdsOn();
 		MenuSystem.Instance().fishPanel.RefreshMenu();
-		ProfileManager.Instance().setDiscountCheckDoneCalback(RefreshDiscountUI);
+		ProfileManager.Instance().setDiscountCheckDoneCallback(RefreshDiscountUI);
 		ProfileManager.Instance().CheckSavedDiscount();
 	}
 

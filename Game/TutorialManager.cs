@@ -46,8 +46,7 @@ public class TutorialManager : MonoBehaviour
 	public virtual void Awake()
 	{
 		flows = new TutorialFlow[System.Enum.GetValues(typeof(TutorialStage)).Length];
-		TutorialFlow[] list = Database.LoadTable<TutorialFlow[]>("TutorialFlows");
-		foreach(TutorialFlow flow in list)
+		foreach(TutorialFlow flow in Database.LoadTable<TutorialFlow[]>("TutorialFlows"))
 			flows[(int)flow.stage] = flow;
 		HideTip();
 	}

@@ -12,7 +12,7 @@ public class WeaponManager : MonoBehaviour
 	/// <summary>Indexed by (int)WeaponType.</summary>
 	public Weapon[] weapons;
 	/// <summary>The cats taken into the current run.</summary>
-	public List<WeaponType> equipedWeapons = new List<WeaponType>();
+	public List<WeaponType> equippedWeapons = new List<WeaponType>();
 	/// <summary>Set when a game finishes; Database.UpdateCatsMood then lowers the team's mood.</summary>
 	public bool catsMoodOn;
 
@@ -60,6 +60,6 @@ public class WeaponManager : MonoBehaviour
 
 	public virtual void GameOver()
 	{
-		equipedWeapons.Clear();
+		equippedWeapons.Clear();
 	}
 }

@@ -170,9 +170,9 @@ namespace PELTARO{
 		}
 		
 		/// <summary>
-		/// Copies the googly GAC onfig.
+		/// Copies the Google GA config.
 		/// </summary>
-		public void CopyGooglyGAConfig(GASDKInfo info){
+		public void CopyGoogleGAConfig(GASDKInfo info){
 		}
 		
 		public void GenerateUniParseConfig(GASDKInfo info){
@@ -195,7 +195,7 @@ namespace PELTARO{
 			var googleCISGA = (GoogleCISGA)GetSDKByName("GoogleCISGA");
 			
 			if(googleCISGA != null && googleCISGA.IsActive){
-				CopyGooglyGAConfig(googleCISGA);
+				CopyGoogleGAConfig(googleCISGA);
 			}
 			
 			GenerateUniParseConfig(GetSDKByName("LoggerCISGA"));

@@ -138,7 +138,7 @@ namespace Game.Tests
 			Assert.Equal(1, Calls("StartLevel(1-1)"));
 			Assert.True(World.Shown(UI + "puaseBtn"));
 			Assert.False(World.Shown("StoryModeMenu") || World.Shown("StoryModeReadyPanel"));
-			Assert.Equal(new[] { WeaponType.Calico, WeaponType.Persian }, WeaponManager.Instance().equipedWeapons);
+			Assert.Equal(new[] { WeaponType.Calico, WeaponType.Persian }, WeaponManager.Instance().equippedWeapons);
 			World.NoErrors();
 		}
 
@@ -149,7 +149,7 @@ namespace Game.Tests
 			Open(0);
 			World.Tap("StoryModeReadyPanel/startGameBtn");
 			Assert.Equal(Language.Get("AssignCatTip", "Tip"), Message);
-			Assert.Equal(new[] { WeaponType.Calico }, WeaponManager.Instance().equipedWeapons);
+			Assert.Equal(new[] { WeaponType.Calico }, WeaponManager.Instance().equippedWeapons);
 			Assert.Equal(10, Db.player.stamina);
 			Engine.Wait(3.2f);
 			Assert.False(Gm.isInGamePlay);
@@ -405,7 +405,7 @@ namespace Game.Tests
 			World.Tap("titleMenu/readyMenuBtn");
 			Assert.True(Gm.isInGamePlay);
 			Assert.Same(EnemyManager.Instance().levels[3], EnemyManager.Instance().GetCurLevel());
-			Assert.Equal(new[] { WeaponType.MachineGun, WeaponType.RepairRobot }, WeaponManager.Instance().equipedWeapons);
+			Assert.Equal(new[] { WeaponType.MachineGun, WeaponType.RepairRobot }, WeaponManager.Instance().equippedWeapons);
 			Assert.Equal(100000, Gm.GetCurShipID());
 			Assert.Equal(0, Gm.GetCatLevel(WeaponType.RepairRobot));
 			Assert.Equal(1, Calls("Event(PlayTutorial)"));
