@@ -269,7 +269,7 @@ namespace PELTARO{
 		/// <summary>
 		/// Logs the transaction. This method is for log paygrid,This is PELTARO's extension funtion for analytics.
 		/// </summary>
-		/// <param name="transID">Trans I.</param>
+		/// <param name="transID">Transaction ID.</param>
 		/// <param name="affiliation">Affiliation.</param>
 		/// <param name="revenue">Revenue.</param>
 		/// <param name="tax">Tax.</param>
@@ -439,7 +439,7 @@ namespace PELTARO{
 		/// <summary>
 		/// Init for LoggerCISGA
 		/// </summary>
-		/// <returns>The for logger CISGA.</returns>
+		/// <returns>Always GAResultEnum.Ok.</returns>
 		GAResultEnum Init_LoggerCISGA(){
 			// Runs from Awake through DispatchCall, so it runs only if SDKs already lists
 			// LoggerCISGA as active at that point.
@@ -546,7 +546,7 @@ namespace PELTARO{
 		/// <summary>
 		/// Logs the transaction for LoggerCISGA.
 		/// </summary>
-		/// <param name="transID">Transaction m_ID.</param> (String)
+		/// <param name="transID">Transaction ID.</param>
 		/// <param name="affiliation">Affiliation.</param>
 		/// <param name="revenue">Revenue.</param>
 		/// <param name="tax">Tax.</param>
