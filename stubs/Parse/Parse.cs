@@ -15,7 +15,7 @@ public static class ParseServer
 {
 	static Dictionary<string, List<Dictionary<string, object>>> collections;
 	static string loadedFrom;
-	static readonly System.Random ids = new System.Random();
+	static readonly System.Random idRandom = new System.Random();
 
 	static string FilePath { get { return Path.Combine(Application.persistentDataPath, "ParseServer.json"); } }
 
@@ -42,7 +42,7 @@ public static class ParseServer
 	{
 		var obj = new Dictionary<string, object>(fields);
 		var chars = new char[10];
-		for(int i = 0; i < chars.Length; i++) chars[i] = "abcdefghijklmnopqrstuvwxyzABCDEFGHIJKLMNOPQRSTUVWXYZ0123456789"[ids.Next(62)];
+		for(int i = 0; i < chars.Length; i++) chars[i] = "abcdefghijklmnopqrstuvwxyzABCDEFGHIJKLMNOPQRSTUVWXYZ0123456789"[idRandom.Next(62)];
 		var id = new string(chars);
 		obj["objectId"] = id;
 		obj["createdAt"] = DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ss.fffZ");

@@ -334,8 +334,8 @@ namespace UnityEngine
 		/// <summary>Turns a direction by this object's rotation about z (the game is 2D).</summary>
 		public Vector3 TransformDirection(Vector3 direction)
 		{
-			double a = localEulerAngles.z * Math.PI / 180;
-			float cos = (float)Math.Cos(a), sin = (float)Math.Sin(a);
+			double radians = localEulerAngles.z * Math.PI / 180;
+			float cos = (float)Math.Cos(radians), sin = (float)Math.Sin(radians);
 			return new Vector3(direction.x * cos - direction.y * sin, direction.x * sin + direction.y * cos, direction.z);
 		}
 	}
